@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using TorveRo.Databases;
+using static TorveRo.Databases;
 using UnityEngine.SceneManagement;
 
 

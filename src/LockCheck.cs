@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using System.Globalization;
 using Leguar.TotalJSON;
 using UnityEngine;

@@ -1,0 +1,145 @@
+// The scenes of the build, each from a short builder: its objects, their components, the references
+// between them and the settings a scene holds. Fields a builder does not set get fresh blank objects.
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+    /// <summary>The update/club portal; the player points it at the server stand-in.</summary>
+    public static string PortalUrl;
+
+    public static readonly string[] Names = { "Start", "Login", "Bloqueado", "Exception", "LowMemoryLoader" };
+
+    public static void Build(string name)
+    {
+        switch (name)
+        {
+            case "Start": BuildStart(); break;
+            case "Login": BuildLogin(); break;
+            case "Bloqueado": Add<GlobalDatabase>("GlobalDatabase"); Add<BloqueadoScript>("BloqueadoScript"); break;
+            case "Exception": Label(null, "msg", "Exception"); Add<GlobalDatabase>("GlobalDatabase"); break;
+            case "LowMemoryLoader": Add<LowMemoryLoader>("LowMemoryLoader"); break;
+        }
+        foreach (GameObject go in Engine.Objects.ToArray())
+            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+                if (mb.GetType().Assembly != typeof(GameObject).Assembly) FillBlanks(mb, 0);
+    }
+
+    static void BuildStart()
+    {
+        Add<GlobalDatabase>("GlobalDatabase");
+        Add<WatchDog>("WatchDog");
+
+        LockCheck lockCheck = Add<LockCheck>("LockCheck");
+        lockCheck.scrPay = Panel(lockCheck.transform, "scrPay");
+        lockCheck.txtCreditos = Label(lockCheck.scrPay.transform, "txtCreditos", "");
+        lockCheck.txtDinheiro = Label(lockCheck.scrPay.transform, "txtDinheiro", "");
+        lockCheck.txtValida = Label(lockCheck.scrPay.transform, "txtValida", "");
+        lockCheck.txtDisp = Label(lockCheck.scrPay.transform, "txtDisp", "");
+        lockCheck.scrLock = Panel(lockCheck.transform, "scrLock");
+        lockCheck.inputPass = Field(lockCheck.scrLock.transform, "inputPass");
+        lockCheck.txtDisp2 = Label(lockCheck.scrLock.transform, "txtDisp2", "");
+
+        Launcher launcher = Add<Launcher>("Launcher");
+        launcher.serverUpdate = PortalUrl;
+        launcher.urlClube = PortalUrl + "getClub8.php?";
+        launcher.txtTit = Label(launcher.transform, "txtTit", "");
+        launcher.clubeUi = Panel(launcher.transform, "clubeUi");
+        Label(launcher.clubeUi.transform, "lblClube", "CLUBE");
+        launcher.txtClube = Field(launcher.clubeUi.transform, "txtClube");
+        launcher.ErrMsg = Label(launcher.clubeUi.transform, "ErrMsg", "");
+        launcher.btnSend = Button(launcher.clubeUi.transform, "btnSend", launcher.FindClube);
+        launcher.msgUi = Panel(launcher.transform, "msgUi");
+        launcher.msgUi.AddComponent<DownloadMannager>();
+    }
+
+    static void BuildLogin()
+    {
+        Add<GlobalDatabase>("GlobalDatabase");
+        LoginScript login = Add<LoginScript>("LoginScript");
+        login.txtDono = Field(login.transform, "txtDono");
+        login.txtMsg = Label(login.transform, "txtMsg", "");
+    }
+
+    static T Add<T>(string name) where T : Component
+    {
+        return new GameObject(name).AddComponent<T>();
+    }
+
+    static GameObject Panel(Transform parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.SetActive(false);
+        return go;
+    }
+
+    static Text Label(Transform parent, string name, string text)
+    {
+        GameObject go = new GameObject(name);
+        if (parent != null) go.transform.SetParent(parent, false);
+        Text t = go.AddComponent<Text>();
+        t.text = text;
+        return t;
+    }
+
+    static SubmitInputField Field(Transform parent, string name)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        SubmitInputField f = go.AddComponent<SubmitInputField>();
+        f.textComponent = Label(go.transform, name + "Text", "");
+        return f;
+    }
+
+    static Button Button(Transform parent, string name, UnityEngine.Events.UnityAction onClick)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        Button b = go.AddComponent<Button>();
+        b.onClick.AddListener(onClick);
+        return b;
+    }
+
+    /// <summary>Gives every serialized field the scene leaves empty a fresh blank value, as Unity's loader does.</summary>
+    static void FillBlanks(object target, int depth)
+    {
+        for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+                if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                object v = f.GetValue(target);
+                Type ft = f.FieldType;
+                if (ft == typeof(string)) { if (v == null) f.SetValue(target, string.Empty); continue; }
+                if (v is UnityEngine.Object o && o) continue;
+                if (v != null && !(v is UnityEngine.Object)) continue;
+                if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                else if (ft.IsGenericType && typeof(IList).IsAssignableFrom(ft)) f.SetValue(target, Activator.CreateInstance(ft));
+                else if (target is Component owner && (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) && depth < 2)
+                    f.SetValue(target, Blank(owner, f.Name, ft, depth));
+                else if (!typeof(UnityEngine.Object).IsAssignableFrom(ft) && ft.IsClass && !ft.IsAbstract && ft.GetCustomAttribute<SerializableAttribute>() != null
+                    && ft.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(ft))
+                    f.SetValue(target, Activator.CreateInstance(ft));
+            }
+        }
+    }
+
+    static object Blank(Component owner, string name, Type type, int depth)
+    {
+        if (type.IsAbstract) return null;
+        GameObject go = new GameObject(name);
+        go.transform.SetParent(owner.transform, false);
+        if (type == typeof(GameObject)) { go.SetActive(false); return go; }
+        if (type == typeof(Transform)) return go.transform;
+        if (type == typeof(RectTransform)) return go.AddComponent<RectTransform>();
+        Component c = go.AddComponent(type);
+        if (type.Assembly != typeof(GameObject).Assembly) FillBlanks(c, depth + 1);
+        return c;
+    }
+}

@@ -1,0 +1,100 @@
+// Runs the player as a process beside a server stand-in of the test's own, and talks to it with typed commands.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Text.Json;
+using StubServer;
+
+public sealed class Kiosk : IDisposable
+{
+    public readonly GameServer Server;
+    public readonly string DataDir;
+    Process process;
+
+    public Kiosk(GameServer server = null, string dataDir = null)
+    {
+        Server = server ?? GameServer.Start();
+        DataDir = dataDir ?? Directory.CreateTempSubdirectory("kiosk").FullName;
+    }
+
+    /// <summary>PlayerPrefs written before the start, as a kiosk that has run before keeps them.</summary>
+    public void Prefs(Dictionary<string, object> prefs)
+    {
+        File.WriteAllText(Path.Combine(DataDir, "playerprefs.json"), JsonSerializer.Serialize(prefs));
+    }
+
+    public JsonElement ReadPrefs()
+    {
+        return JsonDocument.Parse(File.ReadAllText(Path.Combine(DataDir, "playerprefs.json"))).RootElement;
+    }
+
+    public Kiosk Start(string deviceId = "dev-new")
+    {
+        var info = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\"")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+        };
+        info.Environment["SECURITY_SERVER"] = Server.ClubUrl;
+        info.Environment["SECURITY_DATA"] = DataDir;
+        info.Environment["SECURITY_DEVICE"] = deviceId;
+        info.Environment["SECURITY_LOG"] = Path.Combine(DataDir, "player.log");
+        process = Process.Start(info);
+        process.ErrorDataReceived += (s, e) => { };
+        process.BeginErrorReadLine();
+        return this;
+    }
+
+    /// <summary>Sends one command and returns what the player printed for it.</summary>
+    public string Send(string command)
+    {
+        process.StandardInput.WriteLine(command);
+        process.StandardInput.Flush();
+        var output = new StringBuilder();
+        string line;
+        while ((line = process.StandardOutput.ReadLine()) != null)
+        {
+            if (line == "ok" || line == "quit") break;
+            if (line.StartsWith("error:")) throw new InvalidOperationException(command + ": " + line);
+            output.AppendLine(line);
+        }
+        return output.ToString();
+    }
+
+    public string Show() { return Send("show"); }
+
+    /// <summary>Waits in game time until the screen shows the text, up to the given seconds.</summary>
+    public string WaitFor(string text, float seconds = 20f)
+    {
+        string screen = Show();
+        for (float t = 0; t < seconds && !screen.Contains(text); t += 0.5f)
+        {
+            Send("wait 0.5");
+            screen = Show();
+        }
+        return screen;
+    }
+
+    public void Quit()
+    {
+        process.StandardInput.WriteLine("quit");
+        process.StandardInput.Close();
+        process.WaitForExit(20000);
+    }
+
+    /// <summary>True when the program quits by itself within the time.</summary>
+    public bool WaitForExit()
+    {
+        return process.WaitForExit(20000);
+    }
+
+    public void Dispose()
+    {
+        if (process != null && !process.HasExited) { try { process.Kill(); } catch { } }
+        Server.Dispose();
+    }
+}
