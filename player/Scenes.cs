@@ -1,5 +1,6 @@
-// The scenes of the build, each from a short builder: its objects, their components, the references
-// between them and the settings a scene holds. Fields a builder does not set get fresh blank objects.
+// The scenes of the build, each from a short builder (a method Build<SceneName> in any part of this class):
+// its objects, their components, the references between them and the settings a scene holds. Fields a
+// builder does not set get fresh blank objects.
 using System;
 using System.Collections;
 using System.Linq;
@@ -7,23 +8,19 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Scenes
+public static partial class Scenes
 {
     /// <summary>The update/club portal; the player points it at the server stand-in.</summary>
     public static string PortalUrl;
 
-    public static readonly string[] Names = { "Start", "Login", "Bloqueado", "Exception", "LowMemoryLoader" };
+    /// <summary>The scenes in the build: Start first (Unity's first scene), then the others by name.</summary>
+    public static readonly string[] Names = typeof(Scenes).GetMethods(BindingFlags.Static | BindingFlags.NonPublic)
+        .Where(m => m.Name.StartsWith("Build") && m.Name.Length > 5 && m.GetParameters().Length == 0)
+        .Select(m => m.Name.Substring(5)).OrderBy(n => n == "Start" ? "" : n, StringComparer.Ordinal).ToArray();
 
     public static void Build(string name)
     {
-        switch (name)
-        {
-            case "Start": BuildStart(); break;
-            case "Login": BuildLogin(); break;
-            case "Bloqueado": Add<GlobalDatabase>("GlobalDatabase"); Add<BloqueadoScript>("BloqueadoScript"); break;
-            case "Exception": Label(null, "msg", "Exception"); Add<GlobalDatabase>("GlobalDatabase"); break;
-            case "LowMemoryLoader": Add<LowMemoryLoader>("LowMemoryLoader"); break;
-        }
+        typeof(Scenes).GetMethod("Build" + name, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
         foreach (GameObject go in Engine.Objects.ToArray())
             foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
                 if (mb.GetType().Assembly != typeof(GameObject).Assembly) FillBlanks(mb, 0);
@@ -55,6 +52,23 @@ public static class Scenes
         launcher.btnSend = Button(launcher.clubeUi.transform, "btnSend", launcher.FindClube);
         launcher.msgUi = Panel(launcher.transform, "msgUi");
         launcher.msgUi.AddComponent<DownloadMannager>();
+    }
+
+    static void BuildBloqueado()
+    {
+        Add<GlobalDatabase>("GlobalDatabase");
+        Add<BloqueadoScript>("BloqueadoScript");
+    }
+
+    static void BuildException()
+    {
+        Add<GlobalDatabase>("GlobalDatabase");
+        Label(null, "msg", "Exception");
+    }
+
+    static void BuildLowMemoryLoader()
+    {
+        Add<LowMemoryLoader>("LowMemoryLoader");
     }
 
     static void BuildLogin()
@@ -112,7 +126,7 @@ public static class Scenes
         {
             foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {
-                if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized) continue;
+                if (f.IsInitOnly || f.IsLiteral || Attribute.IsDefined(f, typeof(NonSerializedAttribute))) continue;
                 if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                 object v = f.GetValue(target);
                 Type ft = f.FieldType;

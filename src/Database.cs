@@ -3,15 +3,19 @@ using UnityEngine;
 /// <summary>
 /// Dados de uma base de jogos ("hallo", "roulette"...) no PlayerPrefs, cada chave com o prefixo
 /// "base-". O credito e a carteira unica da maquina (GlobalDatabase); entrada, saida, apostado,
-/// premiado, acumulados e as travas ficam por base.
+/// premiado, acumulados e as travas ficam por base. Serve criada com new e como componente.
 /// </summary>
 [System.Serializable]
-public class Database
+public class Database : MonoBehaviour
 {
-    public string nBase;
+    public string nBase = "hallo";
 
     // percentual da aposta que vai para os acumulados
     public double acupor;
+
+    public Database()
+    {
+    }
 
     public Database(string nBase)
     {

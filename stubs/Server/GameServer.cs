@@ -18,7 +18,7 @@ using Microsoft.Extensions.Logging;
 
 namespace StubServer
 {
-    public sealed class GameServer : IDisposable
+    public sealed partial class GameServer : IDisposable
     {
         const string InvalidParams = "Parametros Invalidos";
 

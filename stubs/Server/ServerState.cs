@@ -71,7 +71,7 @@ namespace StubServer
     }
 
     /// <summary>The servers' in-memory data. Every member takes the lock.</summary>
-    public sealed class ServerState
+    public sealed partial class ServerState
     {
         internal readonly object Sync = new object();
         readonly List<Club> clubs = new List<Club>();
