@@ -31,15 +31,7 @@ public static partial class Scenes
         Add<GlobalDatabase>("GlobalDatabase");
         Add<WatchDog>("WatchDog");
 
-        LockCheck lockCheck = Add<LockCheck>("LockCheck");
-        lockCheck.scrPay = Panel(lockCheck.transform, "scrPay");
-        lockCheck.txtCreditos = Label(lockCheck.scrPay.transform, "txtCreditos", "");
-        lockCheck.txtDinheiro = Label(lockCheck.scrPay.transform, "txtDinheiro", "");
-        lockCheck.txtValida = Label(lockCheck.scrPay.transform, "txtValida", "");
-        lockCheck.txtDisp = Label(lockCheck.scrPay.transform, "txtDisp", "");
-        lockCheck.scrLock = Panel(lockCheck.transform, "scrLock");
-        lockCheck.inputPass = Field(lockCheck.scrLock.transform, "inputPass");
-        lockCheck.txtDisp2 = Label(lockCheck.scrLock.transform, "txtDisp2", "");
+        AddLockCheck();
 
         Launcher launcher = Add<Launcher>("Launcher");
         launcher.serverUpdate = PortalUrl;
@@ -77,6 +69,46 @@ public static partial class Scenes
         LoginScript login = Add<LoginScript>("LoginScript");
         login.txtDono = Field(login.transform, "txtDono");
         login.txtMsg = Label(login.transform, "txtMsg", "");
+    }
+
+    /// <summary>
+    /// A scene entered without passing through Start's club search gets the club server the search would have
+    /// found: the stand-in's (the same address, kServer and rServer Launcher sets).
+    /// </summary>
+    static void ClubServer()
+    {
+        ServerConfigs server = Configs.Instance.Server;
+        if (!string.IsNullOrEmpty(server.kServer)) return;
+        string url = PortalUrl.Substring(0, PortalUrl.Length - "apk/".Length);
+        server.address = server.kServer = server.rServer = url;
+    }
+
+    /// <summary>LockCheck with its payout screen (scrPay) and lock screen (scrLock).</summary>
+    static LockCheck AddLockCheck()
+    {
+        LockCheck lockCheck = Add<LockCheck>("LockCheck");
+        lockCheck.scrPay = Panel(lockCheck.transform, "scrPay");
+        lockCheck.txtCreditos = Label(lockCheck.scrPay.transform, "txtCreditos", "");
+        lockCheck.txtDinheiro = Label(lockCheck.scrPay.transform, "txtDinheiro", "");
+        lockCheck.txtValida = Label(lockCheck.scrPay.transform, "txtValida", "");
+        lockCheck.txtDisp = Label(lockCheck.scrPay.transform, "txtDisp", "");
+        lockCheck.pgPass = Field(lockCheck.scrPay.transform, "pgPassLock");
+        lockCheck.pgPass.gameObject.SetActive(false);
+        lockCheck.scrLock = Panel(lockCheck.transform, "scrLock");
+        Label(lockCheck.scrLock.transform, "lblLock", "MAQUINA TRAVADA");
+        lockCheck.inputPass = Field(lockCheck.scrLock.transform, "inputPass");
+        lockCheck.txtDisp2 = Label(lockCheck.scrLock.transform, "txtDisp2", "");
+        return lockCheck;
+    }
+
+    /// <summary>GlobalDatabase with the senders that live beside it: CreditsSender, LeituraSender, LogSaver.</summary>
+    static GlobalDatabase AddGlobalDatabase()
+    {
+        GlobalDatabase global = Add<GlobalDatabase>("GlobalDatabase");
+        global.gameObject.AddComponent<CreditsSender>();
+        global.gameObject.AddComponent<LeituraSender>();
+        global.gameObject.AddComponent<Assets.Scripts.LogSaver>();
+        return global;
     }
 
     static T Add<T>(string name) where T : Component

@@ -84,6 +84,8 @@ public class Database : MonoBehaviour
     {
         PlayerPrefs.SetInt(Chave("premiado"), GetPremiado() + valor);
         PrefsDisco.Salvar();
+        Rtp.Premiou(valor);
+        if (OnPremiadoUpdate != null) OnPremiadoUpdate(valor);
     }
 
     public int GetApostado()
@@ -130,6 +132,154 @@ public class Database : MonoBehaviour
     public void SetDestrava2(int valor)
     {
         PlayerPrefs.SetInt(Chave("destrava2"), valor);
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>Sigla da base mostrada na tela de parametros ("hallo" -> "HALLO").</summary>
+    public string pegaSigla()
+    {
+        return nBase.ToUpper();
+    }
+
+    /// <summary>Dificuldade (0 a 100); a retencao e 100 menos ela.</summary>
+    public int dificul()
+    {
+        return PlayerPrefs.GetInt(Chave("dificul"), 70);
+    }
+
+    public void SetDificul(int valor)
+    {
+        PlayerPrefs.SetInt(Chave("dificul"), valor);
+        PlayerPrefs.Save();
+    }
+
+    public void SetAcuPor(double valor)
+    {
+        acupor = valor;
+        PlayerPrefs.SetFloat(Chave("acupor"), (float)valor);
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>Grava o valor do acumulado n (0 a 5), lido por GetAcumulado.</summary>
+    public void SetAcumulado(int n, double valor)
+    {
+        PlayerPrefs.SetFloat(Chave("acum" + (n + 1)), (float)valor);
+        PlayerPrefs.Save();
+    }
+
+    // Inicial (minimo) e maximo dos acumulados 1 a 3, guardados como texto em "base-Acum1Ini"...
+    double LerValor(string nome)
+    {
+        double v;
+        return double.TryParse(PlayerPrefs.GetString(Chave(nome), "0"), System.Globalization.NumberStyles.Float,
+            System.Globalization.CultureInfo.InvariantCulture, out v) ? v : 0d;
+    }
+
+    void GravarValor(string nome, double valor)
+    {
+        PlayerPrefs.SetString(Chave(nome), valor.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        PlayerPrefs.Save();
+    }
+
+    public double acum1ini { get { return LerValor("Acum1Ini"); } }
+    public double acum2ini { get { return LerValor("Acum2Ini"); } }
+    public double acum3ini { get { return LerValor("Acum3Ini"); } }
+    public double acum1max { get { return LerValor("Acum1Max"); } }
+    public double acum2max { get { return LerValor("Acum2Max"); } }
+    public double acum3max { get { return LerValor("Acum3Max"); } }
+
+    public void SetAcum1Ini(double valor) { GravarValor("Acum1Ini", valor); }
+    public void SetAcum2Ini(double valor) { GravarValor("Acum2Ini", valor); }
+    public void SetAcum3Ini(double valor) { GravarValor("Acum3Ini", valor); }
+    public void SetAcum1Max(double valor) { GravarValor("Acum1Max", valor); }
+    public void SetAcum2Max(double valor) { GravarValor("Acum2Max", valor); }
+    public void SetAcum3Max(double valor) { GravarValor("Acum3Max", valor); }
+
+    public double acum4ini { get { return LerValor("Acum4Ini"); } }
+    public double acum4max { get { return LerValor("Acum4Max"); } }
+    // Acumulado 6 (o do bingo), em centavos.
+    public double acum6ini { get { return LerValor("Acum6Ini"); } }
+    public double acum6max { get { return LerValor("Acum6Max"); } }
+
+    public void SetAcum4Ini(double valor) { GravarValor("Acum4Ini", valor); }
+    public void SetAcum4Max(double valor) { GravarValor("Acum4Max", valor); }
+    public void SetAcum6Ini(double valor) { GravarValor("Acum6Ini", valor); }
+    public void setAcum6Max(double valor) { GravarValor("Acum6Max", valor); }
+
+    /// <summary>Centavos de um credito do bingo, mandado pelo servidor (centavosbingo).</summary>
+    public int GetCentavosBingo()
+    {
+        return PlayerPrefs.GetInt(Chave("centavosbingo"), 1);
+    }
+
+    public void SetCentavosBingo(int valor)
+    {
+        PlayerPrefs.SetInt(Chave("centavosbingo"), valor);
+        PlayerPrefs.Save();
+    }
+
+    public int GetMatematicaSlot()
+    {
+        return PlayerPrefs.GetInt(Chave("matematicaSlot"), 0);
+    }
+
+    public void SetMatematicaSlot(int valor)
+    {
+        PlayerPrefs.SetInt(Chave("matematicaSlot"), valor);
+        PlayerPrefs.Save();
+    }
+
+    public int GetModoSlot()
+    {
+        return PlayerPrefs.GetInt(Chave("modoSlot"), 0);
+    }
+
+    public void SetModoSlot(int valor)
+    {
+        PlayerPrefs.SetInt(Chave("modoSlot"), valor);
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>Se o credito entra pelo teclado (e o botao cobrar aparece), mandado pelo servidor.</summary>
+    public bool GetCreditosPorTeclado()
+    {
+        return PlayerPrefs.GetInt(Chave("creditoteclado"), 1) == 1;
+    }
+
+    public void SetCreditosPorTeclado(bool valor)
+    {
+        PlayerPrefs.SetInt(Chave("creditoteclado"), valor ? 1 : 0);
+        PlayerPrefs.Save();
+    }
+
+    // Avisam a cada aposta e premio (o LeituraSender manda o resumo da base ao servidor).
+    public static event System.Action<int> OnApostadoUpdate;
+    public static event System.Action<int> OnPremiadoUpdate;
+
+    /// <summary>Soma a aposta no apostado desta base e na conta do RTP.</summary>
+    public void IncreaseApostado(int valor)
+    {
+        PlayerPrefs.SetInt(Chave("apostado"), GetApostado() + valor);
+        PrefsDisco.Salvar();
+        Rtp.Apostou(valor);
+        if (OnApostadoUpdate != null) OnApostadoUpdate(valor);
+    }
+
+    /// <summary>Grava o credito da maquina (a carteira unica).</summary>
+    public void SetCredito(int valor)
+    {
+        GravarCredito(valor);
+    }
+
+    // Credito do bingo desta base; negativo quando um premio ainda nao foi devolvido (lastPrizeBingo).
+    public double GetCreditoBingo()
+    {
+        return PlayerPrefs.GetInt(Chave("creditoBingo"), 0);
+    }
+
+    public void SetCreditoBingo(int valor)
+    {
+        PlayerPrefs.SetInt(Chave("creditoBingo"), valor);
         PlayerPrefs.Save();
     }
 }

@@ -36,7 +36,7 @@ public class GameList : MonoBehaviour {
 	public void showPix(){
 		if(PixManager.instance!=null) {
 			if(PixManager.instance.pixUI!=null) {
-				if(PixManager.instance.enablePix)
+				if(SystemConfig.Instance.pixEnabled)
 					PixManager.instance.pixUI.SetActive(true);
 			}
 		}
@@ -387,7 +387,7 @@ public class GameList : MonoBehaviour {
 		acumMed = dbase.GetAcumulado(1);
 		acumMax = dbase.GetAcumulado(2);
 		acumMax2 = dbase.GetAcumulado(3);
-		acumBingoIni = dbase.Acum6Ini();
+		acumBingoIni = dbase.acum6ini;
 		acumBingo = dbase.GetAcumulado(5);
 		acumBingoMax = dbase.acum6max;
 

@@ -5,12 +5,24 @@ using UnityEngine;
 /// </summary>
 public class PixManager : MonoBehaviour
 {
+    public delegate void OnPix();
+
     public static PixManager instance;
 
     /// <summary>True enquanto a tela do Pix esta aberta.</summary>
     public static bool PixAberto;
 
-    public bool enablePix;
+    /// <summary>Avisa o jogo aberto que um Pix entrou como credito.</summary>
+    public event OnPix onPix;
+
+    // Tela do Pix; os jogos a abrem com SetActive(true).
+    public GameObject pixUI;
+
+    /// <summary>Pix liberado pelo site; o mesmo valor que SystemConfig.Instance.pixEnabled.</summary>
+    public bool enablePix
+    {
+        get { return SystemConfig.Instance.pixEnabled; }
+    }
 
     void Awake()
     {
@@ -20,11 +32,41 @@ public class PixManager : MonoBehaviour
     void OnDestroy()
     {
         if (instance == this) instance = null;
+        PixAberto = false;
+    }
+
+    void Update()
+    {
+        PixAberto = pixUI != null && pixUI.activeSelf;
     }
 
     /// <summary>Aplica a permissao do Pix guardada na maquina.</summary>
     public void checkConfig()
     {
-        enablePix = PlayerPrefs.GetInt("pix_habilitado", 0) == 1;
+        SystemConfig.Instance.pixEnabled = PlayerPrefs.GetInt("pix_habilitado", 0) == 1;
+    }
+
+    /// <summary>Permissao do Pix mandada pelo site: guarda e, desligado, fecha a tela.</summary>
+    public void setPixState(bool habilitado)
+    {
+        SystemConfig.Instance.pixEnabled = habilitado;
+        PlayerPrefs.SetInt("pix_habilitado", habilitado ? 1 : 0);
+        PlayerPrefs.Save();
+        if (!habilitado && pixUI != null) pixUI.SetActive(false);
+    }
+
+    /// <summary>Pagamento do Pix confirmado: o valor (centavos) entra como credito de origem Pix.</summary>
+    public void PixRecebido(int valor)
+    {
+        if (valor <= 0 || !SystemConfig.Instance.pixEnabled) return;
+        new Database("hallo").InsertCreditsFromExternal(valor, 3);
+        FechaPix();
+        if (onPix != null) onPix();
+    }
+
+    public void FechaPix()
+    {
+        if (pixUI != null) pixUI.SetActive(false);
+        PixAberto = false;
     }
 }

@@ -111,8 +111,8 @@ public class RaffleSettings : MonoBehaviour
         StatsParameters.SpentStepReduction = int.Parse(spentStepReduction.text);
         StatsParameters.MinExtrasByRoutine = int.Parse(minExtrasByRoutine.text);
         StatsParameters.MinBalanceForAccumulated = int.Parse(minBalanceForAccumulated.text);
-        PlayerPrefs.SetInt("credito", int.Parse(credits.text));
-        PlayerPrefs.SetString("Acum1Ini", accumulatedReward.text);
+        GlobalDatabase.Instance.Credits = int.Parse(credits.text);
+        PlayerPrefs.SetString("hallo-Acum1Ini", accumulatedReward.text);
         StatsParameters.MaxPrizesRange = int.Parse(maxPrizesRange.text);
         StatsParameters.MinBalanceForPachinkoLetterO = int.Parse(minBalanceForPachinkoLetterO.text);
         StatsParameters.MinBalanceForBingoG1 = int.Parse(minBalanceForBingoG1.text);

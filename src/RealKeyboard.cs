@@ -37,7 +37,9 @@ public class RealKeyboard : Keyboard
 		{
 			// Input.inputString holds only this frame's characters, so they are appended every
 			// frame while input is active.
-			text += Input.inputString;
+			// Backspace arrives as '\b' and takes off the last character.
+			foreach (char c in Input.inputString)
+				text = c != '\b' ? text + c : text.Length > 0 ? text.Substring(0, text.Length - 1) : text;
 		}
 	}
 }

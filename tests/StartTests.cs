@@ -76,8 +76,8 @@ public class StartTests
 
             k.Send("type LoginScript.txtDono Joao");
             k.Send("submit LoginScript.txtDono");
-            screen = k.WaitFor("scene Kiosky is not in the build");
-            Assert.Contains("scene Kiosky is not in the build", screen);
+            screen = k.WaitFor("lblJogo:");
+            Assert.Contains("scene Kiosky" + System.Environment.NewLine + "versaoTxt:", screen);
             Assert.Contains(k.Server.State.Requests, r => r.StartsWith("/verificar_status.php") && r.Contains("idprod=dev-new") && r.Contains("dono=Joao"));
             k.Quit();
             var prefs = k.ReadPrefs();
@@ -101,8 +101,8 @@ public class StartTests
             Assert.DoesNotContain(k.Server.State.Requests, r => r.Contains("s=7") && !r.Contains("name=demo"));
 
             k.Server.State.SetStatus("dev-off", "ON");
-            screen = k.WaitFor("scene Kiosky is not in the build", 30);
-            Assert.Contains("scene Kiosky is not in the build", screen);
+            screen = k.WaitFor("lblJogo:", 30);
+            Assert.Contains("scene Kiosky" + System.Environment.NewLine + "versaoTxt:", screen);
         }
     }
 

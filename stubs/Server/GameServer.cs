@@ -92,6 +92,7 @@ namespace StubServer
                     return Task.CompletedTask;
                 }
 
+                if (!portal && State.IsSilent(name)) { ctx.Abort(); return Task.CompletedTask; }
                 switch (portal ? "apk/" + name : name)
                 {
                     case "apk/UpdateKioski2017.php":
@@ -117,6 +118,13 @@ namespace StubServer
                         return SetLeitura(ctx, q);
                     case "credito_checkpoint.php":
                         return Json(ctx, CheckpointReply(q));
+                    case "site/index.html": case "site/jogos.html": return Site(ctx, name.Substring(5), q);
+                    case "verificar_parametros_novo.php": return Json(ctx, Parametros(q["idprod"]));
+                    case "travar_acumulado.php": return Text(ctx, Travar(q["idprod"]));
+                    case "get_jogos_habilitados.php": return JogosHabilitados(ctx, q["id"]);
+                    case "cobrar.php": return Json(ctx, Cobrar(q));
+                    case "add_crashlog.php": return Text(ctx, CrashLogReply(ctx));
+                    case "add_logjogada.php": return Text(ctx, PlayLogReply(q));
                     default:
                         ctx.Response.StatusCode = 404;
                         return ctx.Response.WriteAsync("Not Found");
@@ -267,6 +275,8 @@ namespace StubServer
             if (string.IsNullOrEmpty(c.DeviceId) || !Int(q, "credito", out c.Credito) || !Int(q, "apostado", out c.Apostado)
                 || !Int(q, "premiado", out c.Premiado) || !Int(q, "seq", out c.Seq) || !long.TryParse(q["ts"].ToString(), out c.Ts))
                 return new Dictionary<string, object> { ["aceito"] = false, ["bloqueado"] = false, ["motivo"] = InvalidParams };
+            if (!CheckpointSigned(c))
+                return new Dictionary<string, object> { ["aceito"] = false, ["bloqueado"] = false, ["motivo"] = "Assinatura invalida" };
             State.LogCheckpoint(c);
             Device d = State.FindDevice(c.DeviceId);
             Dictionary<string, object> reply = new Dictionary<string, object> { ["aceito"] = true, ["bloqueado"] = d != null && d.CreditoBloqueado };

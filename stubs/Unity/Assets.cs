@@ -39,6 +39,8 @@ namespace UnityEngine
         public Texture2D texture = new Texture2D(1, 1);
         public Rect rect { get { return new Rect(0, 0, texture.width, texture.height); } }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
+        public float pixelsPerUnit = 100f;
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return new Sprite { texture = texture, pixelsPerUnit = pixelsPerUnit }; }
     }
     public class Material : Object { public Color color = Color.white; public Material() { } public Material(Material m) { color = m.color; } }
     public class Shader : Object { public static Shader Find(string name) { return new Shader { name = name }; } }
@@ -109,8 +111,9 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
     [AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute
     {
-        public RuntimeInitializeOnLoadMethodAttribute() { }
-        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { }
+        public RuntimeInitializeLoadType loadType { get; private set; }
+        public RuntimeInitializeOnLoadMethodAttribute() { loadType = RuntimeInitializeLoadType.AfterSceneLoad; }
+        public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType) { this.loadType = loadType; }
     }
     public enum RuntimeInitializeLoadType { AfterSceneLoad, BeforeSceneLoad, AfterAssembliesLoaded, BeforeSplashScreen, SubsystemRegistration }
 }

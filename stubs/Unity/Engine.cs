@@ -271,6 +271,9 @@ namespace UnityEngine
             RunTimers();
             foreach (MonoBehaviour mb in behaviours)
                 if (mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
+            foreach (MonoBehaviour mb in behaviours)
+                if (mb.started && mb.isActiveAndEnabled) Call(mb, "OnGUI");
+            GUILayout.EndFrame();
             foreach (Object o in destroyQueue.ToArray()) DestroyNow(o);
             destroyQueue.Clear();
             Input.EndFrame();

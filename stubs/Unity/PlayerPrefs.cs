@@ -26,7 +26,8 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) { Values[key] = JsonSerializer.SerializeToElement(value); }
-        public static void SetFloat(string key, float value) { Values[key] = JsonSerializer.SerializeToElement((double)value); }
+        // A whole float keeps a decimal point ("70.0"), so that GetFloat tells it from an int.
+        public static void SetFloat(string key, float value) { string n = ((double)value).ToString("R", System.Globalization.CultureInfo.InvariantCulture); Values[key] = JsonDocument.Parse(n.Contains(".") || n.Contains("E") ? n : n + ".0").RootElement.Clone(); }
         public static void SetString(string key, string value) { Values[key] = JsonSerializer.SerializeToElement(value ?? string.Empty); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }

@@ -39,6 +39,12 @@ namespace UnityEngine
         /// <summary>The host presses a key: down in the next frame, up in the one after.</summary>
         public static void Press(KeyCode key) { next.Add(key); }
 
+        static bool tapNext, tapDown, tapUp;
+        static Vector3 tapAt;
+
+        /// <summary>The host taps the screen at a point (pixels, origin bottom left): button 0 down in the next frame, up in the one after.</summary>
+        public static void Tap(Vector3 position) { tapNext = true; tapAt = position; }
+
         internal static void EndFrame()
         {
             up.Clear();
@@ -47,6 +53,25 @@ namespace UnityEngine
             down.Clear();
             foreach (KeyCode k in next) { down.Add(k); held.Add(k); }
             next.Clear();
+            tapUp = tapDown;
+            tapDown = tapNext;
+            tapNext = false;
+        }
+
+        /// <summary>The characters the keys pressed this frame type, as a physical keyboard gives them ('\b' for backspace).</summary>
+        static string Typed()
+        {
+            string s = string.Empty;
+            foreach (KeyCode k in down)
+            {
+                if (k >= KeyCode.A && k <= KeyCode.Z) s += (char)('a' + (k - KeyCode.A));
+                else if (k >= KeyCode.Alpha0 && k <= KeyCode.Alpha9) s += (char)('0' + (k - KeyCode.Alpha0));
+                else if (k >= KeyCode.Keypad0 && k <= KeyCode.Keypad9) s += (char)('0' + (k - KeyCode.Keypad0));
+                else if (k == KeyCode.Space) s += ' ';
+                else if (k == KeyCode.Backspace) s += '\b';
+                else if (k == KeyCode.Return || k == KeyCode.KeypadEnter) s += '\n';
+            }
+            return s;
         }
 
         static KeyCode Parse(string name)
@@ -65,11 +90,11 @@ namespace UnityEngine
         public static bool GetKeyUp(string key) { return up.Contains(Parse(key)); }
         public static bool anyKey { get { return held.Count > 0; } }
         public static bool anyKeyDown { get { return down.Count > 0; } }
-        public static string inputString { get { return string.Empty; } }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
+        public static string inputString { get { return Typed(); } }
+        public static Vector3 mousePosition { get { return tapAt; } }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && tapDown; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && tapUp; }
+        public static bool GetMouseButton(int button) { return button == 0 && tapDown; }
         public static bool GetButtonDown(string name) { return false; }
         public static bool GetButton(string name) { return false; }
         public static float GetAxis(string name) { return 0f; }
@@ -189,5 +214,24 @@ namespace UnityEngine
         public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
         public static string deviceModel { get { return "PC"; } }
         public static string deviceName { get { return Environment.MachineName; } }
+    }
+}
+
+namespace UnityEngine
+{
+    /// <summary>Stand-in for Unity's immediate-mode GUI layout: the labels drawn in the last frame's OnGUI calls.</summary>
+    public static class GUILayout
+    {
+        static readonly System.Collections.Generic.List<string> drawing = new System.Collections.Generic.List<string>();
+        static string[] drawn = new string[0];
+
+        /// <summary>The labels that the last frame drew.</summary>
+        public static string[] Drawn { get { return drawn; } }
+
+        internal static void EndFrame() { drawn = drawing.ToArray(); drawing.Clear(); }
+
+        public static void BeginArea(Rect screenRect) { }
+        public static void EndArea() { }
+        public static void Label(string text) { drawing.Add(text ?? string.Empty); }
     }
 }

@@ -111,6 +111,17 @@ namespace UnityEngine
 
         public void LookAt(Transform target) { }
 
+        /// <summary>Turns the object by angle degrees about the axis through point: its position goes round the point, its rotation turns with it.</summary>
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Vector3 k = axis.normalized, v = position - point;
+            float a = angle * Mathf.Deg2Rad, cos = Mathf.Cos(a), sin = Mathf.Sin(a);
+            Vector3 cross = new Vector3(k.y * v.z - k.z * v.y, k.z * v.x - k.x * v.z, k.x * v.y - k.y * v.x);
+            float dot = k.x * v.x + k.y * v.y + k.z * v.z;
+            position = point + v * cos + cross * sin + k * (dot * (1f - cos));
+            Rotate(k, angle);
+        }
+
         public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }

@@ -10,6 +10,25 @@ namespace UnityEngine
 {
     static class WebClient
     {
+        /// <summary>Posts a body (e.g. multipart/form-data) and returns as Get does.</summary>
+        public static Task<(byte[] data, long code, string error)> Post(string url, HttpContent content)
+        {
+            Interlocked.Increment(ref InFlight);
+            return Task.Run(async () =>
+            {
+                try
+                {
+                    using (HttpResponseMessage resp = await Client.PostAsync(url, content))
+                    {
+                        byte[] body = await resp.Content.ReadAsByteArrayAsync();
+                        return (body, (long)resp.StatusCode, resp.IsSuccessStatusCode ? null : "HTTP/1.1 " + (int)resp.StatusCode + " " + resp.ReasonPhrase);
+                    }
+                }
+                catch (Exception e) { return ((byte[])null, 0L, e.Message); }
+                finally { Interlocked.Decrement(ref InFlight); }
+            });
+        }
+
         static HttpClient client;
         public static int InFlight;
 
@@ -52,6 +71,8 @@ namespace UnityEngine
 
     public class WWW : CustomYieldInstruction, IDisposable
     {
+        public static string EscapeURL(string s) { return s == null ? null : System.Net.WebUtility.UrlEncode(s); }
+
         readonly Task<(byte[] data, long code, string error)> task;
         public WWW(string url) : this(url, null, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers) { task = WebClient.Get(url, headers); }
@@ -80,8 +101,30 @@ namespace UnityEngine.Networking
         public UnityWebRequest webRequest { get; internal set; }
     }
 
+    public interface IMultipartFormSection
+    {
+        string sectionName { get; }
+        byte[] sectionData { get; }
+    }
+
+    public class MultipartFormDataSection : IMultipartFormSection
+    {
+        readonly string name, data;
+        public MultipartFormDataSection(string name, string data) { this.name = name; this.data = data ?? string.Empty; }
+        public string sectionName { get { return name; } }
+        public byte[] sectionData { get { return System.Text.Encoding.UTF8.GetBytes(data); } }
+    }
+
     public class UnityWebRequest : IDisposable
     {
+        List<IMultipartFormSection> form;
+
+        /// <summary>A POST of the sections as multipart/form-data.</summary>
+        public static UnityWebRequest Post(string uri, List<IMultipartFormSection> multipartFormSections)
+        {
+            return new UnityWebRequest(uri) { form = multipartFormSections };
+        }
+
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
         Task<(byte[] data, long code, string error)> task;
@@ -97,7 +140,13 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             op = new UnityWebRequestAsyncOperation { webRequest = this };
-            task = WebClient.Get(url, null);
+            if (form != null)
+            {
+                var body = new MultipartFormDataContent();
+                foreach (IMultipartFormSection f in form) body.Add(new ByteArrayContent(f.sectionData), f.sectionName);
+                task = WebClient.Post(url, body);
+            }
+            else task = WebClient.Get(url, null);
             task.ContinueWith(t => { downloadHandler.body = t.Result.data; op.done = true; });
             return op;
         }

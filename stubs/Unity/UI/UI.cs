@@ -22,7 +22,15 @@ namespace UnityEngine.UI
     public enum HorizontalWrapMode { Wrap, Overflow }
     public enum VerticalWrapMode { Truncate, Overflow }
 
-    public class TextGenerator { public int characterCount; public int lineCount; }
+    public struct TextGenerationSettings { public Vector2 generationExtents; public int fontSize; }
+
+    public class TextGenerator
+    {
+        public int characterCount; public int lineCount;
+        /// <summary>Characters the last layout put on screen (all of them here).</summary>
+        public int characterCountVisible { get { return characterCount; } }
+        public float GetPreferredWidth(string text, TextGenerationSettings settings) { return (text ?? string.Empty).Length * settings.fontSize * 0.5f; }
+    }
 
     public class Text : MaskableGraphic
     {
@@ -40,6 +48,8 @@ namespace UnityEngine.UI
         public VerticalWrapMode verticalOverflow;
         public float preferredWidth { get { return value.Length * fontSize * 0.5f; } }
         public float preferredHeight { get { return fontSize; } }
+        public float pixelsPerUnit { get { return 1f; } }
+        public TextGenerationSettings GetGenerationSettings(Vector2 extents) { return new TextGenerationSettings { generationExtents = extents, fontSize = fontSize }; }
         public TextGenerator cachedTextGenerator { get { return new TextGenerator { characterCount = value.Length, lineCount = value.Split('\n').Length }; } }
     }
 
@@ -64,6 +74,7 @@ namespace UnityEngine.UI
     {
         bool interactableField = true;
         public Graphic targetGraphic;
+        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
         public virtual bool interactable { get { return interactableField; } set { interactableField = value; } }
         public bool IsInteractable() { return interactableField && isActiveAndEnabled; }
         public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
@@ -143,7 +154,7 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content;
+        public RectTransform content, viewport;
         public bool horizontal, vertical = true;
         public Vector2 normalizedPosition;
         public float verticalNormalizedPosition, horizontalNormalizedPosition;

@@ -1,0 +1,176 @@
+// The lobby (GameList) as a registered kiosk reaches it from Start: the game list, credits in, cash-out and the locks.
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+public class LobbyTests
+{
+    const string Dev = "dev-on";
+
+    static Kiosk Lobby(Kiosk k)
+    {
+        k.Prefs(new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 } });
+        k.Start(Dev);
+        k.WaitFor("lblJogo:");
+        return k;
+    }
+
+    static int Credits(Kiosk k) { return k.ReadPrefs().GetProperty("Credits").GetInt32(); }
+
+    [Fact]
+    public void TheMenuComesFromTheServersListAndFromTheCacheWhenTheServerIsSilent()
+    {
+        using (var k = new Kiosk())
+        {
+            k.Server.State.Update(Dev, d => d.Games = new List<int> { 0, 2, 4 });
+            Lobby(k);
+            string screen = k.Show();
+            Assert.Contains("lblJogo: Classico", screen);
+            k.Send("key G");
+            screen = k.Show();
+            Assert.Contains("lblJogo: Nine Balls", screen);
+            Assert.DoesNotContain("lblJogo: Big Bingo", screen);
+            k.Send("key G");
+            screen = k.Show();
+            Assert.Contains("lblJogo: Roleta Twister", screen);
+            k.Quit();
+            Assert.StartsWith("[{", k.ReadPrefs().GetProperty("menuCfgCache").GetString());
+
+            k.Server.State.Update(Dev, d => d.Games = new List<int> { 1 });
+            k.Server.State.SetSilent("get_jogos_habilitados.php", true);
+            k.Start(Dev);
+            screen = k.WaitFor("lblJogo:");
+            Assert.Contains("lblJogo: Classico", screen);
+            Assert.DoesNotContain("lblJogo: Big Bingo", screen);
+        }
+    }
+
+    [Fact]
+    public void AGameWhoseSceneIsNotInTheBuildStaysComingSoon()
+    {
+        using (var k = new Kiosk())
+        {
+            Lobby(k);
+            Assert.Contains("EmBreveTexto: EM BREVE", k.Show());
+            k.Send("key B");
+            k.Send("wait 1");
+            Assert.Contains("scene Kiosky", k.Show());
+        }
+    }
+
+    [Fact]
+    public void KeyboardTicketAndSiteCreditsRaiseTheCreditAndQueueCreditNotes()
+    {
+        using (var k = new Kiosk())
+        {
+            Lobby(k);
+            k.Send("key Alpha3");
+            Assert.Contains("txtGanho: R$ 5,00", k.Show());
+
+            k.Send("call CreditsCodePopup.Abre");
+            k.Send("key Alpha3");
+            k.Send("type CreditsCodePopup.txtCodigo abc");
+            k.Send("call CreditsCodePopup.Aceita");
+            Assert.Contains("txtMsgCodigo: Código inválido", k.Show());
+            k.Send("type CreditsCodePopup.txtCodigo 250");
+            k.Send("call CreditsCodePopup.Aceita");
+            Assert.Contains("txtGanho: R$ 7,50", k.Show());
+
+            k.Server.State.AddSiteCredit(Dev, 2);
+            Assert.Contains("txtGanho: R$ 9,50", k.WaitFor("R$ 9,50", 12));
+            k.Send("wait 2");
+            var notes = k.Server.State.CreditNotes.Where(n => n.DeviceId == Dev).Select(n => n.Valor + "/" + n.Tipo).ToArray();
+            Assert.Equal(new[] { "500/1", "250/4", "200/2" }, notes);
+            k.Quit();
+            Assert.Equal(950, Credits(k));
+        }
+    }
+
+    [Fact]
+    public void ThreeClicksOnPayShowThePayoutAndTheSecondPayCashesOutWithTheServer()
+    {
+        using (var k = new Kiosk())
+        {
+            Lobby(k);
+            k.Send("key Alpha3");
+            k.Send("call GameList.clickPGT");
+            k.Send("call GameList.clickPGT");
+            Assert.DoesNotContain("pgt_Credito", k.Show());
+            k.Send("call GameList.clickPGT");
+            string screen = k.WaitFor("pgt_Credito");
+            Assert.Contains("pgt_Credito: Créditos: 500", screen);
+            k.Send("wait 1");
+            k.Send("key R");
+            k.Send("wait 2");
+            screen = k.Show();
+            Assert.Contains("txtGanho: R$ 0,00", screen);
+            Assert.DoesNotContain("pgt_Credito", screen);
+            Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Select(c => c.Tipo).ToArray());
+            Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 500);
+        }
+    }
+
+    [Fact]
+    public void TheManualPaymentRefusesAWrongPasswordAndPaysWithTheRightOne()
+    {
+        using (var k = new Kiosk())
+        {
+            Lobby(k);
+            k.Send("key Alpha3");
+            k.Send("key R");
+            k.WaitFor("pgt_Credito");
+            for (int i = 0; i < 3; i++) k.Send("call GameList.showPass");
+            k.Send("type GameList.pgPass 9999");
+            k.Send("call GameList.pagamentoManual");
+            Assert.Contains("pgt_Credito: Créditos: 500", k.Show());
+            k.Send("type GameList.pgPass 1234");
+            k.Send("call GameList.pagamentoManual");
+            string screen = k.Show();
+            Assert.Contains("txtGanho: R$ 0,00", screen);
+            Assert.DoesNotContain("pgt_Credito", screen);
+            k.Send("wait 2");
+            Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 500 && n.Origem == "senha");
+        }
+    }
+
+    [Fact]
+    public void TheNegativeLimitLocksUntilTheReleaseCodeAndCreditAboveMaxForcesThePayout()
+    {
+        using (var k = new Kiosk())
+        {
+            k.Server.State.Update(Dev, d => { d.Limit = 100; d.Password = "4321"; });
+            k.Prefs(new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 }, { "Entrada", 1000 }, { "Saida", 2000 } });
+            k.Start(Dev);
+            k.WaitFor("lblJogo:");
+            k.Send("wait 6");
+            k.Send("key Alpha3");
+            string screen = k.WaitFor("lblLock", 8);
+            Assert.Contains("lblLock: MAQUINA TRAVADA", screen);
+            k.Send("type LockCheck.inputPass 0000");
+            k.Send("call LockCheck.onEnterPass");
+            Assert.Contains("lblLock", k.Show());
+            k.Send("type LockCheck.inputPass 4321");
+            k.Send("call LockCheck.onEnterPass");
+            Assert.DoesNotContain("lblLock", k.Show());
+        }
+        using (var k = new Kiosk())
+        {
+            k.Server.State.Update(Dev, d => d.MaxCredit = 300);
+            Lobby(k);
+            k.Send("key Alpha3");
+            string screen = k.WaitFor("txtCreditos", 8);
+            Assert.Contains("txtCreditos: Créditos: 500", screen);
+        }
+    }
+
+    [Fact]
+    public void TheServerTurningTheDeviceOffLoadsBloqueado()
+    {
+        using (var k = new Kiosk())
+        {
+            Lobby(k);
+            k.Server.State.SetStatus(Dev, "OFF");
+            Assert.Contains("scene Bloqueado", k.WaitFor("scene Bloqueado", 12));
+        }
+    }
+}
