@@ -51,8 +51,8 @@ public static partial class Scenes
         ver.txtVer = Label(ver.transform, "txtVer", "");
         Label(Add<VersionDisplayer>("VersionDisplayer").transform, "txtVersao", Application.version);
         VersionResolver resolver = Add<VersionResolver>("VersionResolver");
-        OperatorSet(resolver, "tvmObjects", new List<GameObject> { Label(resolver.transform, "lblTvm", "TVM").gameObject });
-        OperatorSet(resolver, "debugObjects", new List<GameObject> { Label(resolver.transform, "lblDebug", "DEBUG").gameObject });
+        Set(resolver, "tvmObjects", new List<GameObject> { Label(resolver.transform, "lblTvm", "TVM").gameObject });
+        Set(resolver, "debugObjects", new List<GameObject> { Label(resolver.transform, "lblDebug", "DEBUG").gameObject });
     }
 
     static void BuildParametros()
@@ -83,14 +83,14 @@ public static partial class Scenes
         foreach (string name in new[] { "maxRate", "highMaxRateOffset", "spentStepReduction", "minExtrasByRoutine", "minBalanceForAccumulated",
             "credits", "accumulatedReward", "maxPrizesRange", "minBalanceForPachinkoLetterO", "minBalanceForBingoG1", "minBalanceForBingoG2",
             "minBalanceForBingoG3", "showBallLimitLevel2", "showBallLimitLevel3", "showBallLimitLevel4" })
-            OperatorSet(raffle, name, Field(raffle.transform, name));
+            Set(raffle, name, Field(raffle.transform, name));
         foreach (string name in new[] { "badMode", "mediumMode", "neutralMode", "luckMode", "moderateMode" })
         {
             RaffleSettings.Mode mode = new RaffleSettings.Mode();
             mode.gamesAmount = Field(raffle.transform, name + "GamesAmount");
             mode.prizesProbability = Field(raffle.transform, name + "PrizesProbability");
             mode.maxRateChange = Field(raffle.transform, name + "MaxRateChange");
-            OperatorSet(raffle, name, mode);
+            Set(raffle, name, mode);
         }
         Button(raffle.transform, "btnSalvar", raffle.SaveAndPlayButton);
         Button(raffle.transform, "btnLimpar", raffle.ClearDataButton);
@@ -127,11 +127,5 @@ public static partial class Scenes
             toggles[i] = go.AddComponent<Toggle>();
         }
         return toggles;
-    }
-
-    /// <summary>A serialized field the scene sets, private ones included, as Unity's loader does.</summary>
-    static void OperatorSet(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }
 }

@@ -62,7 +62,7 @@ public static partial class Scenes
 
     static void BuildTeclado()
     {
-        Camera.main = Add<Camera>("Main Camera");
+        AddCamera();
         Add<EventSystem>("EventSystem");
         Add<OnScreenKeyboardManager>("OnScreenKeyboardManager");
 
@@ -71,7 +71,7 @@ public static partial class Scenes
         GameObject main = new GameObject("Main");
         main.AddComponent<RectTransform>().localPosition = new Vector3(960f, 300f, 0f);
         main.transform.SetParent(teclado.transform, false);
-        SetField(teclado, "main", main);
+        Set(teclado, "main", main);
         Label(main.transform, "lblTeclado", "Q W E R T Y U I O P");
 
         Label(null, "lblNome", "NOME");
@@ -99,30 +99,30 @@ public static partial class Scenes
         LevelUpPopup levelUp = Add<LevelUpPopup>("LevelUpPopup");
         GameObject content = Panel(levelUp.transform, "levelUpContent");
         Label(content.transform, "lblNivel", "NOVO NIVEL");
-        SetField(levelUp, "content", content);
-        SetField(levelUp, "levelText", Label(content.transform, "levelText", ""));
-        SetField(levelUp, "prizeText", Label(content.transform, "prizeText", ""));
-        SetField(levelUp, "databaseHandler", handler);
+        Set(levelUp, "content", content);
+        Set(levelUp, "levelText", Label(content.transform, "levelText", ""));
+        Set(levelUp, "prizeText", Label(content.transform, "prizeText", ""));
+        Set(levelUp, "databaseHandler", handler);
         Text creditos = Label(null, "txtCreditos", "");
         handler.OnSetCredits += e => creditos.text = "Creditos: " + e.Value;
 
         MessagePopup message = Add<MessagePopup>("MessagePopup");
         GameObject messageContent = Panel(message.transform, "messageContent");
-        SetField(message, "content", messageContent);
-        SetField(message, "messageText", Label(messageContent.transform, "messageText", ""));
+        Set(message, "content", messageContent);
+        Set(message, "messageText", Label(messageContent.transform, "messageText", ""));
 
         GetCreditsPopup credits = Add<GetCreditsPopup>("GetCreditsPopup");
         GameObject creditsContent = Panel(credits.transform, "getCreditsContent");
-        SetField(credits, "content", creditsContent);
-        SetField(credits, "titleText", Label(creditsContent.transform, "titleText", ""));
-        SetField(credits, "messagePopup", message);
-        SetField(credits, "databaseHandler", handler);
+        Set(credits, "content", creditsContent);
+        Set(credits, "titleText", Label(creditsContent.transform, "titleText", ""));
+        Set(credits, "messagePopup", message);
+        Set(credits, "databaseHandler", handler);
         credits.TitleToShow = GetCreditsPopup.Title.InsufficientCredits;
     }
 
     static void BuildComponentes()
     {
-        Camera.main = Add<Camera>("Main Camera");
+        AddCamera();
 
         // What a prefab is: kept out of the scene (under an inactive holder) until it is copied.
         GameObject prefabs = new GameObject("Prefabs");
@@ -132,13 +132,13 @@ public static partial class Scenes
         core.AddComponent<LifeCycle>();
         core.AddComponent<VisibleLog>();
         Label(core.transform, "lblCore", "CORE");
-        SetField(Add<TorveRo.CoreInitializer>("CoreInitializer"), "corePrefab", core);
+        Set(Add<TorveRo.CoreInitializer>("CoreInitializer"), "corePrefab", core);
 
         // The logo: a long press opens the settings, whose exit button closes them.
         GameObject configs = Panel(null, "Configs");
         Label(configs.transform, "lblConfigs", "CONFIGURACOES");
         TorveRo.ConfigsBehavior behavior = configs.AddComponent<TorveRo.ConfigsBehavior>();
-        SetField(behavior, "exitButton", Button(configs.transform, "btnSair", () => { }));
+        Set(behavior, "exitButton", Button(configs.transform, "btnSair", () => { }));
         GameObject logo = new GameObject("Logo");
         logo.AddComponent<Image>();
         logo.AddComponent<TorveRo.ButtonLongPress>().onLongPress.AddListener(() => configs.SetActive(true));
@@ -180,7 +180,7 @@ public static partial class Scenes
         Add<RestartApp>("RestartApp");
         Add<ResolutionAdjuster>("ResolutionAdjuster");
         ResolutionManager resolution = Add<ResolutionManager>("ResolutionManager");
-        SetField(resolution, "objectsToMaintain", new System.Collections.Generic.List<Transform> { logo.transform });
+        Set(resolution, "objectsToMaintain", new System.Collections.Generic.List<Transform> { logo.transform });
         ReSkinAnimation skin = Add<ReSkinAnimation>("ReSkinAnimation");
         skin.spriteSheetName = "Moedas";
         SpriteRenderer frame = new GameObject("moeda").AddComponent<SpriteRenderer>();
@@ -190,7 +190,7 @@ public static partial class Scenes
 
     static void BuildAmostras()
     {
-        Camera.main = Add<Camera>("Main Camera");
+        AddCamera();
 
         LogoCinematic cinematic = Add<LogoCinematic>("LogoCinematic");
         cinematic.lean = new GameObject("lean");
@@ -221,16 +221,5 @@ public static partial class Scenes
         Add<ZenFulcrum.EmbeddedBrowser.PlayerInventory>("Player").gameObject.AddComponent<BoxCollider>();
         Add<LocalHTMLSceneManager>("LocalHTMLSceneManager");
         Add<RunJavaScriptInWebSceneManager>("RunJavaScriptInWebSceneManager");
-    }
-
-    static void SetField(object target, string field, object value)
-    {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            System.Reflection.FieldInfo f = t.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public
-                | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new System.ArgumentException("no field " + field);
     }
 }

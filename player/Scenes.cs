@@ -111,6 +111,26 @@ public static partial class Scenes
         return global;
     }
 
+    /// <summary>The scene's camera, tagged MainCamera as Unity's Camera.main finds it.</summary>
+    static Camera AddCamera()
+    {
+        Camera camera = Add<Camera>("Main Camera");
+        camera.tag = "MainCamera";
+        return camera;
+    }
+
+    /// <summary>A serialized field the scene sets, private ones included, as Unity's loader does.</summary>
+    static void Set(object target, string field, object value)
+    {
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public
+                | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return; }
+        }
+        throw new ArgumentException("no field " + field);
+    }
+
     static T Add<T>(string name) where T : Component
     {
         return new GameObject(name).AddComponent<T>();

@@ -1,9 +1,10 @@
+using System;
 using UnityEngine;
 
 /// <summary>
 /// Configuracao da maquina lida pelos jogos: se o quiosque abre na tela principal, o modo das
-/// teclas de credito e se o Pix esta liberado pelo site. Uma so instancia, criada no primeiro
-/// acesso.
+/// teclas de credito, se o Pix esta liberado pelo site, o pais da maquina e as senhas das telas
+/// escondidas. Uma so instancia, criada no primeiro acesso.
 /// </summary>
 public class SystemConfig : ScriptableObject
 {
@@ -29,4 +30,34 @@ public class SystemConfig : ScriptableObject
             return instance;
         }
     }
+
+    // paises com texto e moeda proprios (PlayerPrefs "Country")
+    public enum CountryName { Brazil, Portugal, Spain, France, England, Germany }
+
+    [Serializable]
+    public class CountryConfig
+    {
+        public CountryName Country;
+    }
+
+    Action<CountryConfig> onCountryUpdate;
+
+    /// <summary>Avisa o pais da maquina; quem assina ja recebe o pais salvo, se houver.</summary>
+    public event Action<CountryConfig> OnCountryUpdate
+    {
+        add
+        {
+            onCountryUpdate += value;
+            CountryName pais;
+            if (Enum.TryParse(PlayerPrefs.GetString("Country", string.Empty), out pais))
+                value(new CountryConfig { Country = pais });
+        }
+        remove { onCountryUpdate -= value; }
+    }
+
+    // senha dos parametros (a mesma do painel de configuracao)
+    public string ConfigurationPassword { get { return PlayerPrefs.GetString("ConfigurationPassword", "aaa"); } }
+
+    // senha que leva ao menu de jogos; sem senha salva, nenhuma busca abre o menu
+    public string GamesPassword { get { return PlayerPrefs.GetString("GamesPassword", string.Empty); } }
 }

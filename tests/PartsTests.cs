@@ -141,4 +141,34 @@ public class PartsTests
             Assert.DoesNotContain("CONFIGURACOES", k.Show());
         }
     }
+
+    [Fact]
+    public void TheBrowserLoadsTheClubsSiteGoesBackAndForwardAndAHiddenWordOpensItsScreen()
+    {
+        using (var k = new Kiosk().Start())
+        {
+            string home = k.Server.ClubUrl + "site/index.html?clube=demo", jogos = k.Server.ClubUrl + "site/jogos.html?clube=demo";
+            k.Send("scene Navegador");
+            k.Send("call SessionManager.StartSession");
+            k.Send("call BrowserUI.Show " + home);
+            k.Send("wait 1");
+            k.Send("type BrowserUI.addressInputField " + jogos);
+            k.Send("submit BrowserUI.addressInputField");
+            k.Send("wait 1");
+            k.Send("call BrowserUI.OnBackButtonClick");
+            k.Send("wait 1");
+            Assert.Contains("addressInputFieldText: " + home, k.Show());
+            k.Send("call BrowserUI.OnForwardButtonClick");
+            k.Send("wait 1");
+            Assert.Contains("addressInputFieldText: " + jogos, k.Show());
+            Assert.Contains(k.Server.State.Requests, r => r.StartsWith("/site/jogos.html"));
+
+            k.Send("type SearchUI.searchInputField aaa");
+            k.Send("submit SearchUI.searchInputField");
+            Assert.Contains("lblConfig: CONFIGURACAO", k.Show());
+            k.Send("type SearchUI.searchInputField leitura");
+            k.Send("submit SearchUI.searchInputField");
+            Assert.Contains("lblLeitura: LEITURA", k.Show());
+        }
+    }
 }

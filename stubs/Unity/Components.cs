@@ -15,7 +15,7 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D { }
     public class Rigidbody : Component { public Vector3 velocity; public bool isKinematic; public bool useGravity = true; public void AddForce(Vector3 f) { velocity += f; } }
     public class Rigidbody2D : Component { public Vector2 velocity; public bool isKinematic; public float gravityScale = 1f; public void AddForce(Vector2 f) { velocity += f; } }
-    public class Camera : Behaviour { public static Camera main; public Color backgroundColor; public float orthographicSize = 5f; public Vector3 ScreenToWorldPoint(Vector3 p) { return p; } public Vector3 WorldToScreenPoint(Vector3 p) { return p; } public int pixelWidth { get { return Screen.width; } } public int pixelHeight { get { return Screen.height; } } }
+    public class Camera : Behaviour { public static Camera main { get { GameObject go = GameObject.FindGameObjectWithTag("MainCamera"); return go != null ? go.GetComponent<Camera>() : null; } } public Color backgroundColor; public bool orthographic; public float orthographicSize = 5f; public Vector3 ScreenToWorldPoint(Vector3 p) { return p; } public Vector3 WorldToScreenPoint(Vector3 p) { return p; } public int pixelWidth { get { return Screen.width; } } public int pixelHeight { get { return Screen.height; } } }
     public class Light : Behaviour { }
     public class ParticleSystem : Component
     {
@@ -32,6 +32,7 @@ namespace UnityEngine
         public bool overrideSorting;
         public Camera worldCamera;
         public float scaleFactor = 1f;
+        public float planeDistance = 100f;
         public static void ForceUpdateCanvases() { }
     }
 
