@@ -15,6 +15,11 @@ public static partial class Scenes
         ("Nine Balls", "NineBalls", GameButtonCtl.GameType.Bingo, "", false),
         ("Silver Ball", "SilverBall", GameButtonCtl.GameType.Bingo, "", false),
         ("Roleta Twister", "RoletaB", GameButtonCtl.GameType.Outros, "roulette", true),
+        ("Sete da Sorte", "SlotSeven", GameButtonCtl.GameType.Slot, "", false),
+        ("Champion IV", "ChampionIV", GameButtonCtl.GameType.Bingo, "", false),
+        ("Halloween", "Halloween", GameButtonCtl.GameType.Slot, "", false),
+        ("Copa 2002", "Copa2002H", GameButtonCtl.GameType.Slot, "", false),
+        ("Fortune Tiger", "FortuneTiger", GameButtonCtl.GameType.Slot, "", false),
     };
 
     static void BuildKiosky() { Lobby(); }

@@ -306,6 +306,7 @@ public partial class BigBingo : MonoBehaviour
 				pnMarcasExtras.GetComponent<pnExtraBigBingo> ().desativaBotoesExtras ();
 				int at = Math.Min (extraPrize, Ganho);
 				Ganho -= at;
+				qDesconto += at;
 				Creditos -= extraPrize - at;
 
 				SetAcumulado (extraPrize);
@@ -327,6 +328,7 @@ public partial class BigBingo : MonoBehaviour
 				if (zaera && extraPrize <= Creditos + Ganho) {
 					int at = Math.Min (extraPrize, Ganho);
 					Ganho -= at;
+					qDesconto += at;
 					Creditos -= extraPrize - at;
 					db[cy] = raffleManager.RaffleExtra(extraPrize);
 
@@ -434,11 +436,12 @@ public partial class BigBingo : MonoBehaviour
 
 	IEnumerator ConfereExtra()
     {
+		int bolaExtra = db [cy];
 		extraPrize = 0;
 
 		if(aCartela[0])
 		{
-			Cartela1_s.check (db [cy]);
+			Cartela1_s.check (bolaExtra);
 		}
 
 		while (EmPausa() || Cartela1_s.pausas.Count > 0 || Cartela2_s.pausas.Count > 0
@@ -449,7 +452,7 @@ public partial class BigBingo : MonoBehaviour
 		
 		if (aCartela[1])
 		{
-			Cartela2_s.check(db[cy]);
+			Cartela2_s.check(bolaExtra);
 		}
 
 		while (EmPausa() || Cartela1_s.pausas.Count > 0 || Cartela2_s.pausas.Count > 0
@@ -459,7 +462,7 @@ public partial class BigBingo : MonoBehaviour
 		}
 		if (aCartela[2])
 		{
-			Cartela3_s.check(db[cy]);
+			Cartela3_s.check(bolaExtra);
 		}
 
 		while (EmPausa() || Cartela1_s.pausas.Count > 0 || Cartela2_s.pausas.Count > 0
@@ -469,7 +472,7 @@ public partial class BigBingo : MonoBehaviour
 		}
 		if (aCartela[3])
 		{
-			Cartela4_s.check(db[cy]);
+			Cartela4_s.check(bolaExtra);
 		}
 
 		while (EmPausa() || Cartela1_s.pausas.Count > 0 || Cartela2_s.pausas.Count > 0
@@ -662,7 +665,7 @@ public partial class BigBingo : MonoBehaviour
     void gameTimer()
     {
 
-        if (Creditos == 0 && Ganho == 0 && !type)
+        if (Creditos == 0 && Ganho == 0 && !type && !sorteando)
         {
             if (qDemo < 30 && !demoScr.activeInHierarchy)
             {
@@ -1427,6 +1430,7 @@ public partial class BigBingo : MonoBehaviour
 				pnMarcasExtras.GetComponent<pnExtraBigBingo> ().desativaBotoesExtras ();
 				int at = Math.Min (extraPrize, Ganho);
 				Ganho -= at;
+				qDesconto += at;
 				Creditos -= extraPrize - at;
 
 				SetAcumulado (extraPrize);
@@ -1447,6 +1451,7 @@ public partial class BigBingo : MonoBehaviour
 				if (zaera && extraPrize <= Creditos + Ganho) {
 					int at = Math.Min (extraPrize, Ganho);
 					Ganho -= at;
+					qDesconto += at;
 					Creditos -= extraPrize - at;
 					db[cy] = raffleManager.RaffleExtra(extraPrize);
 
@@ -1521,6 +1526,8 @@ public partial class BigBingo : MonoBehaviour
 
 	public void fechaCompra()
 	{
+		if (extraEmAndamento)
+			return;
 		pnExtraPlace.SetActive (false);
 		db = raffleManager.GetAllRaffledNumbers ().ToArray ();
 		if (da < 10 && type) {
@@ -1540,6 +1547,12 @@ public partial class BigBingo : MonoBehaviour
 			Sorteador.showGloboAnimado();
 			if (showhelp)
 				pnAuto.SetActive (true);
+			raffleManager.FinishGame (Ganho);
+			if (raffleManager.BingoForcado)
+			{
+				raffleManager.PararDeForcarBingo();
+				TravaBonus.RearmarAcumulado(servidores, GlobalDatabase.Instance.DeviceID);
+			}
 			StartCoroutine (FinalizaRodada());
 			zaera = true;
 		}
@@ -2286,7 +2299,7 @@ public partial class BigBingo : MonoBehaviour
 		if (qpc >= 3 && sPgt == false)
 		{
 			qpc = 0;
-			cobrando = true;
+			cobrando = GlobalDatabase.Instance.Credits > 0;
 			RetirarPagamento();
 		}
 	}

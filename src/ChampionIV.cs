@@ -591,7 +591,7 @@ public partial class ChampionIV : MonoBehaviour
         colorIndex = -1;
         int colorMul = 1;
         CHIVMath.EscolherBolaColorida(() => { return GetBallMultiplier(); }, out colorMul, out colorIndex);
-        if (colorIndex >= 0) LogJogada.instance.addExtra(colorIndex, colorIndex, colorMul);
+        if (colorIndex >= 0) LogJogada.instance.addExtra(colorIndex, numeros[colorIndex], colorMul);
 
         for (int i = 0; i < numeros.Length; i++)
         {

@@ -282,4 +282,65 @@ public class Database : MonoBehaviour
         PlayerPrefs.SetInt(Chave("creditoBingo"), valor);
         PlayerPrefs.Save();
     }
+
+    /// <summary>O acumulado do bingo (o 5) volta ao valor inicial (acum6ini) depois de pago.</summary>
+    public void ResetAcumBingo()
+    {
+        SetAcumulado(5, acum6ini);
+    }
+
+    // Fundo efetivo dos acumulados do slot: o que as apostas ja separaram para paga-los (em
+    // creditos). Sem indice e o fundo geral; 1 a 4 sao os de cada acumulado.
+    public double GetAcumefect()
+    {
+        return PlayerPrefs.GetFloat(Chave("acumefect"), 0f);
+    }
+
+    public void SetAcumefect(double valor)
+    {
+        PlayerPrefs.SetFloat(Chave("acumefect"), (float)valor);
+    }
+
+    public double GetAcumefect(int n)
+    {
+        return PlayerPrefs.GetFloat(Chave("acumefect" + n), 0f);
+    }
+
+    public void SetAcumefect(int n, double valor)
+    {
+        PlayerPrefs.SetFloat(Chave("acumefect" + n), (float)valor);
+    }
+
+    // Contadores do slot ("base-IncSlotN"); o 4 entra na conta do motor antigo do RTP.
+    public float GetIncSlot(int n)
+    {
+        return PlayerPrefs.GetFloat(Chave("IncSlot" + n), 0f);
+    }
+
+    public void SetIncSlot(int n, float valor)
+    {
+        PlayerPrefs.SetFloat(Chave("IncSlot" + n), valor);
+    }
+
+    public int GetEntrada()
+    {
+        return PlayerPrefs.GetInt(Chave("entrada"), 0);
+    }
+
+    public int GetSaida()
+    {
+        return PlayerPrefs.GetInt(Chave("saida"), 0);
+    }
+
+    /// <summary>Pontuacao do jogador (cresce com as apostas).</summary>
+    public void SetScore(float valor)
+    {
+        PlayerPrefs.SetFloat(Chave("score"), valor);
+    }
+
+    /// <summary>A base esta abaixo do RTP alvo e ainda pode devolver 'valor': hora de facilitar.</summary>
+    public bool downDificult(int valor)
+    {
+        return Rtp.PrecisaPagar() && Rtp.PodePagar(valor);
+    }
 }

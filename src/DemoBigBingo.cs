@@ -663,6 +663,7 @@ public class DemoBigBingo : MonoBehaviour
         cancelaAuto();
 
         CancelInvoke("jogaAuto");
+        CancelInvoke("initDemo");
 
         reset();
 
@@ -1122,7 +1123,7 @@ public class DemoBigBingo : MonoBehaviour
 
         if(getQCtivas()==0 ){return;}
 
-        Aposta = 20;
+        Aposta = value_aposta.Length - 1;
 
         sndApostaMaxima.Play();
 
@@ -1369,7 +1370,7 @@ public class DemoBigBingo : MonoBehaviour
 
         if(getQCtivas()==0 ){return;}
 
-        if (Aposta < 10)
+        if (Aposta < value_aposta.Length - 1)
 
         {
 

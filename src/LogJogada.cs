@@ -255,4 +255,14 @@ public class LogJogada : MonoBehaviour
         }
         return sb.ToString();
     }
+
+    // ---- roleta ----
+
+    /// <summary>Rodada da roleta: credito antes das apostas, total apostado, ganho, credito final, jogo e o detalhe; manda o registro.</summary>
+    public void sendRoletaLog(int creditos, int valorAposta, int ganho, int creditoFinal, string nomeJogo, string dados)
+    {
+        Novo("roleta", nomeJogo, creditos, valorAposta, false);
+        detalhes = dados;
+        Enviar(ganho, creditoFinal, "ganho=" + ganho);
+    }
 }

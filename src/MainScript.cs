@@ -580,7 +580,7 @@ void OnPix() {
     // Paga o acumulado se o saldo efetivo cobre o valor e o volta ao valor inicial.
     private bool pagaAcumulado(double valorAcumulado, int indice, int efetivo, double inicial)
     {
-        int valor = (int)valorAcumulado * 100;
+        int valor = (int)(valorAcumulado * 100);
         if (dbase.GetAcumefect(efetivo) < valor) return false;
         IncreasePremio(valor);
         SetDbValues();
@@ -1300,6 +1300,7 @@ public bool podeFrear = false;
         try {
             if (count <= 0) return false;
             dbase.InsertCreditsFromExternal(count, 1);
+            GetDbValues();
             return true;
         } catch (Exception e) {
             Debug.LogError("Noteiro: falha ao creditar - " + e.Message);

@@ -1325,12 +1325,12 @@ public class NineBals : MonoBehaviour
 		if (anular) yield break;
 		precoExtra();
 		vez = 1;
-		sorteadas++;
 		sndExtra.Play();
 		// curBall + 1 < 43 caps extras at ball index 41. When curBall reaches 42 the offer closes
 		// and the buttons are freed.
 		if (temExtra && curBall + 1 < 43 && Price <= creditos + premio)
 		{
+			sorteadas++;
 			bolas[curBall] = raffleManager.RaffleExtra(Price);
 			bolao.GetComponentInChildren<Animator>().SetInteger("state", bolas[curBall]);
 			creditos -= Price;

@@ -1056,7 +1056,7 @@ public class RouletteGame : MonoBehaviour
     }
     bool isPar(int pa)
     {
-        if (pa % 2 == 0)
+        if (pa % 2 == 0 && pa != 0)
         {
             return true;
         }
@@ -2703,7 +2703,7 @@ public class RouletteGame : MonoBehaviour
                 print("daqui");
                 Creditos -= valores[cBet];
             }
-            else if (betMoney + valoresF[chip] * valores[cBet] <= Creditos)
+            else if (betMoney + valoresF[chip] * valores[cBet] > Creditos)
             {
                 maxCred();
             }
@@ -2927,7 +2927,11 @@ public class RouletteGame : MonoBehaviour
         {
             if (Creditos >= valores[rb.betIndex] * rb.coins)
             {
-                addCoins(rb.numero, rb, rb.coins);
+                // a copia ja entrou em bets no laco acima: aqui so cobra
+                tBet += rb.coins;
+                betMoney += rb.betValue;
+                Creditos -= rb.betValue;
+                updateTexts();
             }
             yield return new WaitForFixedUpdate();
         }

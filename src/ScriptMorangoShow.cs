@@ -181,7 +181,9 @@ public class ScriptMorangoShow : MonoBehaviour
 
     public IEnumerator paga()
     {
-        yield return null;
+        main.IncreasePremio(moraPremio);
+        main.BonusPagos[0] = moraPremio;
+        yield return StartCoroutine(Sai());
     }
 
     private void AbrirFim() //TERMINANDO DE ARRUMAR A PARTE DE TERMINAR QUE SETA O TEXTO DE PREMIO NO SEU LOCAL.

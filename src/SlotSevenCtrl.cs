@@ -1428,8 +1428,8 @@ public partial class SlotSevenCtrl : MonoBehaviour
         if (liberaAcumulado && r.ganhouAcumulado && database != null)
         {
             acumulado = (int)Math.Round(database.GetAcumulado(2) * 100d);
-            database.SetAcumulado(2, database.Acum3Ini());
-            if (server != null) server.acumMax = database.Acum3Ini();
+            database.SetAcumulado(2, database.acum3ini);
+            if (server != null) server.acumMax = database.acum3ini;
             if (destravado) StartCoroutine(UpdateTravarAcumulado());
             NovoAlvoAcumulado();
         }
@@ -2424,7 +2424,7 @@ public partial class SlotSevenCtrl : MonoBehaviour
     {
         if (database == null) return double.MaxValue;
         double maximo = database.acum3max > 0d ? database.acum3max : 1500d;
-        double inicial = database.Acum3Ini();
+        double inicial = database.acum3ini;
         double minimo = inicial * 1.2;
         if (maximo <= minimo) maximo = Math.Max(minimo, 1500d);
         minimo = Math.Min(minimo, maximo);

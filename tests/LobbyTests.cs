@@ -50,6 +50,7 @@ public class LobbyTests
     {
         using (var k = new Kiosk())
         {
+            k.Server.State.Update(Dev, d => d.Games = new List<int> { 0 });
             Lobby(k);
             Assert.Contains("EmBreveTexto: EM BREVE", k.Show());
             k.Send("key B");

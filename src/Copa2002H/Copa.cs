@@ -1053,7 +1053,6 @@ namespace Copa2002H
                     this.AdicionarCaixa(paraCaixa);
                 }
                 this.snd.sound.Stop();
-                this.stat.total_pago += premio;
                 this.stat.slot1_x2 += (simbolo.betId == 0 && simbolo.Mult == 2) ? 1 : 0;
                 this.stat.slot2_x2 += (simbolo.betId == 1 && simbolo.Mult == 2) ? 1 : 0;
                 this.stat.slot3_x2 += (simbolo.betId == 2 && simbolo.Mult == 2) ? 1 : 0;
@@ -1868,7 +1867,6 @@ namespace Copa2002H
 
         public void onEndPenalty(int multiplicador)
         {
-            this.CreditarPremio(multiplicador);
             this.ganhoAtual = this.coin[this.coinval.coinIndex] * multiplicador;
             PlayerPrefs.SetInt(this.GameName + "multiplicador", 0);
             PlayerPrefs.SetInt(this.GameName + "time", -1);
@@ -2096,7 +2094,7 @@ namespace Copa2002H
                 }
                 base.StartCoroutine(this.JackpotFalso(2));
             }
-            else if (this.PodeJackpotFalso(this.potesCreditos[2] * this.coin[this.coinval.coinIndex]) && this.caixa / 100 * 150 > this.potesCreditos[3] * this.coin[this.coinval.coinIndex])
+            else if (this.PodeJackpotFalso(this.potesCreditos[3] * this.coin[this.coinval.coinIndex]) && this.caixa / 100 * 150 > this.potesCreditos[3] * this.coin[this.coinval.coinIndex])
             {
                 if (this.autoPlay)
                 {
@@ -2323,6 +2321,7 @@ namespace Copa2002H
                 this.eFix = 0d;
                 this.waiter = 0;
                 this.GetDbValues();
+                this.AtualizarPainel();
                 Debug.Log("[Copa.poeCredito] gravado, credito=" + this.dbase.GetCredito());
             }
             catch (Exception ex)

@@ -241,6 +241,7 @@ namespace Copa2002H
                     autoPanel.SetActive(false);
                     Debug.LogError("caiu aqui");
                     EndRound(261);
+                    return;
                 }
                 // Counters are saved before the roulette spins, so a restart resumes with the turn
                 // just used already counted.

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using DordaVik;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -1139,7 +1140,7 @@ namespace Jaltalor
                 }
             }
 
-            if (Input.GetKeyDown(KeyCode.Y) && Input.GetKeyDown(KeyCode.Y))
+            if (Input.GetKey(KeyCode.N) && Input.GetKeyDown(KeyCode.Y))
             {
                 GotoMenu();
             }
@@ -1872,6 +1873,10 @@ namespace Jaltalor
             if (controls.Auto || playFreeSpins)
             {
                 SpinStarter();
+            }
+            else
+            {
+                fullStoped = true;
             }
         }
 

@@ -19,5 +19,16 @@ namespace Skin
 
         public int GameLines = 20;
         public GameName CurrentGame;
+
+        /// <summary>Configuracao da skin do jogo atual.</summary>
+        public GameConfig CurrentGameConfig
+        {
+            get { return GameConfig.Para(CurrentGame); }
+        }
+
+        public static bool EhHalloween(GameName jogo)
+        {
+            return GameConfig.Para(jogo).Halloween;
+        }
     }
 }

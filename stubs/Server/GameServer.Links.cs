@@ -24,7 +24,7 @@ namespace StubServer
                 return new Dictionary<string, object> { ["erro"] = "Dispositivo nao encontrado" };
             Dictionary<string, string> p = State.Params(id);
             Dictionary<string, object> reply = new Dictionary<string, object>();
-            string[] roleta = { "roleta_multi", "id_pais", "roleta_valorcr", "sorteio_terminal_roleta" };
+            string[] roleta = { "roleta_multi", "id_pais", "roleta_valorcr", "sorteio_terminal_roleta", "pleno", "semipleno", "quadra", "chance", "minimochance", "maximoficha" };
             foreach (KeyValuePair<string, string> kv in p)
                 if (Array.IndexOf(roleta, kv.Key) < 0) reply[kv.Key] = kv.Value;
             Dictionary<string, object> dadosRoleta = new Dictionary<string, object>();

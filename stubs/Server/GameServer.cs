@@ -125,6 +125,9 @@ namespace StubServer
                     case "cobrar.php": return Json(ctx, Cobrar(q));
                     case "add_crashlog.php": return Text(ctx, CrashLogReply(ctx));
                     case "add_logjogada.php": return Text(ctx, PlayLogReply(q));
+                    case "rotinas_987/identificaCliente.php": return Text(ctx, IdentificaCliente(q));
+                    case "roleta_rodada.php": return Json(ctx, RoletaRodadaReply(q["idprod"]));
+                    case "roleta_resultado.php": return Json(ctx, RoletaResultadoReply(q));
                     default:
                         ctx.Response.StatusCode = 404;
                         return ctx.Response.WriteAsync("Not Found");

@@ -60,6 +60,7 @@ namespace StubServer
                 ["matematica_slot"] = "0", ["modo_slot"] = "0", ["rtp_novo"] = "1", ["creditoteclado"] = "1", ["pix_habilitado"] = "0",
                 ["zerarleituravirtual"] = "0", ["zerarleituraparcial"] = "0", ["acum5max"] = "5000",
                 ["roleta_multi"] = "0", ["id_pais"] = "33", ["roleta_valorcr"] = "1", ["sorteio_terminal_roleta"] = "0",
+                ["pleno"] = "20", ["semipleno"] = "40", ["quadra"] = "80", ["chance"] = "100", ["minimochance"] = "5", ["maximoficha"] = "1000",
             };
             for (int i = 1; i <= 10; i++)
             {

@@ -11,7 +11,7 @@ namespace StubServer
     public sealed partial class ServerState
     {
         readonly List<Cobranca> cobrancas = new List<Cobranca>();
-        int jogosDoClube = 6;
+        int jogosDoClube = 24;
 
         /// <summary>Games in the club's list (get_jogos_habilitados.php answers one entry each; a device's Games enable them).</summary>
         public int JogosDoClube { get { lock (Sync) return jogosDoClube; } set { lock (Sync) jogosDoClube = value; } }

@@ -77,6 +77,7 @@ namespace UnityEngine
             if (f == null) return null;
             if (type == typeof(TextAsset) || type == typeof(Object)) return new TextAsset(File.ReadAllBytes(f)) { name = Path.GetFileNameWithoutExtension(f) };
             if (type == typeof(Sprite)) return new Sprite { name = path };
+            if (type == typeof(Font)) return new Font { name = Path.GetFileNameWithoutExtension(f) };
             if (typeof(Texture).IsAssignableFrom(type)) return new Texture2D(1, 1) { name = path };
             if (typeof(ScriptableObject).IsAssignableFrom(type)) return ScriptableObject.CreateInstance(type);
             return null;

@@ -14,7 +14,8 @@ namespace UnityEngine
     public class Collider2D : Component { public bool enabled = true; }
     public class BoxCollider2D : Collider2D { }
     public class Rigidbody : Component { public Vector3 velocity; public bool isKinematic; public bool useGravity = true; public void AddForce(Vector3 f) { velocity += f; } }
-    public class Rigidbody2D : Component { public Vector2 velocity; public bool isKinematic; public float gravityScale = 1f; public void AddForce(Vector2 f) { velocity += f; } }
+    public class Rigidbody2D : Component { public Vector2 velocity; public bool isKinematic; public float gravityScale = 1f; public float mass = 1f; public RigidbodyConstraints2D constraints; public void AddForce(Vector2 f) { velocity += f; } }
+    [Flags] public enum RigidbodyConstraints2D { None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezePosition = 3, FreezeAll = 7 }
     public class Camera : Behaviour { public static Camera main { get { GameObject go = GameObject.FindGameObjectWithTag("MainCamera"); return go != null ? go.GetComponent<Camera>() : null; } } public Color backgroundColor; public bool orthographic; public float orthographicSize = 5f; public Vector3 ScreenToWorldPoint(Vector3 p) { return p; } public Vector3 WorldToScreenPoint(Vector3 p) { return p; } public int pixelWidth { get { return Screen.width; } } public int pixelHeight { get { return Screen.height; } } }
     public class Light : Behaviour { }
     public class ParticleSystem : Component
@@ -53,12 +54,18 @@ namespace UnityEngine
         public void ResetTrigger(string name) { parameters.Remove(name); }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
+        public void SetInteger(string name, int value) { if (GetInteger(name) != value) estadoDesde = Time.time; parameters[name] = value; }
+        // Each state's clip lasts one second of game time: normalizedTime counts from the last change of an integer parameter.
+        float estadoDesde;
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) { return new AnimatorStateInfo { normalizedTime = (Time.time - estadoDesde) * speed }; }
+        public bool IsInTransition(int layer) { return false; }
         public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
         public void Rebind() { parameters.Clear(); }
     }
+
+    public struct AnimatorStateInfo { public float normalizedTime; }
 
     public class Animation : Behaviour
     {
@@ -83,6 +90,7 @@ namespace UnityEngine
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
         public void UnPause() { isPlaying = true; }
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
     }
 
     public class AudioListener : Behaviour { public static float volume = 1f; public static bool pause; }

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfField = true;
-        internal Scene scene;
+        public Scene scene { get; internal set; }
         Transform transformField;
 
         public string tag = "Untagged";

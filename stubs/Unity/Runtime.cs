@@ -178,6 +178,15 @@ namespace UnityEngine
 
     public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
 
+    /// <summary>Unity's JsonUtility: an object's public fields to and from JSON.</summary>
+    public static class JsonUtility
+    {
+        static readonly System.Text.Json.JsonSerializerOptions opcoes = new System.Text.Json.JsonSerializerOptions { IncludeFields = true };
+        public static string ToJson(object obj) { return obj == null ? string.Empty : System.Text.Json.JsonSerializer.Serialize(obj, obj.GetType(), opcoes); }
+        public static string ToJson(object obj, bool prettyPrint) { return ToJson(obj); }
+        public static T FromJson<T>(string json) { return System.Text.Json.JsonSerializer.Deserialize<T>(json, opcoes); }
+    }
+
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;

@@ -75,6 +75,8 @@ namespace UnityEngine.UI
         bool interactableField = true;
         public Graphic targetGraphic;
         public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+        public Transition transition = Transition.ColorTint;
         public virtual bool interactable { get { return interactableField; } set { interactableField = value; } }
         public bool IsInteractable() { return interactableField && isActiveAndEnabled; }
         public virtual void Select() { if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject); }
@@ -228,7 +230,7 @@ namespace UnityEngine.UI
     }
 
     public class GraphicRaycaster : UIBehaviour { }
-    public class Shadow : UIBehaviour { public Color effectColor = Color.black; public Vector2 effectDistance = new Vector2(1, -1); }
+    public class Shadow : UIBehaviour { public Color effectColor = Color.black; public Vector2 effectDistance = new Vector2(1, -1); public bool useGraphicAlpha = true; }
     public class Outline : Shadow { }
     public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
     public class LayoutElement : UIBehaviour { public float preferredWidth, preferredHeight, minWidth, minHeight, flexibleWidth, flexibleHeight; public bool ignoreLayout; }
