@@ -20,6 +20,14 @@ public static partial class Scenes
         ("Halloween", "Halloween", GameButtonCtl.GameType.Slot, "", false),
         ("Copa 2002", "Copa2002H", GameButtonCtl.GameType.Slot, "", false),
         ("Fortune Tiger", "FortuneTiger", GameButtonCtl.GameType.Slot, "", false),
+        ("Panico", "Panico", GameButtonCtl.GameType.Slot, "", false),
+        ("Hot Bingo", "HotBingo", GameButtonCtl.GameType.Bingo, "", false),
+        ("Brinde", "Brinde", GameButtonCtl.GameType.Slot, "", false),
+        ("Show Ball", "ShowBall3", GameButtonCtl.GameType.Bingo, "", false),
+        ("Bahiti", "Bahiti", GameButtonCtl.GameType.Bingo, "", false),
+        ("Pharaos", "Pharaos", GameButtonCtl.GameType.Bingo, "", false),
+        ("Plus 3", "Plus3", GameButtonCtl.GameType.Bingo, "", false),
+        ("Turbo 90", "Turbo90", GameButtonCtl.GameType.Bingo, "", false),
     };
 
     static void BuildKiosky() { Lobby(); }

@@ -951,7 +951,7 @@ public partial class Bahiti : MonoBehaviour
         bolaGratis.SetActive(false);
         anular = true;
         // After cancelling, the remaining numbers from the raffle are shown face-down in the
-        // unbought slots. bolas[cx + i] must exist up to cx + 10.
+        // unbought slots. bolas[30 + i] is the ball after the 30 drawn and the i extras bought.
         bolas = raffleManager.GetAllRaffledNumbers().ToArray();
         sndCancelaCompra.Play();
         Filar.SetActive(false);
@@ -969,11 +969,11 @@ public partial class Bahiti : MonoBehaviour
                 BolaImgTexto bola = clone.GetComponent<BolaImgTexto>();
                 bola.playSnd = false;
                 bola.terminou = true;
-                bola.setCor(bolas[cx + i]);
+                bola.setCor(bolas[30 + i]);
                 clone.tag = "clone";
             }
             Bolao.SetActive(true);
-            Bolao.GetComponent<BolaoShowBall3>().setNum(bolas[cx + i]);
+            Bolao.GetComponent<BolaoShowBall3>().setNum(bolas[30 + i]);
             yield return new WaitForSeconds(.001f);
         }
         yield return new WaitForSeconds(2f);

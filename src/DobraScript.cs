@@ -11,19 +11,21 @@ using UnityEngine.SceneManagement;
 public class DobraScript : MonoBehaviour
 {
     public Text txtPremio, txtCarta;
-    public MainScript main;
+    [System.NonSerialized] public MainScript main;
+    [System.NonSerialized] public Brinde brinde;     // o Brinde, quando e ele o jogo aberto
     public int carta = -1;
     bool escolheu;
 
     void Start()
     {
         main = GameObject.Find("Main Camera").GetComponent<MainScript>();
+        if (main == null) brinde = GameObject.Find("Main Camera").GetComponent<Brinde>();
         if (txtCarta != null) txtCarta.text = "?";
     }
 
     void Update()
     {
-        if (txtPremio != null) txtPremio.text = main.GetPremio().ToString();
+        if (txtPremio != null) txtPremio.text = Premio().ToString();
         if (escolheu) return;
         if (Input.GetKeyDown(KeyCode.Y)) Escolher(0);
         else if (Input.GetKeyDown(KeyCode.N)) Escolher(1);
@@ -35,15 +37,21 @@ public class DobraScript : MonoBehaviour
         escolheu = true;
         carta = Random.Range(0, 2);
         if (txtCarta != null) txtCarta.text = carta == 0 ? "VERMELHO" : "PRETO";
-        main.SetPremio(carta == cor ? main.GetPremio() * 2 : 0);
+        int premio = carta == cor ? Premio() * 2 : 0;
+        if (main != null) main.SetPremio(premio); else brinde.SetPremio(premio);
         StartCoroutine(Sai());
+    }
+
+    int Premio()
+    {
+        return main != null ? main.GetPremio() : brinde.GetPremio();
     }
 
     IEnumerator Sai()
     {
         yield return new WaitForSeconds(1.5f);
         variaveis.curScene = variaveis.mainScene;
-        main.ExitDobra();
+        if (main != null) main.ExitDobra(); else brinde.ExitDobra();
         SceneManager.UnloadSceneAsync("dobra");
     }
 }

@@ -1042,7 +1042,10 @@ public class Farao : MonoBehaviour {
 	}
 
 	public IEnumerator onServer(){
+		if(consultando) yield break;
+		consultando = true;
 		try {
+			yield return StartCoroutine(returnJogada());
 			yield return new WaitForSeconds(2f);
 		} finally {
 			consultando = false;

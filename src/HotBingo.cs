@@ -139,6 +139,7 @@ public class HotBingo : MonoBehaviour
         // Reloads the whole raffle order, so the unbought balls shown are the ones the raffle had
         // already set up.
         bolas = raffleManager.GetAllRaffledNumbers().ToArray();
+        int sorteadas = 32; // na ordem do sorteio, a compra k (1 a 9) sai na posicao 32 + k, com ou sem compras antes
 
         extra.SetActive(true);
         if (!compro1)
@@ -2448,6 +2449,9 @@ public void goToPix(){
     public int vez;
 
     public int sorteadas;
+
+    // a bola que acabou de sair (sorteio ou extra)
+    public int valor;
 
     public bool naometoque;
 

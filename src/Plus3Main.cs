@@ -123,7 +123,7 @@ public partial class Plus3Main : MonoBehaviour
     public Animator filaAni;
     int filaPasso;
     bool filando;
-    private bool[] extrasUsadas = new bool[10];
+    private bool[] extrasUsadas = new bool[11];
     bool podeFilar = true;
     int cartelasAbertas = 4;
     public AudioSource sndPGContinua;
@@ -474,7 +474,6 @@ public partial class Plus3Main : MonoBehaviour
             // The bid is registered with the engine before the extra is drawn. RaffleExtra gets
             // the same price.
             bolas[bolaAtual] = SorteiaExtra(Price);
-            LogJogada.instance.addExtra(bolaAtual, bolas[bolaAtual], Price);
             tampaLivre[a] = false; //derruba a cortina da tampa
             sndTriggerExtra.Play();
             anic.SetActive(false);
@@ -566,6 +565,7 @@ public partial class Plus3Main : MonoBehaviour
                 }
                 MostraFechaCartela(true);
             }
+            LogJogada.instance.addExtra(bolaAtual, bolas[bolaAtual], Price);
             this.Bolao.SetActive(true);
             this.Bolao.GetComponent<BigBallPlus3>().SetBall(bolas[bolaAtual]);
             this.extrasUsadas[this.extraIndex] = true;
@@ -850,10 +850,10 @@ public partial class Plus3Main : MonoBehaviour
             this.bolasNaTela.Add(clone);
             tampaLivre[xx] = false; //derruba a cortina da tampa
             BallPlus3 smb = clone.GetComponent<BallPlus3>();
-            smb.SetBall(bolas[bolasSorteadas+t]);
+            smb.SetBall(bolas[bolaAtual]);
             smb.imgBall.color = this.corBolaCancelada;
             clone.tag = "clone";
-            this.Bolao.GetComponent<BigBallPlus3>().SetBall(bolas[bolasSorteadas+t]);
+            this.Bolao.GetComponent<BigBallPlus3>().SetBall(bolas[bolaAtual]);
             yield return new WaitForSeconds(0.03f);
             bolaAtual++;
             t++;
@@ -1210,7 +1210,7 @@ public partial class Plus3Main : MonoBehaviour
         
         fundoExtra.SetActive(false);
         TampaExtra.SetActive(false);
-        extrasUsadas = new bool[10];
+        extrasUsadas = new bool[11];
         Filar.SetActive(false);
         filando = false;
         txtMsg.text = Idioma.Get("PressPlay");

@@ -918,12 +918,12 @@ public partial class ShowBall3 : MonoBehaviour
                 clone.transform.eulerAngles = new Vector3(0f, 0f, 45f);
                 xExtra[i].SetActive(true);
                 var script = clone.GetComponent<myPathShowBall>();
-                // Reads past the counted balls: bolasContadas + i points into the full list just
-                // fetched.
-                script.setCor(bolas[bolasContadas + i]);
+                // 30 + i: the ball that follows the 30 drawn and the i extras already taken, in the
+                // full list just fetched.
+                script.setCor(bolas[30 + i]);
                 clone.tag = "clone";
             }
-            Bolao.GetComponent<BolaoShowBall3>().setNum(bolas[bolasContadas + i]);
+            Bolao.GetComponent<BolaoShowBall3>().setNum(bolas[30 + i]);
             yield return new WaitForSeconds(0.03f);
             bolaIndex++;
         }

@@ -881,13 +881,13 @@ public partial class SilverBall : MonoBehaviour
 		// see what was skipped.
 		for (int j = extraI; j < 8; j++)
 		{
-			drawnCount++;
 			clone = UnityEngine.Object.Instantiate(bola, extraPos[j].position, extraPos[j].rotation);
 			myPathSilver component = clone.GetComponent<myPathSilver>();
 			component.cor = raffledNumbers[drawnCount];
 			component.setCor(raffledNumbers[drawnCount]);
 			clone.tag = "clone";
 			cancelada[j].SetActive(value: true);
+			drawnCount++;
 		}
 	}
 

@@ -1601,7 +1601,7 @@ public partial class TurboScript : MonoBehaviour
 		if (!ready || pagando || premio > 0)
 			return;
 
-		StartCoroutine (jogada ());
+		if (logPendente) StartCoroutine (jogada ()); // only a round not yet settled: one already paid is not paid again
 		raffleManager.FinishGame ();
 		if (raffleManager.BingoForcado) {
 			raffleManager.PararDeForcarBingo ();

@@ -19,7 +19,8 @@ public class scriptCaldeira : MonoBehaviour
 
     public caldCtrl[] caldeiroes;
     public Text txtPremio, txtBonus, txtCredito, txtResultado;
-    public MainScript main;
+    [System.NonSerialized] public MainScript main;
+    [System.NonSerialized] public Brinde brinde;     // o Brinde, quando e ele o jogo aberto
 
     public bool abobora;
     public int escolhido = -1;
@@ -30,6 +31,7 @@ public class scriptCaldeira : MonoBehaviour
     void Start()
     {
         main = GameObject.Find("Main Camera").GetComponent<MainScript>();
+        if (main == null) brinde = GameObject.Find("Main Camera").GetComponent<Brinde>();
         abobora = variaveis.isAbobora;
         if (caldeiroes == null || caldeiroes.Length == 0) caldeiroes = FindObjectsOfType<caldCtrl>();
         conteudo = new int[caldeiroes.Length];
@@ -54,7 +56,7 @@ public class scriptCaldeira : MonoBehaviour
 
     void Atualiza()
     {
-        if (txtPremio != null) txtPremio.text = (main != null ? main.GetPremio() : variaveis.caldPremio).ToString();
+        if (txtPremio != null) txtPremio.text = (main != null ? main.GetPremio() : brinde != null ? brinde.GetPremio() : variaveis.caldPremio).ToString();
         if (txtBonus != null) txtBonus.text = variaveis.caldBonus.ToString();
         if (txtCredito != null) txtCredito.text = variaveis.caldCredito.ToString();
     }
@@ -85,16 +87,22 @@ public class scriptCaldeira : MonoBehaviour
         }
         else
         {
-            ganho = valor * main.apBet * variaveis.caldBonus;
+            ganho = valor * (main != null ? main.apBet : brinde.apBet) * variaveis.caldBonus;
         }
         if (ganho > 0)
         {
-            main.IncreasePremio(ganho);
-            main.BonusPagos[abobora ? 4 : 1] = ganho;
+            if (main != null) main.IncreasePremio(ganho); else brinde.IncreasePremio(ganho);
+            (main != null ? main.BonusPagos : brinde.BonusPagos)[abobora ? 4 : 1] = ganho;
         }
         if (txtResultado != null) txtResultado.text = retorno != 0 ? "ABOBORA" : ganho.ToString();
         yield return new WaitForSeconds(2f);
         variaveis.curScene = variaveis.mainScene;
-        main.ExitCaldeirao(retorno);
+        if (main != null) main.ExitCaldeirao(retorno);
+        else
+        {
+            // o Brinde nao descarrega a cena ao voltar, como o MainScript faz
+            UnityEngine.SceneManagement.SceneManager.UnloadSceneAsync("caldeirao");
+            brinde.ExitCaldeirao(retorno);
+        }
     }
 }

@@ -289,7 +289,8 @@ public class SlotSevenTests
             Assert.Contains("lblJogo: Sete da Sorte", k.WaitFor("lblJogo: Sete da Sorte"));
 
             // Over the device's credit limit, the game's LockCheck leaves for the lobby, which pays on its next check.
-            k.Server.State.Update(Dev, d => d.MaxCredit = 300);
+            int limite = Pref(k, "Credits") + 100;
+            k.Server.State.Update(Dev, d => d.MaxCredit = limite);
             k.Send("key B");
             Assert.Contains("scene SlotSeven", k.WaitFor("scene SlotSeven", 10));
             k.Send("wait 4");
@@ -297,7 +298,7 @@ public class SlotSevenTests
             Assert.Contains("scene GameMenu", k.WaitFor("scene GameMenu", 10));
             Assert.Contains("lblJogo: Sete da Sorte", k.WaitFor("lblJogo: Sete da Sorte"));
             int credits = Pref(k, "Credits");
-            Assert.True(credits > 300);
+            Assert.True(credits > limite);
             k.Send("wait 2");
             k.Send("key Alpha1");
             string screen = k.WaitFor("txtCreditos", 10);

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using UnityEngine;
 using System;
 using DG.Tweening;
+using Jaltalor;
 
 namespace Panico {
     /// <summary>
@@ -90,7 +91,7 @@ namespace Panico {
 
             // total keeps growing with each accepted prize, so every later candidate is checked
             // together with all the prizes accepted before it.
-            int total = win * MPlayer.controls.LineBet;
+            int total = win;
 
             // Starts at 2 because the "1+N" entries are already in the list.
             for (int i = 2; i < 10; i++) {

@@ -9,6 +9,8 @@ using System.Globalization;
 using System;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
+using Jaltalor;
+using DordaVik;
 
 namespace Panico
 {

@@ -1,0 +1,379 @@
+// Turbo90 (scene Turbo90, TurboScript), as the lobby launches it: a round drawn, marked and paid, extra balls bought or
+// declined, the jackpot the site releases, auto play, credits in and cash-out, a prize cut off and returned, the menu;
+// then the rules the round rests on (what a card pays by its corners and lines), checked against the play logs.
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using StubServer;
+using Xunit;
+
+public class TurboTests
+{
+    const string Dev = "dev-on";
+    // per bet: the four corners, a line, two lines, the full card
+    static readonly int[] Tabela = { 1, 4, 100, 1000 };
+
+    static int IndiceNoMenu()
+    {
+        var lista = (System.Array)typeof(Scenes).GetField("JogosDoMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        for (int i = 0; i < lista.Length; i++)
+            if (lista.GetValue(i).ToString().Contains("Turbo90")) return i;
+        return -1;
+    }
+
+    static Dictionary<string, object> Prefs(Dictionary<string, object> extra)
+    {
+        var prefs = new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 } };
+        if (extra != null) foreach (var p in extra) prefs[p.Key] = p.Value;
+        return prefs;
+    }
+
+    static Kiosk NoJogo(Kiosk k, Dictionary<string, object> extra = null)
+    {
+        k.Prefs(Prefs(extra));
+        k.Start(Dev);
+        k.WaitFor("lblJogo:", 6);
+        k.Send("scene Turbo90");
+        k.WaitFor("txtBingo:", 5);
+        k.Send("wait 0.5");
+        return k;
+    }
+
+    static int Valor(string tela, string nome)
+    {
+        Match m = Regex.Match(tela, "^" + nome + ": \\D*(-?\\d+)", RegexOptions.Multiline);
+        return m.Success ? int.Parse(m.Groups[1].Value) : 0;
+    }
+
+    static int Creditos(string tela) { return Valor(tela, "txtCredito"); }
+
+    /// <summary>A money label (R$ 1.234,56) in cents.</summary>
+    static long Dinheiro(string tela, string nome)
+    {
+        Match m = Regex.Match(tela, "^" + nome + ": (.*)$", RegexOptions.Multiline);
+        return m.Success ? long.Parse(Regex.Replace(m.Groups[1].Value, "\\D", "")) : 0;
+    }
+
+    /// <summary>Runs the draw to its end: the extra-ball offer, or the round settled and paid.</summary>
+    static string FimDoSorteio(Kiosk k)
+    {
+        string tela = k.Show();
+        for (int i = 0; i < 80 && !(tela.Contains("lblExtra:") || tela.Contains("txtInfo: APERTE JOGAR")); i++)
+        {
+            k.Send("wait 0.5");
+            tela = k.Show();
+        }
+        return tela;
+    }
+
+    /// <summary>Declines an offer if there is one and waits for the prize's count-up to end.</summary>
+    static string Encerra(Kiosk k, string tela)
+    {
+        if (tela.Contains("lblExtra:")) k.Send("key B");
+        k.Send("wait 0.5");
+        return FimDoSorteio(k);
+    }
+
+    static Dictionary<string, string> Campos(string dados)
+    {
+        return dados.Split(';').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
+    }
+
+    static int[] Numeros(string lista)
+    {
+        return lista.Length == 0 ? new int[0] : lista.Split(',').Select(int.Parse).ToArray();
+    }
+
+    /// <summary>
+    /// A card's prize by the table: its best figure times the bet. The card is 3 rows of 5 in ascending order; the
+    /// corners are its first and last numbers of the first and last rows.
+    /// </summary>
+    static int PremioDaCartela(int[] cartela, ISet<int> sorteadas, int aposta)
+    {
+        int linhas = Enumerable.Range(0, 3).Count(l => cartela.Skip(l * 5).Take(5).All(sorteadas.Contains));
+        if (linhas > 0) return Tabela[linhas] * aposta;
+        bool cantos = new[] { 0, 4, 10, 14 }.All(i => sorteadas.Contains(cartela[i]));
+        return cantos ? Tabela[0] * aposta : 0;
+    }
+
+    /// <summary>Recomputes each round's card prizes from its cards, its 33 balls and the extras bought.</summary>
+    static void ConfereRodadas(IEnumerable<PlayLog> logs)
+    {
+        foreach (PlayLog log in logs)
+        {
+            var c = Campos(log.Dados);
+            int[] abertas = Numeros(c["cartelas"]);
+            int aposta = log.Aposta / abertas.Sum();
+            var bolas = new HashSet<int>(Numeros(c["bolas"]).Take(33));
+            if (c.ContainsKey("extras"))
+                foreach (string e in c["extras"].Split(',')) bolas.Add(int.Parse(e.Split(':')[1]));
+            int[] premios = Numeros(c["premios"]);
+            for (int i = 0; i < 4; i++)
+            {
+                int esperado = abertas[i] == 1 ? PremioDaCartela(Numeros(c["c" + (i + 1)]), bolas, aposta) : 0;
+                Assert.Equal(esperado, premios[i]);
+            }
+            Assert.Equal(premios.Sum(), log.Premio);
+        }
+    }
+
+    [Fact]
+    public void TheLobbyLaunchesTheGameARoundDrawsMarksAndPaysAndTheMenuReturns()
+    {
+        using (var k = new Kiosk())
+        {
+            k.Server.State.Update(Dev, d => d.Games = new List<int> { 0, IndiceNoMenu() });
+            k.Prefs(Prefs(null));
+            k.Start(Dev);
+            k.WaitFor("lblJogo:", 6);
+            k.Send("key G");
+            Assert.Contains("lblJogo: Turbo 90", k.Show());
+            k.Send("key B");
+            string tela = k.WaitFor("txtBingo:", 5);
+            Assert.Contains("scene Turbo90", tela);
+            Assert.Equal(60, Regex.Matches(tela, "^c[1-4]_\\d+: \\d+$", RegexOptions.Multiline).Count);
+
+            // Card 4 off and on again; the bet follows the open cards and the table the bet. New cards are dealt.
+            k.Send("key M");
+            tela = k.Show();
+            Assert.Contains("lblFundo4: CARTELA 4 DESLIGADA", tela);
+            Assert.Contains("txtAposta: 3", tela);
+            k.Send("key M");
+            k.Send("key G");
+            tela = k.Show();
+            Assert.Contains("txtAposta: 8", tela);
+            Assert.Contains("txtBingo: 2000", tela);
+            Assert.Contains("txtCanto: 2", tela);
+            for (int i = 0; i < 19; i++) k.Send("key G");
+            Assert.Contains("txtAposta: 4", k.Show());
+            string c1 = string.Join(",", Regex.Matches(tela, "^c1_\\d+: (\\d+)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value));
+            k.Send("key N");
+            k.Send("wait 0.2");
+            string novo = string.Join(",", Regex.Matches(k.Show(), "^c1_\\d+: (\\d+)$", RegexOptions.Multiline).Select(m => m.Groups[1].Value));
+            Assert.NotEqual(c1, novo);
+
+            // The lobby's game sets the coin: 100 in, 100 / coin credits. A round played with Turbo (key F).
+            k.Send("key P");
+            k.Send("wait 2");
+            int creditos = Creditos(k.Show());
+            Assert.True(creditos > 0);
+            int moeda = 100 / creditos;
+            k.Send("key F");
+            tela = FimDoSorteio(k);
+            Assert.True(Regex.Matches(tela, "^m[1-4]_\\d+: \\*$", RegexOptions.Multiline).Count > 0);
+            tela = Encerra(k, tela);
+            PlayLog log = k.Server.State.PlayLogs.Single(l => l.Jogo == "Turbo90");
+            Assert.Equal(4, log.Aposta);
+            ConfereRodadas(new[] { log });
+            Assert.Equal(creditos - 4 + log.Premio, Creditos(tela));
+            Assert.Equal(log.Credito, Creditos(tela));
+            var prefs = k.ReadPrefs();
+            Assert.Equal((creditos - 4 + log.Premio) * moeda, prefs.GetProperty("Credits").GetInt32());
+            Assert.Equal(4 * moeda, prefs.GetProperty("hallo-apostado").GetInt32());
+            if (log.Premio > 0) Assert.Equal(log.Premio * moeda, prefs.GetProperty("hallo-premiado").GetInt32());
+
+            k.Send("call Toggle.OnPointerClick");
+            Assert.Contains("scene GameMenu", k.WaitFor("lblJogo:", 5));
+            Assert.Single(k.Server.State.PlayLogs);
+        }
+    }
+
+    [Fact]
+    public void AnExtraBallCostsWhatTheCardsOneBallAwayAskAndADeclinedOfferEndsTheRound()
+    {
+        using (var k = new Kiosk())
+        {
+            NoJogo(k);
+            k.Send("key P");
+            k.Send("key P");
+            k.Send("wait 2");
+            string tela = "";
+            for (int r = 0; r < 12 && !tela.Contains("lblExtra:"); r++)
+            {
+                if (r > 0) k.Send("key B");
+                k.Send("key B");
+                tela = FimDoSorteio(k);
+            }
+            Assert.Contains("lblExtra:", tela);
+            Assert.Contains("txtTurbo: EXTRA", tela);
+
+            // The price: for each card, each figure bigger than the one it has that one ball would make: the corners 0,
+            // a line 1, two lines 2, the full card 20, per bet; at least one bet.
+            int preco = 0;
+            for (int c = 1; c <= 4; c++)
+            {
+                var marcas = new HashSet<int>(Regex.Matches(tela, "^m" + c + "_(\\d+): \\*$", RegexOptions.Multiline).Select(m => int.Parse(m.Groups[1].Value)));
+                int feitas = Enumerable.Range(0, 3).Count(l => Enumerable.Range(l * 5, 5).All(marcas.Contains));
+                int quase = Enumerable.Range(0, 3).Count(l => Enumerable.Range(l * 5, 5).Count(marcas.Contains) == 4);
+                preco += quase * new[] { 1, 2, 20 }[feitas];
+            }
+            preco = System.Math.Max(preco, 1);
+            int antes = Creditos(tela);
+            k.Send("key F");
+            k.Send("wait 1");
+            tela = k.Show();
+            Assert.Equal(antes - preco, Creditos(tela));
+            Assert.Equal(antes - preco, k.ReadPrefs().GetProperty("Credits").GetInt32());
+
+            // Declining ends the round: the balls that would have come are shown, the log has the extra bought, and its
+            // cards pay by the table.
+            tela = Encerra(k, tela);
+            Assert.Contains("extra3Num:", tela);
+            PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == "Turbo90");
+            Assert.Equal("0:" + Numeros(Campos(log.Dados)["bolas"])[33] + ":" + preco, Campos(log.Dados)["extras"].Split(',')[0]);
+            ConfereRodadas(k.Server.State.PlayLogs.Where(l => l.Jogo == "Turbo90"));
+            Assert.Equal(log.Credito, Creditos(tela));
+        }
+    }
+
+    [Fact]
+    public void TheSitesReleaseForcesABingoThatPaysTheJackpotWhichRestartsAndALaterCutOffPrizeReturnsOnTheNextStart()
+    {
+        using (var k = new Kiosk())
+        {
+            k.Server.State.Update(Dev, d => d.Destrava = 6);
+            NoJogo(k);
+            k.Send("wait 2");
+            k.Send("key P");
+            k.Send("wait 2");
+            k.Send("key G");
+            k.Send("key G");
+            string tela = k.Show();
+            Assert.Contains("txtAposta: 12", tela);
+            Assert.Contains("txtBingo: 3000", tela);
+            Assert.DoesNotContain("lblTampa:", tela);
+            long mostrado = Dinheiro(tela, "txtAcumulado");
+
+            k.Send("key B");
+            tela = FimDoSorteio(k);
+            Assert.Equal(15, Regex.Matches(tela, "^m1_\\d+: \\*$", RegexOptions.Multiline).Count);
+            // the bet grew the jackpot by the site's 2% of 12 (0.24 cents), which the cards show rounded up, in credits
+            int acumulado = Valor(tela, "acumCartela1");
+            Assert.Equal(mostrado + 1, acumulado);
+            tela = Encerra(k, tela);
+            PlayLog log = k.Server.State.PlayLogs.Single(l => l.Jogo == "Turbo90");
+            int[] premios = Numeros(Campos(log.Dados)["premios"]);
+            // 1000 a bet for the full card, plus the jackpot in credits; the jackpot starts again from its initial value.
+            Assert.Equal(3000 + acumulado, premios[0]);
+            Assert.Equal(100 - 12 + log.Premio, Creditos(tela));
+            Assert.True(Dinheiro(tela, "txtAcumulado") < mostrado, "jackpot " + Dinheiro(tela, "txtAcumulado") + " after " + mostrado);
+            k.Send("wait 1");
+            Assert.Contains(Dev, k.Server.State.Travas);
+            Assert.Equal(0, k.Server.State.GetDevice(Dev).Destrava);
+
+            // Leaving with the paid round still on the board neither pays it again nor leaves it pending.
+            var prefs = k.ReadPrefs();
+            int premiado = prefs.GetProperty("hallo-premiado").GetInt32();
+            Assert.Equal(log.Premio, premiado);
+            k.Send("call Toggle.OnPointerClick");
+            Assert.Contains("scene GameMenu", k.WaitFor("lblJogo:", 5));
+            k.Send("wait 3");
+            prefs = k.ReadPrefs();
+            Assert.Equal(0, prefs.GetProperty("premio").GetInt32());
+            Assert.Equal(premiado, prefs.GetProperty("hallo-premiado").GetInt32());
+            Assert.Equal(Creditos(tela), prefs.GetProperty("Credits").GetInt32());
+
+            // A prize cut off before its count-up is kept and returned on the next start.
+            k.Server.State.Update(Dev, d => d.Destrava = 6);
+            k.Send("scene Turbo90");
+            k.WaitFor("txtBingo:", 5);
+            k.Send("wait 2");
+            k.Send("key G");
+            k.Send("key G");
+            k.Send("key B");
+            tela = k.Show();
+            for (int i = 0; i < 80 && !(tela.Contains("lblExtra:") || tela.Contains("txtInfo: PRÊMIO:")); i++)
+            {
+                k.Send("wait 0.5");
+                tela = k.Show();
+            }
+            if (tela.Contains("lblExtra:"))
+            {
+                k.Send("key B");
+                tela = k.Show();
+            }
+            int credito = Creditos(tela);
+            int premio = Valor(tela, "txtInfo");
+            Assert.True(premio >= 3000);
+            Assert.Equal(premio, k.ReadPrefs().GetProperty("premio").GetInt32());
+            k.Quit();
+
+            k.Start(Dev);
+            k.WaitFor("lblJogo:", 6);
+            prefs = k.ReadPrefs();
+            Assert.Equal(credito + premio, prefs.GetProperty("Credits").GetInt32());
+            Assert.Equal(0, prefs.GetProperty("premio").GetInt32());
+        }
+    }
+
+    [Fact]
+    public void AutoPlayBuysTheChosenExtrasAndEveryRoundPaysByTheTable()
+    {
+        using (var k = new Kiosk())
+        {
+            NoJogo(k);
+            for (int i = 0; i < 5; i++) k.Send("key P");
+            k.Send("wait 2");
+            k.Send("key V");
+            k.Send("key G");
+            k.Send("key V");
+            Assert.Contains("lblAuto: AUTO", k.Show());
+            for (int i = 0; i < 40 && k.Server.State.PlayLogs.Count(l => l.Jogo == "Turbo90") < 4; i++) k.Send("wait 2");
+            k.Send("call TurboScript.dAuto");
+            Assert.DoesNotContain("lblAuto: AUTO", k.Show());
+            var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == "Turbo90").ToList();
+            Assert.True(logs.Count >= 4);
+            Assert.All(logs, l => Assert.True(l.Auto));
+            Assert.All(logs, l => Assert.True(!l.Dados.Contains(";extras=") || Campos(l.Dados)["extras"].Split(',').Length == 1));
+            ConfereRodadas(logs);
+        }
+    }
+
+    [Fact]
+    public void CreditsComeInFromTheKeyboardTheSiteAndPixAndGoOutByClicksKeyPasswordAndSite()
+    {
+        using (var k = new Kiosk())
+        {
+            k.Server.State.SetParam(Dev, "pix_habilitado", "1");
+            NoJogo(k);
+            k.Send("key P");
+            k.Send("wait 2");
+            Assert.Equal(100, Creditos(k.Show()));
+            k.Server.State.AddSiteCredit(Dev, 2);
+            Assert.Equal(300, Creditos(k.WaitFor("CRÉDITO 300", 12)));
+            k.Send("call TurboScript.goToPix");
+            k.Send("call PixManager.PixRecebido 30");
+            k.Send("wait 0.2");
+            Assert.Equal(330, Creditos(k.Show()));
+
+            // Three clicks on COBRAR open the pay screen, key R pays.
+            for (int i = 0; i < 3; i++) k.Send("call Button.OnSubmit");
+            Assert.Contains("pgtCredito: Créditos: 330", k.Show());
+            k.Send("key R");
+            k.Send("wait 1");
+            Assert.Equal(0, Creditos(k.Show()));
+            Assert.Equal(0, k.ReadPrefs().GetProperty("Credits").GetInt32());
+            Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Where(c => c.DeviceId == Dev).Select(c => c.Tipo).ToArray());
+
+            // The manual password pays with the screen open.
+            k.Send("key P");
+            k.Send("wait 2");
+            k.Send("key R");
+            for (int i = 0; i < 3; i++) k.Send("call TurboScript.showPass");
+            k.Send("type TurboScript.pgPass 1234");
+            k.Send("call TurboScript.pagamentoManual");
+            Assert.Equal(0, Creditos(k.Show()));
+
+            // The site's -7 opens the pay screen; R pays.
+            k.Send("key P");
+            k.Send("wait 2");
+            k.Server.State.AddSiteCredit(Dev, -7);
+            Assert.Contains("pgtCredito: Créditos: 100", k.WaitFor("pgtCredito:", 12));
+            k.Send("key R");
+            k.Send("wait 1");
+            Assert.Equal(0, Creditos(k.Show()));
+            Assert.Equal(6, k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev));
+        }
+    }
+}
