@@ -28,6 +28,7 @@ public static partial class Scenes
         ("Pharaos", "Pharaos", GameButtonCtl.GameType.Bingo, "", false),
         ("Plus 3", "Plus3", GameButtonCtl.GameType.Bingo, "", false),
         ("Turbo 90", "Turbo90", GameButtonCtl.GameType.Bingo, "", false),
+        ("Champion 2", "Champion2", GameButtonCtl.GameType.Bingo, "", false),
     };
 
     static void BuildKiosky() { Lobby(); }

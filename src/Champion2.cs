@@ -1850,6 +1850,7 @@ public class Champion2 : MonoBehaviour
 			Creditos = 0;
 			GetDbValues();
 			cliquesPagamento = 0;
+			pagamentoIniciado = false;
 			sPgt = false;
 			pgtScreen.SetActive(sPgt);
 			HabilitarControles(true);

@@ -67,8 +67,23 @@ public class iTween : MonoBehaviour
             if (elapsed >= duration) Destroy(this);
             return;
         }
+        if (delay > 0f) { delay -= Time.deltaTime; return; }
         elapsed += Time.deltaTime;
         transform.position = Vector3.Lerp(from, to, duration > 0f ? elapsed / duration : 1f);
         if (elapsed >= duration) Destroy(this);
+    }
+
+    public enum EaseType { linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInSine, easeOutSine, easeInOutSine, spring, punch }
+
+    /// <summary>Moves the object to "position" over "time", after "delay" ("islocal": the position is local; "easetype" is taken as linear).</summary>
+    public static void MoveTo(GameObject target, Hashtable args)
+    {
+        Vector3 pos = args.ContainsKey("position") ? (Vector3)args["position"] : target.transform.position;
+        bool local = args.ContainsKey("islocal") && System.Convert.ToBoolean(args["islocal"]);
+        if (local && target.transform.parent != null) pos = target.transform.parent.position + pos;
+        float time = args.ContainsKey("time") ? System.Convert.ToSingle(args["time"]) : 1f;
+        MoveTo(target, pos, time);
+        if (args.ContainsKey("delay"))
+            foreach (iTween t in target.GetComponents<iTween>()) if (!t.fade) t.delay = System.Convert.ToSingle(args["delay"]);
     }
 }
