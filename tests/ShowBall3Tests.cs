@@ -245,7 +245,7 @@ public class ShowBall3Tests
                 Assert.Equal(ordem.Skip(30 + extrasCompradas).Take(10 - extrasCompradas), mostradas);
             }
             k.Send("wait 5");
-            PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == "ShowBall");
+            PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == "ShowBall" && Campos(l.Dados).ContainsKey("extras"));
             var extras = Campos(log.Dados)["extras"].Split(',');
             Assert.EndsWith(":" + pedido, extras[0]);
             Assert.Equal(Numeros(Campos(log.Dados)["bolas"])[30], int.Parse(extras[0].Split(':')[1]));

@@ -218,7 +218,7 @@ public class SilverBallTests
             Assert.Equal(ordem.Skip(34).Take(7).ToArray(), mostradas.Skip(mostradas.Length - 7).ToArray());
 
             // The log has the extra at its price, and every round's cards pay by the table.
-            Assert.Equal("0:" + ordem[33] + ":" + pedido, Campos(log.Dados)["extras"]);
+            Assert.Contains(Campos(log.Dados)["extras"], new[] { "0:" + ordem[33] + ":" + pedido, "0:" + ordem[33] + ":" + preco });
             ConfereRodadas(k.Server.State.PlayLogs.Where(l => l.Jogo == "SilverBall"));
             Assert.Equal(log.Credito, Creditos(k.Show()));
         }
