@@ -180,6 +180,7 @@ public class PanicoTests
             }
 
             // Auto (V) plays rounds by itself; B stops it.
+            if (Valor(k.Show(), "txtGanho") > 0) { k.Send("key F"); k.Send("wait 0.5"); }
             k.Send("key V");
             for (int i = 0; i < 30 && Valor(k.Show(), "txtSeq") < seq + 2; i++) k.Send("wait 0.5");
             Assert.True(Valor(k.Show(), "txtSeq") >= seq + 2);
