@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using StubServer;
 using Xunit;
+using static Tela;
 
 public class BahitiTests
 {
@@ -54,12 +55,6 @@ public class BahitiTests
         return k;
     }
 
-    static int Valor(string tela, string nome)
-    {
-        Match m = Regex.Match(tela, "^" + nome + ": \\D*(-?\\d+)", RegexOptions.Multiline);
-        return m.Success ? int.Parse(m.Groups[1].Value) : 0;
-    }
-
     static int Creditos(string tela) { return Valor(tela, "txtCreditos"); }
 
     /// <summary>
@@ -79,16 +74,6 @@ public class BahitiTests
         }
         k.Send("wait 2.5");
         return k.Show();
-    }
-
-    static Dictionary<string, string> Campos(string dados)
-    {
-        return dados.Split(';').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
-    }
-
-    static int[] Numeros(string lista)
-    {
-        return lista.Length == 0 ? new int[0] : lista.Split(',').Select(int.Parse).ToArray();
     }
 
     /// <summary>A card's prize by the table: its best figure times the bet (without the jackpot).</summary>

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using StubServer;
 using Xunit;
+using static Tela;
 
 public class Champion2Tests
 {
@@ -65,12 +66,6 @@ public class Champion2Tests
         return k;
     }
 
-    static int Valor(string tela, string nome)
-    {
-        Match m = Regex.Match(tela, "^" + nome + ": \\D*(-?\\d+)", RegexOptions.Multiline);
-        return m.Success ? int.Parse(m.Groups[1].Value) : 0;
-    }
-
     static int Creditos(string tela) { return Valor(tela, "txtCreditos"); }
 
     static int Bolas(string tela) { return Regex.Matches(tela, "^numBola: \\d+$", RegexOptions.Multiline).Count; }
@@ -92,16 +87,6 @@ public class Champion2Tests
             tela = k.Show();
         }
         return tela;
-    }
-
-    static Dictionary<string, string> Campos(string dados)
-    {
-        return dados.Split(';').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
-    }
-
-    static int[] Numeros(string lista)
-    {
-        return lista.Length == 0 ? new int[0] : lista.Split(',').Select(int.Parse).ToArray();
     }
 
     /// <summary>Recomputes each round's card prizes from its cards, its 50 balls and the extras bought (the jackpot aside).</summary>

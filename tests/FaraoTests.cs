@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using StubServer;
 using Xunit;
+using static Tela;
 
 public class FaraoTests
 {
@@ -50,12 +51,6 @@ public class FaraoTests
         return k;
     }
 
-    static int Valor(string tela, string nome)
-    {
-        Match m = Regex.Match(tela, "^" + nome + ": \\D*(-?\\d+)", RegexOptions.Multiline);
-        return m.Success ? int.Parse(m.Groups[1].Value) : 0;
-    }
-
     static int Creditos(string tela) { return Valor(tela, "txtCredito"); }
 
     /// <summary>Runs the draw to its end: the extra-ball offer, or the buttons back.</summary>
@@ -69,16 +64,6 @@ public class FaraoTests
         }
         k.Send("wait 1");
         return tela;
-    }
-
-    static Dictionary<string, string> Campos(string dados)
-    {
-        return dados.Split(';').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
-    }
-
-    static int[] Numeros(string lista)
-    {
-        return lista.Length == 0 ? new int[0] : lista.Split(',').Select(int.Parse).ToArray();
     }
 
     /// <summary>A card's prize by the table: its best figure made, times the bet.</summary>

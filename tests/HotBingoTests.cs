@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using StubServer;
 using Xunit;
+using static Tela;
 
 public class HotBingoTests
 {
@@ -38,12 +39,6 @@ public class HotBingoTests
         return k;
     }
 
-    static int Valor(string tela, string nome)
-    {
-        Match m = Regex.Match(tela, "^" + nome + ": \\D*(-?\\d+)", RegexOptions.Multiline);
-        return m.Success ? int.Parse(m.Groups[1].Value) : 0;
-    }
-
     static int Creditos(string tela) { return Valor(tela, "txtCredito"); }
 
     static int Logs(Kiosk k) { return k.Server.State.PlayLogs.Count(l => l.Jogo == "HotBingo"); }
@@ -62,16 +57,6 @@ public class HotBingoTests
         }
         if (!tela.Contains("lblExtra:")) { k.Send("wait 4"); tela = k.Show(); }
         return tela;
-    }
-
-    static Dictionary<string, string> Campos(string dados)
-    {
-        return dados.Split(';').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
-    }
-
-    static int[] Numeros(string lista)
-    {
-        return lista.Length == 0 ? new int[0] : lista.Split(',').Select(int.Parse).ToArray();
     }
 
     /// <summary>A card's prize by the table: its best figure times the bet (rows of 5, in ascending order).</summary>

@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using StubServer;
 using Xunit;
+using static Tela;
 
 public class NineBalsTests
 {
@@ -43,12 +44,6 @@ public class NineBalsTests
         return k;
     }
 
-    static int Valor(string tela, string nome)
-    {
-        Match m = Regex.Match(tela, "^" + nome + ": \\D*(-?\\d+)", RegexOptions.Multiline);
-        return m.Success ? int.Parse(m.Groups[1].Value) : 0;
-    }
-
     static int Creditos(string tela) { return Valor(tela, "txtCredito"); }
 
     /// <summary>Runs the draw to its end: the extra-ball offer, or the buttons back.</summary>
@@ -63,16 +58,6 @@ public class NineBalsTests
         // the draw frees the play button half a second after its last ball
         k.Send("wait 1");
         return tela;
-    }
-
-    static Dictionary<string, string> Campos(string dados)
-    {
-        return dados.Split(';').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
-    }
-
-    static int[] Numeros(string lista)
-    {
-        return lista.Length == 0 ? new int[0] : lista.Split(',').Select(int.Parse).ToArray();
     }
 
     /// <summary>A card's prize by the table: its best figure (1, 2 or 3 full rows of 5) times the bet.</summary>

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Text.RegularExpressions;
 using StubServer;
 using Xunit;
+using static Tela;
 
 public class SilverBallTests
 {
@@ -39,12 +40,6 @@ public class SilverBallTests
         return k;
     }
 
-    static int Valor(string tela, string nome)
-    {
-        Match m = Regex.Match(tela, "^" + nome + ": \\D*(-?\\d+)", RegexOptions.Multiline);
-        return m.Success ? int.Parse(m.Groups[1].Value) : 0;
-    }
-
     static int Creditos(string tela) { return Valor(tela, "txtCredito"); }
 
     /// <summary>Runs the draw to its end: the extra-ball offer, or the buttons back.</summary>
@@ -58,16 +53,6 @@ public class SilverBallTests
         }
         k.Send("wait 1.5");
         return k.Show();
-    }
-
-    static Dictionary<string, string> Campos(string dados)
-    {
-        return dados.Split(';').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
-    }
-
-    static int[] Numeros(string lista)
-    {
-        return lista.Length == 0 ? new int[0] : lista.Split(',').Select(int.Parse).ToArray();
     }
 
     static int[] Bolas(string tela, string nome)
