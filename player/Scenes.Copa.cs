@@ -22,13 +22,7 @@ public static partial class Scenes
         ClubServer();
         Config.Server = Configs.Instance.Server.Address;
 
-        AddGlobalDatabase();
-        Add<WatchDog>("WatchDog");
-        AddLockCheck();
-        Add<LogJogada>("LogJogada");
-        PixManager pix = Add<PixManager>("PixManager");
-        pix.pixUI = Panel(pix.transform, "pixUI");
-        Label(pix.pixUI.transform, "lblPix", "PIX");
+        AddMachine();
         AddAdmScreen();
 
         Copa copa = Add<Copa>("Copa");

@@ -39,15 +39,7 @@ public static partial class Scenes
 
     static void Lobby()
     {
-        AddGlobalDatabase();
-        Add<WatchDog>("WatchDog");
-        Add<LogJogada>("LogJogada");
-
-        AddLockCheck();
-
-        PixManager pix = Add<PixManager>("PixManager");
-        pix.pixUI = Panel(pix.transform, "pixUI");
-        Label(pix.pixUI.transform, "lblPix", "PIX");
+        AddMachine();
 
         GameList menu = Add<GameList>("GameList");
         Transform tela = menu.transform;

@@ -16,15 +16,8 @@ public static partial class Scenes
     {
         ClubServer();
 
-        AddGlobalDatabase();
-        Add<WatchDog>("WatchDog");
-        AddLockCheck();
-        Add<LogJogada>("LogJogada");
+        AddMachine();
         Add<ServerCreditManager>("ServerCreditManager");
-
-        PixManager pix = Add<PixManager>("PixManager");
-        pix.pixUI = Panel(pix.transform, "pixUI");
-        Label(pix.pixUI.transform, "lblPix", "PIX");
 
         AddAdmScreen();
 

@@ -12,14 +12,7 @@ public static partial class Scenes
     {
         ClubServer();
 
-        AddGlobalDatabase();
-        Add<WatchDog>("WatchDog");
-        Add<LogJogada>("LogJogada");
-        AddLockCheck();
-
-        PixManager pix = Add<PixManager>("PixManager");
-        pix.pixUI = Panel(pix.transform, "pixUI");
-        Label(pix.pixUI.transform, "lblPix", "PIX");
+        AddMachine();
 
         AddAdmScreen();
 

@@ -111,6 +111,21 @@ public static partial class Scenes
         return global;
     }
 
+    /// <summary>
+    /// What every game scene holds beside its game: GlobalDatabase with its senders, WatchDog, LogJogada, LockCheck
+    /// and PixManager with its panel.
+    /// </summary>
+    static void AddMachine()
+    {
+        AddGlobalDatabase();
+        Add<WatchDog>("WatchDog");
+        Add<LogJogada>("LogJogada");
+        AddLockCheck();
+        PixManager pix = Add<PixManager>("PixManager");
+        pix.pixUI = Panel(pix.transform, "pixUI");
+        Label(pix.pixUI.transform, "lblPix", "PIX");
+    }
+
     /// <summary>The scene's camera, tagged MainCamera as Unity's Camera.main finds it.</summary>
     static Camera AddCamera()
     {

@@ -31,7 +31,7 @@ public class cartelaNine : MonoBehaviour
     public bool pagouAcumulado;
 
     int[] numeros = new int[15];
-    bool[] marcado = new bool[15];
+    protected bool[] marcado = new bool[15];
     bool acumuladoAtivo;
     int valorAcumulado;
     int acumuladoGanho;
@@ -58,6 +58,7 @@ public class cartelaNine : MonoBehaviour
         acumuladoGanho = 0;
         somAte = 0;
         mostraGanho(0);
+        mostraCasas();
     }
 
     /// <summary>
@@ -81,6 +82,7 @@ public class cartelaNine : MonoBehaviour
                 pagouAcumulado = true;
                 acumuladoGanho = valorAcumulado;
             }
+            mostraCasas();
 
             // o sorteio espera pelo som de figura feita e pelo de falta uma; o da marca nao o segura
             if (depois > antes) toca(sndPremio);
@@ -158,7 +160,7 @@ public class cartelaNine : MonoBehaviour
         return feitas;
     }
 
-    int faltam(int linha)
+    protected int faltam(int linha)
     {
         int n = 0;
         for (int c = 0; c < 5; c++)
@@ -167,6 +169,9 @@ public class cartelaNine : MonoBehaviour
         }
         return n;
     }
+
+    // a cartela que mostra o estado de cada casa o atualiza aqui, depois de cada marca e da limpeza
+    protected virtual void mostraCasas() { }
 
     void toca(AudioSource som)
     {

@@ -6,7 +6,8 @@ using UnityEngine.UI;
 namespace Copa2002H
 {
     /// <summary>
-    /// Bonus do mariachi (a variante da garrafa 1 com useMariachi): cinco violoes na tela.
+    /// Bonus do mariachi (a variante da garrafa 1 com useMariachi): cinco violoes na tela. O caldeirao e o
+    /// morango sao o mesmo bonus com outros itens e outra tabela.
     /// O jogador escolhe um dos itens (Escolher), ou o primeiro e aberto sozinho depois de tempoEscolha;
     /// cada item esconde um premio em creditos da tabela, embaralhada a cada bonus. No fim avisa EndBonus
     /// com o credito final (em centavos), o tipo 1 e o premio em creditos.
@@ -25,6 +26,9 @@ namespace Copa2002H
         private int creditos;
         private int moeda;
         private bool aberto;
+
+        // o nome que EndBonus leva
+        protected virtual string nome { get { return "mariachi"; } }
 
         public void init(int creditos, int coin, bool replay)
         {
@@ -67,7 +71,7 @@ namespace Copa2002H
             yield return new WaitForSeconds(tempoFim);
             bigWin.gameObject.SetActive(false);
             gameObject.SetActive(false);
-            if (EndBonus != null) EndBonus("mariachi", creditos + ganho * moeda, 1, 0, ganho);
+            if (EndBonus != null) EndBonus(nome, creditos + ganho * moeda, 1, 0, ganho);
         }
     }
 }

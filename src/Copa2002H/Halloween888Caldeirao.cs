@@ -1,73 +1,13 @@
-using System;
-using System.Collections;
-using UnityEngine;
-using UnityEngine.UI;
-
 namespace Copa2002H
 {
-    /// <summary>
-    /// Bonus do caldeirao (garrafa 1): cinco caldeiroes na tela.
-    /// O jogador escolhe um dos itens (Escolher), ou o primeiro e aberto sozinho depois de tempoEscolha;
-    /// cada item esconde um premio em creditos da tabela, embaralhada a cada bonus. No fim avisa EndBonus
-    /// com o credito final (em centavos), o tipo 1 e o premio em creditos.
-    /// </summary>
-    public class Halloween888Caldeirao : MonoBehaviour
+    /// <summary>Bonus do caldeirao (garrafa 1): cinco caldeiroes na tela; as regras sao as de BonusGames.</summary>
+    public class Halloween888Caldeirao : BonusGames
     {
-        public event Action<string, int, int, int, int> EndBonus;
-
-        public BigWinRoleta bigWin;
-        public Text txtPremio;
-        public GameObject[] itens;
-        public int[] premios = new int[] { 20, 30, 50, 80, 100 };
-        public float tempoEscolha = 15f;
-        public float tempoFim = 3f;
-        public int escolhido = -1;
-        private int creditos;
-        private int moeda;
-        private bool aberto;
-
-        public void init(int creditos, int coin, bool replay)
+        public Halloween888Caldeirao()
         {
-            this.creditos = creditos;
-            moeda = coin;
-            escolhido = -1;
-            aberto = true;
-            for (int i = premios.Length - 1; i > 0; i--)
-            {
-                int j = UnityEngine.Random.Range(0, i + 1);
-                int t = premios[i];
-                premios[i] = premios[j];
-                premios[j] = t;
-            }
-            txtPremio.text = string.Empty;
-            gameObject.SetActive(true);
-            foreach (GameObject item in itens) item.SetActive(true);
-            CancelInvoke();
-            Invoke("escolheSozinho", tempoEscolha);
+            premios = new int[] { 20, 30, 50, 80, 100 };
         }
 
-        void escolheSozinho()
-        {
-            Escolher(0);
-        }
-
-        public void Escolher(int item)
-        {
-            if (!aberto || item < 0 || item >= premios.Length) return;
-            aberto = false;
-            CancelInvoke("escolheSozinho");
-            escolhido = item;
-            txtPremio.text = premios[item].ToString();
-            bigWin.showBigWin(null, premios[item].ToString());
-            StartCoroutine(Fim(premios[item]));
-        }
-
-        IEnumerator Fim(int ganho)
-        {
-            yield return new WaitForSeconds(tempoFim);
-            bigWin.gameObject.SetActive(false);
-            gameObject.SetActive(false);
-            if (EndBonus != null) EndBonus("caldeirao", creditos + ganho * moeda, 1, 0, ganho);
-        }
+        protected override string nome { get { return "caldeirao"; } }
     }
 }
