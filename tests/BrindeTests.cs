@@ -284,6 +284,7 @@ public class BrindeTests
             // Three clicks show the payout screen (in points), key R pays.
             for (int i = 0; i < 3; i++) k.Send("call Brinde.pagamentoClick");
             Assert.Matches("pgt_Credito: .*: 80", Screen(k));
+            k.Send("wait 0.5");
             k.Send("key R");
             k.Send("wait 2");
             Assert.Equal(0, Label(Screen(k), "TextCredito"));

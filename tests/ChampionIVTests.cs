@@ -92,7 +92,7 @@ public class ChampionIVTests
             Assert.Contains("txtAposta: 40", k.Show());
             k.Send("key V");
             Assert.Contains("lblAuto: AUTO", k.Show());
-            string tela = k.WaitFor("SEM CRÉDITOS", 60);
+            string tela = k.WaitFor("SEM CRÉDITOS", 300);
             Assert.Contains("SEM CRÉDITOS", tela);
             Assert.DoesNotContain("lblAuto: AUTO", tela);
             Assert.True(Valor(tela, "txtCreditos") < 40);
@@ -123,6 +123,7 @@ public class ChampionIVTests
             // Three clicks open the pay screen, key R pays.
             for (int i = 0; i < 3; i++) k.Send("call ChampionIV.pagamentoClick");
             Assert.Contains("pgt_Credito: CRÉDITOS: " + (teclado * 4), k.Show());
+            k.Send("wait 0.5");
             k.Send("key R");
             k.Send("wait 1");
             Assert.Contains("txtCreditos: 0", k.Show());

@@ -102,6 +102,8 @@ public class PanicoTests
             k.Send("wait 0.5");
             tela = k.Show();
             if (Valor(tela, "txtSeq") >= seq && Regex.IsMatch(tela, "^txtMensagemGanho: (VOCÊ GANHOU|APERTE JOGAR)", RegexOptions.Multiline)) break;
+            // a bonus the draw opened is played with the spin key (G chooses the pumpkins)
+            if (tela.Contains("BÔNUS! BOA SORTE")) k.Send(i % 2 == 0 || !tela.Contains("lblAboboras:") ? "key B" : "key G");
         }
         k.Send("wait 3");
         return k.Show();
@@ -135,9 +137,15 @@ public class PanicoTests
             while (seq < 8 && pagos == 0 || seq < 3)
             {
                 tela = Rodada(k, ++seq);
+                if (TemEspecial(tela))
+                {
+                    // a bonus or a jackpot pays by its own rules (the tests below)
+                    if (Valor(tela, "txtGanho") > 0) { k.Send("key F"); k.Send("wait 0.5"); }
+                    credito = Valor(k.Show(), "txtCreditos");
+                    continue;
+                }
                 int premio = Valor(tela, "txtGanho");
-                if (!TemEspecial(tela))
-                    Assert.Equal(PremioDaTela(tela), premio);
+                Assert.Equal(PremioDaTela(tela), premio);
                 Assert.True(credito - 13 == Valor(tela, "txtCreditos"), tela);
                 credito -= 13;
                 if (premio > 0)

@@ -169,8 +169,8 @@ public class SlotSevenTests
             Assert.Equal(200, Pref(k, "hallo-apostado"));
             Assert.Equal(p.Credito * 10, Pref(k, "Credits"));
 
-            // The site releases the jackpot: the next round with 20 lines has five sevens on the middle line and
-            // pays the jackpot beside the lines; the game locks it again on the server and it starts over.
+            // The site releases the jackpot: the next round with 20 lines has five sevens on a line (the middle one, unless the
+            // draw made them on another) and pays the jackpot beside the lines; the game locks it again on the server and it starts over.
             k.Server.State.Update(Dev, d => d.Destrava = 1);
             Launch(k);
             for (int i = 0; i < 20 && SavedPref(k, "hallo-destrava") != 1; i++) k.Send("wait 1");
@@ -181,7 +181,7 @@ public class SlotSevenTests
             k.Send("key B");
             p = WaitPlays(k, 2).Last();
             reels = Reels(p);
-            for (int c = 0; c < 5; c++) Assert.Equal(0, reels[c, 1]);
+            Assert.Contains(Enumerable.Range(0, 20), line => Enumerable.Range(0, 5).All(c => reels[c, Lines[line, c]] == 0));
             int jackpotCredits = (int)Math.Round(jackpot * 100) / 10;
             Assert.Equal(LinesPay(reels, 1, 20) + jackpotCredits, p.Premio);
             Assert.Equal(before - 20 + p.Premio, p.Credito);

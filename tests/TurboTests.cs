@@ -335,6 +335,7 @@ public class TurboTests
             // Three clicks on COBRAR open the pay screen, key R pays.
             for (int i = 0; i < 3; i++) k.Send("call Button.OnSubmit");
             Assert.Contains("pgtCredito: Créditos: 330", k.Show());
+            k.Send("wait 0.5");
             k.Send("key R");
             k.Send("wait 1");
             Assert.Equal(0, Creditos(k.Show()));
