@@ -171,7 +171,8 @@ public class SlotSevenTests
 
             // The site releases the jackpot: the next round with 20 lines has five sevens on a line (the middle one, unless the
             // draw made them on another) and pays the jackpot beside the lines; the game locks it again on the server and it starts over.
-            k.Server.State.Update(Dev, d => d.Destrava = 1);
+            // (The payout limit is raised above what such a round can pay: past it the machine turns to its forced payout.)
+            k.Server.State.Update(Dev, d => { d.Destrava = 1; d.MaxCredit = 1000000; });
             Launch(k);
             for (int i = 0; i < 20 && SavedPref(k, "hallo-destrava") != 1; i++) k.Send("wait 1");
             double jackpot = Jackpot(k.Show());
