@@ -198,8 +198,10 @@ public class HotBingoTests
             tela = k.Show();
             Assert.Equal(antes - preco, Creditos(tela));
 
-            // Declining shows the extras not bought: slot k holds the ball the k-th purchase would have drawn.
-            if (tela.Contains("lblExtra:")) { k.Send("key B"); k.Send("wait 0.5"); }
+            // Declining shows the extras not bought: slot k holds the ball the k-th purchase would have drawn. (An offer
+            // that the bought ball closed ends the round without them.)
+            bool recusada = tela.Contains("lblExtra:");
+            if (recusada) { k.Send("key B"); k.Send("wait 0.5"); }
             tela = k.Show();
             k.Send("wait 4");
             PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == "HotBingo");
@@ -207,7 +209,7 @@ public class HotBingoTests
             int[] ordem = Numeros(campos["bolas"]);
             string[] extras = campos["extras"].Split(',');
             Assert.Equal("0:" + ordem[33] + ":" + preco, extras[0]);
-            for (int s = extras.Length + 1; s <= 9; s++)
+            for (int s = extras.Length + 1; recusada && s <= 9; s++)
                 Assert.Contains("extraNum" + s + ": " + ordem[32 + s], tela);
             ConfereRodadas(k.Server.State.PlayLogs.Where(l => l.Jogo == "HotBingo"));
         }

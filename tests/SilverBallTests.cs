@@ -73,17 +73,18 @@ public class SilverBallTests : NinetyBallBingoTests
         {
             var extra = CompraUmaExtra(k);
 
-            // Declining: the seven slots left show the next seven balls of the round's order, one each.
-            k.Send("key B");
-            k.Send("wait 0.5");
+            // Declining: the seven slots left show the next seven balls of the round's order, one each. (An offer that
+            // the bought ball closed ends the round without them.)
+            bool recusada = extra.tela.Contains("lblExtra:");
+            if (recusada) { k.Send("key B"); k.Send("wait 0.5"); }
             string tela = k.Show();
-            Assert.Equal(7, Regex.Matches(tela, "^lblCancelada\\d: CANCELADA$", RegexOptions.Multiline).Count);
             int[] mostradas = Bolas(tela, "numBola");
+            if (recusada) Assert.Equal(7, Regex.Matches(tela, "^lblCancelada\\d: CANCELADA$", RegexOptions.Multiline).Count);
             k.Send("key B");
             k.Send("wait 2");
             PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == NoLog);
             int[] ordem = Numeros(Campos(log.Dados)["bolas"]);
-            Assert.Equal(ordem.Skip(34).Take(7).ToArray(), mostradas.Skip(mostradas.Length - 7).ToArray());
+            if (recusada) Assert.Equal(ordem.Skip(34).Take(7).ToArray(), mostradas.Skip(mostradas.Length - 7).ToArray());
 
             // The log has the extra at its price, and every round's cards pay by the table.
             Assert.Contains(Campos(log.Dados)["extras"], new[] { "0:" + ordem[33] + ":" + extra.pedido, "0:" + ordem[33] + ":" + extra.preco });
