@@ -13,12 +13,6 @@ public class NineBalsTests : NinetyBallBingoTests
     protected override string ExtraGratis => "lblJwi:";
     protected override string CreditoNaTela(int creditos) { return "CRÉDITO " + creditos; }
 
-    // the play button ends an extra-ball offer and pays a prize the draw left waiting
-    protected override bool PlayTemOQueFechar(Kiosk k, string tela)
-    {
-        return tela.Contains("lblExtra:") || (k.ReadPrefs().TryGetProperty("premio", out var p) && p.GetInt32() > 0);
-    }
-
     [Fact]
     public void ExtraBallsCostWhatTheCardsOneBallAwayAskAndADeclinedOfferEndsTheRound()
     {

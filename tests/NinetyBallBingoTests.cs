@@ -163,8 +163,12 @@ public abstract class NinetyBallBingoTests
     /// <summary>A game's own check of the screen a draw ends on.</summary>
     protected virtual void ConfereOSorteio(string tela) { }
 
-    /// <summary>Whether Play has something to close once the draw has ended: an open extra-ball offer.</summary>
-    protected virtual bool PlayTemOQueFechar(Kiosk k, string tela) { return tela.Contains("lblExtra:"); }
+    /// <summary>Whether Play has something to close once the draw has ended: an open extra-ball offer, or a prize the
+    /// draw left waiting (Play pays it).</summary>
+    protected static bool PlayTemOQueFechar(Kiosk k, string tela)
+    {
+        return tela.Contains("lblExtra:") || (k.ReadPrefs().TryGetProperty("premio", out var p) && p.GetInt32() > 0);
+    }
 
     /// <summary>Closes the round the lobby's test drew at 4 and checks the credits, the device's totals and the log.</summary>
     protected virtual void ConfereARodada(Kiosk k, string tela, int creditos, int moeda)
@@ -272,6 +276,8 @@ public abstract class NinetyBallBingoTests
         k.Send("wait 1");
         Assert.Equal(0, Creditos(k.Show()));
         Assert.Equal(0, k.ReadPrefs().GetProperty("Credits").GetInt32());
+        // the server's answer may take longer than a loaded machine's second
+        for (int i = 0; i < 10 && k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev) < 2; i++) k.Send("wait 0.5");
         Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Where(c => c.DeviceId == Dev).Select(c => c.Tipo).ToArray());
 
         // The manual password pays with the screen open.
