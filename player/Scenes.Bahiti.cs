@@ -21,19 +21,7 @@ public static partial class Scenes
         GameObject jogo = bh.gameObject;
         Transform tela = jogo.transform;
 
-        // The cash-out button is the first button (call Button.OnSubmit clicks it), the menu toggle the first toggle.
-        ServerGame server = jogo.AddComponent<ServerGame>();
-        Button cobrar = Button(tela, "btnCobrar", bh.pagamentoClick);
-        Label(cobrar.transform, "lblCobrar", "COBRAR");
-        server.noPayButtonMode = new[] { cobrar.gameObject };
-        bh.tMenu = new GameObject("tMenu").AddComponent<Toggle>();
-        bh.tMenu.transform.SetParent(tela, false);
-        bh.tMenu.onValueChanged.AddListener(v => bh.Menu());
-        Label(bh.tMenu.transform, "lblMenu", "MENU");
-        bh.btnMenu = Button(tela, "btnMenu", bh.Menu).gameObject;
-
-        bh.Lotto = Add<LottoSeq>("LottoSeq");
-        bh.Lotto.txtSeq = Label(bh.Lotto.transform, "txtSeq", "");
+        (bh.tMenu, bh.btnMenu, bh.Lotto) = AddBingoFrame(tela, bh.pagamentoClick, bh.Menu);
 
         bh.shakeMe = Add<ShakeCam>("Camera");
         bh.game = new GameObject("game").transform;
@@ -151,12 +139,7 @@ public static partial class Scenes
         bh.autoSetB = autoSet.gameObject;
 
         // The payout screen.
-        bh.pgtScreen = Panel(tela, "pgtScreen");
-        bh.pgtCredito = Label(bh.pgtScreen.transform, "pgtCredito", "");
-        bh.pgtDinheiro = Label(bh.pgtScreen.transform, "pgtDinheiro", "");
-        bh.pgtDisp = Label(bh.pgtScreen.transform, "pgtDisp", "");
-        bh.pgPass = Field(bh.pgtScreen.transform, "pgPass");
-        bh.pgPass.gameObject.SetActive(false);
+        (bh.pgtScreen, bh.pgtCredito, bh.pgtDinheiro, bh.pgtDisp, bh.pgPass) = AddPayScreen(tela);
     }
 
     /// <summary>A ball template of the Bahiti: its number and body.</summary>

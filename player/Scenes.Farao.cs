@@ -19,20 +19,9 @@ public static partial class Scenes
         GameObject jogo = farao.gameObject;
         Transform tela = jogo.transform;
 
-        // The scene's buttons call the game's private handlers by message. The cash-out button is the first
-        // button (call Button.OnSubmit clicks it), the menu toggle the first toggle (call Toggle.OnPointerClick).
-        ServerGame server = jogo.AddComponent<ServerGame>();
-        Button cobrar = Button(tela, "btnCobrar", () => jogo.SendMessage("pagamentoClick"));
-        Label(cobrar.transform, "lblCobrar", "COBRAR");
-        server.noPayButtonMode = new[] { cobrar.gameObject };
-        farao.tMenu = new GameObject("tMenu").AddComponent<Toggle>();
-        farao.tMenu.transform.SetParent(tela, false);
-        farao.tMenu.onValueChanged.AddListener(v => jogo.SendMessage("btMenu"));
-        Label(farao.tMenu.transform, "lblMenu", "MENU");
-        farao.btnMenu = Button(tela, "btnMenu", () => jogo.SendMessage("btMenu")).gameObject;
-
-        farao.Lotto = Add<LottoSeq>("LottoSeq");
-        farao.Lotto.txtSeq = Label(farao.Lotto.transform, "txtSeq", "");
+        // The game's handlers are private: its buttons call them by message.
+        (farao.tMenu, farao.btnMenu, farao.Lotto) = AddBingoFrame(tela, () => jogo.SendMessage("pagamentoClick"),
+            () => jogo.SendMessage("btMenu"));
 
         farao.txtID = Label(tela, "txtID", "");
         farao.txtCredito = Label(tela, "txtCredito", "");

@@ -20,21 +20,10 @@ public static partial class Scenes
         GameObject jogo = hot.gameObject;
         Transform tela = jogo.transform;
 
-        // The cash-out button is the first button (call Button.OnSubmit clicks it: three clicks open the pay
-        // screen), the menu toggle the first toggle (call Toggle.OnPointerClick); both reach private handlers.
-        ServerGame server = jogo.AddComponent<ServerGame>();
-        Button cobrar = Button(tela, "btnCobrar", () => jogo.SendMessage("pagamentoClick"));
-        Label(cobrar.transform, "lblCobrar", "COBRAR");
-        server.noPayButtonMode = new[] { cobrar.gameObject };
-        hot.tMenu = new GameObject("tMenu").AddComponent<Toggle>();
-        hot.tMenu.transform.SetParent(tela, false);
-        hot.tMenu.onValueChanged.AddListener(v => jogo.SendMessage("showMenu"));
-        Label(hot.tMenu.transform, "lblMenu", "MENU");
-        hot.btnMenu = Button(tela, "btnMenu", () => jogo.SendMessage("showMenu")).gameObject;
+        // The game's handlers are private: its buttons call them by message.
+        (hot.tMenu, hot.btnMenu, hot.Lotto) = AddBingoFrame(tela, () => jogo.SendMessage("pagamentoClick"),
+            () => jogo.SendMessage("showMenu"));
         hot.btnsMenus = new[] { hot.btnMenu.GetComponent<Button>() };
-
-        hot.Lotto = Add<LottoSeq>("LottoSeq");
-        hot.Lotto.txtSeq = Label(hot.Lotto.transform, "txtSeq", "");
 
         hot.txtID = Label(tela, "txtID", "");
         hot.txtCredito = Label(tela, "txtCredito", "");

@@ -19,20 +19,9 @@ public static partial class Scenes
         GameObject jogo = nine.gameObject;
         Transform tela = jogo.transform;
 
-        // The scene's buttons call the game's private handlers by message. The cash-out button is the first
-        // button (call Button.OnSubmit clicks it), the menu toggle the first toggle (call Toggle.OnPointerClick).
-        ServerGame server = jogo.AddComponent<ServerGame>();
-        Button cobrar = Button(tela, "btnCobrar", () => jogo.SendMessage("pagamentoClick"));
-        Label(cobrar.transform, "lblCobrar", "COBRAR");
-        server.noPayButtonMode = new[] { cobrar.gameObject };
-        nine.tMenu = new GameObject("tMenu").AddComponent<Toggle>();
-        nine.tMenu.transform.SetParent(tela, false);
-        nine.tMenu.onValueChanged.AddListener(v => jogo.SendMessage("btMenu"));
-        Label(nine.tMenu.transform, "lblMenu", "MENU");
-        nine.btnMenu = Button(tela, "btnMenu", () => jogo.SendMessage("btMenu")).gameObject;
-
-        nine.Lotto = Add<LottoSeq>("LottoSeq");
-        nine.Lotto.txtSeq = Label(nine.Lotto.transform, "txtSeq", "");
+        // The game's handlers are private: its buttons call them by message.
+        (nine.tMenu, nine.btnMenu, nine.Lotto) = AddBingoFrame(tela, () => jogo.SendMessage("pagamentoClick"),
+            () => jogo.SendMessage("btMenu"));
 
         nine.txtID = Label(tela, "txtID", "");
         nine.txtCredito = Label(tela, "txtCredito", "");
@@ -125,12 +114,7 @@ public static partial class Scenes
         nine.autoSet = autoSet.gameObject;
 
         // The payout screen.
-        nine.pgtScreen = Panel(tela, "pgtScreen");
-        nine.pgtCredito = Label(nine.pgtScreen.transform, "pgtCredito", "");
-        nine.pgtDinheiro = Label(nine.pgtScreen.transform, "pgtDinheiro", "");
-        nine.pgtDisp = Label(nine.pgtScreen.transform, "pgtDisp", "");
-        nine.pgPass = Field(nine.pgtScreen.transform, "pgPass");
-        nine.pgPass.gameObject.SetActive(false);
+        (nine.pgtScreen, nine.pgtCredito, nine.pgtDinheiro, nine.pgtDisp, nine.pgPass) = AddPayScreen(tela);
     }
 
     /// <summary>A ball: its object, with the animator that shows its number and its body.</summary>

@@ -169,11 +169,6 @@ public static partial class Scenes
         p3.autoSet = autoSet.gameObject;
 
         // The payout screen.
-        p3.pgtScreen = Panel(tela, "pgtScreen");
-        p3.pgtCredito = Label(p3.pgtScreen.transform, "pgtCredito", "");
-        p3.pgtDinheiro = Label(p3.pgtScreen.transform, "pgtDinheiro", "");
-        p3.pgtDisp = Label(p3.pgtScreen.transform, "pgtDisp", "");
-        p3.pgPass = Field(p3.pgtScreen.transform, "pgPass");
-        p3.pgPass.gameObject.SetActive(false);
+        (p3.pgtScreen, p3.pgtCredito, p3.pgtDinheiro, p3.pgtDisp, p3.pgPass) = AddPayScreen(tela);
     }
 }

@@ -21,20 +21,9 @@ public static partial class Scenes
         GameObject jogo = sb.gameObject;
         Transform tela = jogo.transform;
 
-        // The scene's buttons call the game's private handlers by message. The cash-out button is the first
-        // button (call Button.OnSubmit clicks it), the menu toggle the first toggle (call Toggle.OnPointerClick).
-        ServerGame server = jogo.AddComponent<ServerGame>();
-        Button cobrar = Button(tela, "btnCobrar", () => jogo.SendMessage("pagamentoClick"));
-        Label(cobrar.transform, "lblCobrar", "COBRAR");
-        server.noPayButtonMode = new[] { cobrar.gameObject };
-        sb.tMenu = new GameObject("tMenu").AddComponent<Toggle>();
-        sb.tMenu.transform.SetParent(tela, false);
-        sb.tMenu.onValueChanged.AddListener(v => jogo.SendMessage("Menu"));
-        Label(sb.tMenu.transform, "lblMenu", "MENU");
-        sb.btnMenu = Button(tela, "btnMenu", () => jogo.SendMessage("Menu")).gameObject;
-
-        sb.Lotto = Add<LottoSeq>("LottoSeq");
-        sb.Lotto.txtSeq = Label(sb.Lotto.transform, "txtSeq", "");
+        // The game's handlers are private: its buttons call them by message.
+        (sb.tMenu, sb.btnMenu, sb.Lotto) = AddBingoFrame(tela, () => jogo.SendMessage("pagamentoClick"),
+            () => jogo.SendMessage("Menu"));
 
         sb.game = new GameObject("game").transform;
         sb.game.SetParent(tela, false);
@@ -150,12 +139,7 @@ public static partial class Scenes
         sb.autoSet = autoSet.gameObject;
 
         // The payout screen.
-        sb.pgtScreen = Panel(tela, "pgtScreen");
-        sb.pgtCredito = Label(sb.pgtScreen.transform, "pgtCredito", "");
-        sb.pgtDinheiro = Label(sb.pgtScreen.transform, "pgtDinheiro", "");
-        sb.pgtDisp = Label(sb.pgtScreen.transform, "pgtDisp", "");
-        sb.pgPass = Field(sb.pgtScreen.transform, "pgPass");
-        sb.pgPass.gameObject.SetActive(false);
+        (sb.pgtScreen, sb.pgtCredito, sb.pgtDinheiro, sb.pgtDisp, sb.pgPass) = AddPayScreen(tela);
     }
 
     /// <summary>A ball template: its number and body, and the path mover.</summary>

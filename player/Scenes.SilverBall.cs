@@ -20,20 +20,9 @@ public static partial class Scenes
         GameObject jogo = silver.gameObject;
         Transform tela = jogo.transform;
 
-        // The scene's buttons call the game's private handlers by message. The cash-out button is the first
-        // button (call Button.OnSubmit clicks it), the menu toggle the first toggle (call Toggle.OnPointerClick).
-        ServerGame server = jogo.AddComponent<ServerGame>();
-        Button cobrar = Button(tela, "btnCobrar", () => jogo.SendMessage("pagamentoClick"));
-        Label(cobrar.transform, "lblCobrar", "COBRAR");
-        server.noPayButtonMode = new[] { cobrar.gameObject };
-        silver.tMenu = new GameObject("tMenu").AddComponent<Toggle>();
-        silver.tMenu.transform.SetParent(tela, false);
-        silver.tMenu.onValueChanged.AddListener(v => jogo.SendMessage("btMenu"));
-        Label(silver.tMenu.transform, "lblMenu", "MENU");
-        silver.btnMenu = Button(tela, "btnMenu", () => jogo.SendMessage("btMenu")).gameObject;
-
-        silver.Lotto = Add<LottoSeq>("LottoSeq");
-        silver.Lotto.txtSeq = Label(silver.Lotto.transform, "txtSeq", "");
+        // The game's handlers are private: its buttons call them by message.
+        (silver.tMenu, silver.btnMenu, silver.Lotto) = AddBingoFrame(tela, () => jogo.SendMessage("pagamentoClick"),
+            () => jogo.SendMessage("btMenu"));
 
         silver.game = new GameObject("game").transform;
         silver.game.SetParent(tela, false);

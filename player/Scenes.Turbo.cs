@@ -20,20 +20,9 @@ public static partial class Scenes
         GameObject jogo = turbo.gameObject;
         Transform tela = jogo.transform;
 
-        // The scene's buttons call the game's private handlers by message. The cash-out button is the first
-        // button (call Button.OnSubmit clicks it); the menu button and the menu toggle leave to the lobby.
-        ServerGame server = jogo.AddComponent<ServerGame>();
-        Button cobrar = Button(tela, "btnCobrar", () => jogo.SendMessage("pagamentoClick"));
-        Label(cobrar.transform, "lblCobrar", "COBRAR");
-        server.noPayButtonMode = new[] { cobrar.gameObject };
-        turbo.tMenu = new GameObject("tMenu").AddComponent<Toggle>();
-        turbo.tMenu.transform.SetParent(tela, false);
-        turbo.tMenu.onValueChanged.AddListener(v => jogo.SendMessage("showMenu"));
-        Label(turbo.tMenu.transform, "lblMenu", "MENU");
-        turbo.btnMenu = Button(tela, "btnMenu", () => jogo.SendMessage("showMenu")).gameObject;
-
-        turbo.Lotto = Add<LottoSeq>("LottoSeq");
-        turbo.Lotto.txtSeq = Label(turbo.Lotto.transform, "txtSeq", "");
+        // The game's handlers are private: its buttons call them by message.
+        (turbo.tMenu, turbo.btnMenu, turbo.Lotto) = AddBingoFrame(tela, () => jogo.SendMessage("pagamentoClick"),
+            () => jogo.SendMessage("showMenu"));
 
         turbo.txtID = Label(tela, "txtID", "");
         turbo.txtCredito = Label(tela, "txtCredito", "");

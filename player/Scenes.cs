@@ -126,6 +126,41 @@ public static partial class Scenes
         Label(pix.pixUI.transform, "lblPix", "PIX");
     }
 
+    /// <summary>
+    /// The frame of a bingo scene around its game's object: ServerGame with the cash-out button it shows or hides
+    /// (the scene's first button: call Button.OnSubmit clicks it), the menu toggle (the first toggle: call
+    /// Toggle.OnPointerClick) and menu button, and LottoSeq with its round number.
+    /// </summary>
+    static (Toggle tMenu, GameObject btnMenu, LottoSeq lotto) AddBingoFrame(Transform tela, UnityEngine.Events.UnityAction cobrar,
+        UnityEngine.Events.UnityAction menu)
+    {
+        ServerGame server = tela.gameObject.AddComponent<ServerGame>();
+        Button btnCobrar = Button(tela, "btnCobrar", cobrar);
+        Label(btnCobrar.transform, "lblCobrar", "COBRAR");
+        server.noPayButtonMode = new[] { btnCobrar.gameObject };
+        Toggle tMenu = new GameObject("tMenu").AddComponent<Toggle>();
+        tMenu.transform.SetParent(tela, false);
+        tMenu.onValueChanged.AddListener(v => menu());
+        Label(tMenu.transform, "lblMenu", "MENU");
+        GameObject btnMenu = Button(tela, "btnMenu", menu).gameObject;
+        LottoSeq lotto = Add<LottoSeq>("LottoSeq");
+        lotto.txtSeq = Label(lotto.transform, "txtSeq", "");
+        return (tMenu, btnMenu, lotto);
+    }
+
+    /// <summary>A game's payout screen (hidden): the credits, the money, the device, and the password field it hides.</summary>
+    static (GameObject pgtScreen, Text pgtCredito, Text pgtDinheiro, Text pgtDisp, SubmitInputField pgPass) AddPayScreen(
+        Transform tela)
+    {
+        GameObject pgtScreen = Panel(tela, "pgtScreen");
+        Text pgtCredito = Label(pgtScreen.transform, "pgtCredito", "");
+        Text pgtDinheiro = Label(pgtScreen.transform, "pgtDinheiro", "");
+        Text pgtDisp = Label(pgtScreen.transform, "pgtDisp", "");
+        SubmitInputField pgPass = Field(pgtScreen.transform, "pgPass");
+        pgPass.gameObject.SetActive(false);
+        return (pgtScreen, pgtCredito, pgtDinheiro, pgtDisp, pgPass);
+    }
+
     /// <summary>The scene's camera, tagged MainCamera as Unity's Camera.main finds it.</summary>
     static Camera AddCamera()
     {
