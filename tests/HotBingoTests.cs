@@ -303,35 +303,7 @@ public class HotBingoTests
             Assert.True(Creditos(k.Show()) > site);
             int total = Creditos(k.Show());
 
-            // Three clicks on COBRAR open the pay screen, key R pays.
-            for (int i = 0; i < 3; i++) k.Send("call Button.OnSubmit");
-            Assert.Contains("pgtCredito: Créditos: " + total, k.Show());
-            k.Send("wait 0.5");
-            k.Send("key R");
-            k.Send("wait 1");
-            Assert.Equal(0, Creditos(k.Show()));
-            Assert.Equal(0, k.ReadPrefs().GetProperty("Credits").GetInt32());
-            Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Where(c => c.DeviceId == Dev).Select(c => c.Tipo).ToArray());
-
-            // The manual password pays with the screen open.
-            k.Send("key P");
-            k.Send("wait 2");
-            k.Send("key R");
-            for (int i = 0; i < 3; i++) k.Send("call HotBingo.showPass");
-            k.Send("type HotBingo.pgPass 1234");
-            k.Send("call HotBingo.pagamentoManual");
-            k.Send("wait 0.5");
-            Assert.Equal(0, Creditos(k.Show()));
-
-            // The site's -7 opens the pay screen; R pays.
-            k.Send("key P");
-            k.Send("wait 2");
-            k.Server.State.AddSiteCredit(Dev, -7);
-            Assert.Contains("pgtCredito: Créditos: 100", k.WaitFor("pgtCredito:", 12));
-            k.Send("key R");
-            k.Send("wait 1");
-            Assert.Equal(0, Creditos(k.Show()));
-            Assert.Equal(6, k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev));
+            Caixa.Saem(k, "HotBingo", "txtCredito", total);
         }
     }
 

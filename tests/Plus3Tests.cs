@@ -306,45 +306,9 @@ public class Plus3Tests
         {
             k.Server.State.SetParam(Dev, "pix_habilitado", "1");
             NoJogo(k);
-            k.Send("key P");
-            k.Send("wait 2");
-            Assert.Equal(100, Creditos(k.Show()));
-            k.Server.State.AddSiteCredit(Dev, 2);
-            Assert.Equal(300, Creditos(k.WaitFor("txtCreditos: 300", 12)));
-            k.Send("call Plus3Main.goToPix");
-            k.Send("call PixManager.PixRecebido 30");
-            k.Send("wait 0.2");
-            Assert.Equal(330, Creditos(k.Show()));
+            Caixa.Entram(k, "Plus3Main", "txtCreditos", "txtCreditos: 300");
 
-            // Three clicks on COBRAR open the pay screen, key R pays.
-            for (int i = 0; i < 3; i++) k.Send("call Button.OnSubmit");
-            Assert.Contains("pgtCredito: Créditos: 330", k.Show());
-            k.Send("wait 0.5");
-            k.Send("key R");
-            k.Send("wait 1");
-            Assert.Equal(0, Creditos(k.Show()));
-            Assert.Equal(0, k.ReadPrefs().GetProperty("Credits").GetInt32());
-            Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Where(c => c.DeviceId == Dev).Select(c => c.Tipo).ToArray());
-
-            // The manual password pays with the screen open.
-            k.Send("key P");
-            k.Send("wait 2");
-            k.Send("key R");
-            for (int i = 0; i < 3; i++) k.Send("call Plus3Main.showPass");
-            k.Send("type Plus3Main.pgPass 1234");
-            k.Send("call Plus3Main.pagamentoManual");
-            k.Send("wait 1");
-            Assert.Equal(0, Creditos(k.Show()));
-
-            // The site's -7 opens the pay screen; R pays.
-            k.Send("key P");
-            k.Send("wait 2");
-            k.Server.State.AddSiteCredit(Dev, -7);
-            Assert.Contains("pgtCredito: Créditos: 100", k.WaitFor("pgtCredito:", 12));
-            k.Send("key R");
-            k.Send("wait 1");
-            Assert.Equal(0, Creditos(k.Show()));
-            Assert.Equal(6, k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev));
+            Caixa.Saem(k, "Plus3Main", "txtCreditos", 330);
         }
     }
 
