@@ -8,7 +8,6 @@ using StubServer;
 public class BahitiTests : ExtraBallBingoTests
 {
     protected override string Cena => "Bahiti";
-    protected override string NoMenu => ", Bahiti,";
     protected override string NoLobby => "Bahiti";
     protected override string NoLog => "Bahiti";
     protected override string DicaDoExtraGratis => "lblEg:";

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -14,9 +13,7 @@ public class BrindeTests
     // The lobby with only this game enabled, which then launches it.
     static Kiosk Game(Kiosk k)
     {
-        var jogos = ((Array)typeof(Scenes).GetField("JogosDoMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
-            .Cast<object>().Select(j => (string)j.GetType().GetField("Item2").GetValue(j)).ToList();
-        k.Server.State.Update(Dev, d => d.Games = new List<int> { jogos.IndexOf("Brinde") });
+        k.Server.State.Update(Dev, d => d.Games = new List<int> { Kiosk.LobbyScenes().IndexOf("Brinde") });
         if (!System.IO.File.Exists(System.IO.Path.Combine(k.DataDir, "playerprefs.json")))
             k.Prefs(new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 } });
         k.Start(Dev);

@@ -4,7 +4,6 @@
 // card pays with the jackpot), checked against the screen and the play logs.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using StubServer;
 using Xunit;
@@ -40,13 +39,7 @@ public class Champion2Tests
         return f < 0 ? 0 : Tabela[f] * aposta;
     }
 
-    static int IndiceNoMenu()
-    {
-        var lista = (System.Array)typeof(Scenes).GetField("JogosDoMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        for (int i = 0; i < lista.Length; i++)
-            if (lista.GetValue(i).ToString().Contains(", Champion2,")) return i;
-        return -1;
-    }
+    static int IndiceNoMenu() { return Kiosk.LobbyScenes().IndexOf("Champion2"); }
 
     static Dictionary<string, object> PrefsBase()
     {

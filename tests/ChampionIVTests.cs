@@ -2,7 +2,6 @@
 // cash-out; then the rules the round rests on (the prize tables, what a card pays, the pot).
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -12,13 +11,7 @@ public class ChampionIVTests
     const string Dev = "dev-on";
 
     // The game's place in the lobby's list (the index a device's Games enables).
-    static int IndiceNoMenu()
-    {
-        var lista = (System.Array)typeof(Scenes).GetField("JogosDoMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        for (int i = 0; i < lista.Length; i++)
-            if (lista.GetValue(i).ToString().Contains("ChampionIV")) return i;
-        return -1;
-    }
+    static int IndiceNoMenu() { return Kiosk.LobbyScenes().IndexOf("ChampionIV"); }
 
     static Kiosk Registrado(Kiosk k, Dictionary<string, object> extra = null)
     {

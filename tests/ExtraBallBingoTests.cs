@@ -2,7 +2,6 @@
 // class names its scene, labels and play logs, and gives the few steps and checks that differ.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using StubServer;
 using Xunit;
@@ -31,8 +30,6 @@ public abstract class ExtraBallBingoTests
 
     /// <summary>The game's scene, also the name of its script's class (as in "call Bahiti.showPass").</summary>
     protected abstract string Cena { get; }
-    /// <summary>What finds the game among the menu's entries.</summary>
-    protected abstract string NoMenu { get; }
     /// <summary>The game's name on the lobby's label.</summary>
     protected abstract string NoLobby { get; }
     /// <summary>The game's name in its play logs.</summary>
@@ -51,13 +48,7 @@ public abstract class ExtraBallBingoTests
     /// <summary>The balls a declined offer shows, from the open round's log and its balls in the draw's order.</summary>
     protected abstract IEnumerable<int> BolasDaRecusa(PlayLog aberto, int[] ordem);
 
-    int IndiceNoMenu()
-    {
-        var lista = (System.Array)typeof(Scenes).GetField("JogosDoMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        for (int i = 0; i < lista.Length; i++)
-            if (lista.GetValue(i).ToString().Contains(NoMenu)) return i;
-        return -1;
-    }
+    int IndiceNoMenu() { return Kiosk.LobbyScenes().IndexOf(Cena); }
 
     protected static Kiosk Inicia(Kiosk k)
     {
@@ -122,25 +113,7 @@ public abstract class ExtraBallBingoTests
     }
 
     /// <summary>Recomputes each round's card prizes from its cards, its 30 balls and the extras bought.</summary>
-    protected static void ConfereRodadas(IEnumerable<PlayLog> logs)
-    {
-        foreach (PlayLog log in logs)
-        {
-            var c = Campos(log.Dados);
-            int[] abertas = Numeros(c["cartelas"]);
-            int aposta = log.Aposta / abertas.Sum();
-            var bolas = new HashSet<int>(Numeros(c["bolas"]).Take(30));
-            if (c.ContainsKey("extras"))
-                foreach (string e in c["extras"].Split(',')) bolas.Add(int.Parse(e.Split(':')[1]));
-            int[] premios = Numeros(c["premios"]);
-            for (int i = 0; i < 4; i++)
-            {
-                int esperado = abertas[i] == 1 ? PremioDaCartela(Numeros(c["c" + (i + 1)]), bolas, aposta) : 0;
-                Assert.Equal(esperado, premios[i]);
-            }
-            Assert.Equal(premios.Sum(), log.Premio);
-        }
-    }
+    protected static void ConfereRodadas(IEnumerable<PlayLog> logs) { Tela.ConfereRodadas(logs, 30, PremioDaCartela); }
 
     [Fact]
     public void TheLobbyLaunchesTheGameARoundDrawsMarksAndPaysAndTheMenuReturns()

@@ -3,7 +3,6 @@
 // round rests on (what a card pays by its figure: corners, line, two lines, full card), checked against the play logs.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using StubServer;
 using Xunit;
@@ -15,13 +14,7 @@ public class HotBingoTests
     // per bet: the four corners, a line, two lines, the full card
     static readonly int[] Tabela = { 1, 4, 100, 1000 };
 
-    static int IndiceNoMenu()
-    {
-        var lista = (System.Array)typeof(Scenes).GetField("JogosDoMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        for (int i = 0; i < lista.Length; i++)
-            if (lista.GetValue(i).ToString().Contains("\"HotBingo\"") || lista.GetValue(i).ToString().Contains(", HotBingo,")) return i;
-        return -1;
-    }
+    static int IndiceNoMenu() { return Kiosk.LobbyScenes().IndexOf("HotBingo"); }
 
     static Dictionary<string, object> PrefsDoKiosk()
     {
@@ -69,25 +62,7 @@ public class HotBingoTests
     }
 
     /// <summary>Recomputes each round's card prizes from its cards, its 33 balls and the extras bought.</summary>
-    static void ConfereRodadas(IEnumerable<PlayLog> logs)
-    {
-        foreach (PlayLog log in logs)
-        {
-            var c = Campos(log.Dados);
-            int[] abertas = Numeros(c["cartelas"]);
-            int aposta = log.Aposta / abertas.Sum();
-            var bolas = new HashSet<int>(Numeros(c["bolas"]).Take(33));
-            if (c.ContainsKey("extras"))
-                foreach (string e in c["extras"].Split(',')) bolas.Add(int.Parse(e.Split(':')[1]));
-            int[] premios = Numeros(c["premios"]);
-            for (int i = 0; i < 4; i++)
-            {
-                int esperado = abertas[i] == 1 ? PremioDaCartela(Numeros(c["c" + (i + 1)]), bolas, aposta) : 0;
-                Assert.Equal(esperado, premios[i]);
-            }
-            Assert.Equal(premios.Sum(), log.Premio);
-        }
-    }
+    static void ConfereRodadas(IEnumerable<PlayLog> logs) { Tela.ConfereRodadas(logs, 33, PremioDaCartela); }
 
     [Fact]
     public void TheLobbyLaunchesTheGameARoundDrawsMarksAndPaysAndTheMenuReturns()

@@ -3,6 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using StubServer;
@@ -17,6 +19,14 @@ public sealed class Kiosk : IDisposable
     {
         Server = server ?? GameServer.Start();
         DataDir = dataDir ?? Directory.CreateTempSubdirectory("kiosk").FullName;
+    }
+
+    /// <summary>The scenes of the lobby's game list (the player's Scenes.JogosDoMenu), in its order: a game's index is
+    /// what a device's Games enables.</summary>
+    public static List<string> LobbyScenes()
+    {
+        return ((Array)typeof(Scenes).GetField("JogosDoMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
+            .Cast<object>().Select(j => (string)j.GetType().GetField("Item2").GetValue(j)).ToList();
     }
 
     /// <summary>PlayerPrefs written before the start, as a kiosk that has run before keeps them.</summary>

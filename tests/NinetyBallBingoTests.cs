@@ -2,7 +2,6 @@
 // three run. Each game's class names its scene, labels and play logs, and gives the rules and steps that differ.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using StubServer;
 using Xunit;
@@ -43,13 +42,7 @@ public abstract class NinetyBallBingoTests
     /// <summary>The least this round's share adds to the jackpot a forced bingo pays, in credits.</summary>
     protected virtual int MinimoDaRodadaNoAcumulado => 1;
 
-    int IndiceNoMenu()
-    {
-        var lista = (System.Array)typeof(Scenes).GetField("JogosDoMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        for (int i = 0; i < lista.Length; i++)
-            if (lista.GetValue(i).ToString().Contains(Cena)) return i;
-        return -1;
-    }
+    int IndiceNoMenu() { return Kiosk.LobbyScenes().IndexOf(Cena); }
 
     /// <summary>A registered kiosk started, in the lobby.</summary>
     protected static Kiosk Inicia(Kiosk k)
@@ -137,25 +130,7 @@ public abstract class NinetyBallBingoTests
     }
 
     /// <summary>Recomputes each round's card prizes from its cards, its 33 balls and the extras bought.</summary>
-    protected void ConfereRodadas(IEnumerable<PlayLog> logs)
-    {
-        foreach (PlayLog log in logs)
-        {
-            var c = Campos(log.Dados);
-            int[] abertas = Numeros(c["cartelas"]);
-            int aposta = log.Aposta / abertas.Sum();
-            var bolas = new HashSet<int>(Numeros(c["bolas"]).Take(33));
-            if (c.ContainsKey("extras") && c["extras"].Length > 0)
-                foreach (string e in c["extras"].Split(',')) bolas.Add(int.Parse(e.Split(':')[1]));
-            int[] premios = Numeros(c["premios"]);
-            for (int i = 0; i < 4; i++)
-            {
-                int esperado = abertas[i] == 1 ? PremioDaCartela(Numeros(c["c" + (i + 1)]), bolas, aposta) : 0;
-                Assert.Equal(esperado, premios[i]);
-            }
-            Assert.Equal(premios.Sum(), log.Premio);
-        }
-    }
+    protected void ConfereRodadas(IEnumerable<PlayLog> logs) { Tela.ConfereRodadas(logs, 33, PremioDaCartela); }
 
     /// <summary>With the four cards open again: a game's own check of the bet per card. Returns the screen last read.</summary>
     protected virtual string ConfereAApostaPorCartela(Kiosk k, string tela) { return tela; }

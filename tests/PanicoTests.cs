@@ -3,7 +3,6 @@
 // forces, credits in and cash-out.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -34,15 +33,7 @@ public class PanicoTests
         new[] { 14, 10, 8, 4, 2 },
     };
 
-    static System.Array Menu() { return (System.Array)typeof(Scenes).GetField("JogosDoMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null); }
-
-    static int IndiceNoMenu()
-    {
-        var lista = Menu();
-        for (int i = 0; i < lista.Length; i++)
-            if (lista.GetValue(i).ToString().Contains("\"" + Cena + "\"") || lista.GetValue(i).ToString().Contains(", " + Cena + ",")) return i;
-        return -1;
-    }
+    static int IndiceNoMenu() { return Kiosk.LobbyScenes().IndexOf(Cena); }
 
     static Kiosk Registrado(Kiosk k, Dictionary<string, object> mais = null)
     {
@@ -116,7 +107,7 @@ public class PanicoTests
         {
             int indice = IndiceNoMenu();
             Assert.True(indice >= 0);
-            k.Server.State.JogosDoClube = System.Math.Max(k.Server.State.JogosDoClube, Menu().Length);
+            k.Server.State.JogosDoClube = System.Math.Max(k.Server.State.JogosDoClube, Kiosk.LobbyScenes().Count);
             k.Server.State.Update(Dev, d => d.Games = new List<int> { 0, indice });
             Registrado(k);
             string tela = k.Show();

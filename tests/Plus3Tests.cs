@@ -4,7 +4,6 @@
 // the play logs.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using StubServer;
 using Xunit;
@@ -34,13 +33,7 @@ public class Plus3Tests
 
     static int[] R(params int[] p) { return p; }
 
-    static int IndiceNoMenu()
-    {
-        var lista = (System.Array)typeof(Scenes).GetField("JogosDoMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-        for (int i = 0; i < lista.Length; i++)
-            if (lista.GetValue(i).ToString().Contains(", Plus3,")) return i;
-        return -1;
-    }
+    static int IndiceNoMenu() { return Kiosk.LobbyScenes().IndexOf("Plus3"); }
 
     static Kiosk NoJogo(Kiosk k, Dictionary<string, object> extra = null)
     {
@@ -81,25 +74,7 @@ public class Plus3Tests
     }
 
     /// <summary>Recomputes each round's card prizes from its cards, its 30 balls and the extras bought (the jackpot aside).</summary>
-    static void ConfereRodadas(IEnumerable<PlayLog> logs)
-    {
-        foreach (PlayLog log in logs)
-        {
-            var c = Campos(log.Dados);
-            int[] abertas = Numeros(c["cartelas"]);
-            int aposta = log.Aposta / abertas.Sum();
-            var bolas = new HashSet<int>(Numeros(c["bolas"]).Take(30));
-            if (c.ContainsKey("extras"))
-                foreach (string e in c["extras"].Split(',')) bolas.Add(int.Parse(e.Split(':')[1]));
-            int[] premios = Numeros(c["premios"]);
-            for (int i = 0; i < 4; i++)
-            {
-                int esperado = abertas[i] == 1 ? PremioDaCartela(Numeros(c["c" + (i + 1)]), bolas, aposta) : 0;
-                Assert.Equal(esperado, premios[i]);
-            }
-            Assert.Equal(premios.Sum(), log.Premio);
-        }
-    }
+    static void ConfereRodadas(IEnumerable<PlayLog> logs) { Tela.ConfereRodadas(logs, 30, PremioDaCartela); }
 
     [Fact]
     public void TheLobbyLaunchesTheGameARoundDrawsMarksAndPaysByTheTableAndTheMenuReturns()

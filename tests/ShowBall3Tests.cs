@@ -11,7 +11,6 @@ using static Tela;
 public class ShowBall3Tests : ExtraBallBingoTests
 {
     protected override string Cena => "ShowBall3";
-    protected override string NoMenu => "ShowBall3";
     protected override string NoLobby => "Show Ball";
     protected override string NoLog => "ShowBall";
     protected override string DicaDoExtraGratis => "lblJxw:";

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using StubServer;
 using Xunit;
@@ -15,10 +14,9 @@ public class SlotSevenTests
     // The game's place in the lobby's list (the index a device's Games enables).
     static int Index()
     {
-        var menu = (Array)typeof(Scenes).GetField("JogosDoMenu", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        for (int i = 0; i < menu.Length; i++)
-            if ((string)menu.GetValue(i).GetType().GetField("Item2").GetValue(menu.GetValue(i)) == "SlotSeven") return i;
-        throw new InvalidOperationException("SlotSeven is not in the lobby's list");
+        int index = Kiosk.LobbyScenes().IndexOf("SlotSeven");
+        if (index < 0) throw new InvalidOperationException("SlotSeven is not in the lobby's list");
+        return index;
     }
 
     /// <summary>A registered kiosk whose club lists a bingo and this game: the lobby shows it and key B launches it.</summary>

@@ -2,7 +2,6 @@
 // the line table that the screen shows, holds, auto play, the tiger bonus, credits in and cash-out.
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -16,15 +15,7 @@ public class SlotsTests
     // The 5 lines: the row (0 at the top) on each reel.
     static readonly int[][] Linhas = { new[] { 1, 1, 1 }, new[] { 0, 0, 0 }, new[] { 2, 2, 2 }, new[] { 0, 1, 2 }, new[] { 2, 1, 0 } };
 
-    static System.Array Menu() { return (System.Array)typeof(Scenes).GetField("JogosDoMenu", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null); }
-
-    static int IndiceNoMenu()
-    {
-        var lista = Menu();
-        for (int i = 0; i < lista.Length; i++)
-            if (lista.GetValue(i).ToString().Contains(Jogo)) return i;
-        return -1;
-    }
+    static int IndiceNoMenu() { return Kiosk.LobbyScenes().IndexOf(Jogo); }
 
     static Kiosk Registrado(Kiosk k, string espera = "lblJogo:")
     {
@@ -71,7 +62,7 @@ public class SlotsTests
         using (var k = new Kiosk())
         {
             int indice = IndiceNoMenu();
-            k.Server.State.JogosDoClube = System.Math.Max(k.Server.State.JogosDoClube, Menu().Length);
+            k.Server.State.JogosDoClube = System.Math.Max(k.Server.State.JogosDoClube, Kiosk.LobbyScenes().Count);
             k.Server.State.Update(Dev, d => d.Games = new List<int> { 0, indice });
             Registrado(k);
             // N moves to the next game of the list, B launches the selected one.

@@ -1,7 +1,11 @@
-// What the bingo tests read: a number shown on the screen and the fields of a play log the server received.
+// What the bingo tests read: a number shown on the screen and the fields of a play log the server received; and the
+// check of a round's card prizes against the game's rule.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using StubServer;
+using Xunit;
 
 public static class Tela
 {
@@ -22,5 +26,29 @@ public static class Tela
     public static Dictionary<string, string> Campos(string dados)
     {
         return dados.Split(';').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
+    }
+
+    /// <summary>
+    /// Recomputes each round's card prizes from its cards, the first balls of its draw and the extras bought, by the
+    /// game's rule for a card (its numbers, the balls out, the bet a card), and checks that the round pays their sum.
+    /// </summary>
+    public static void ConfereRodadas(IEnumerable<PlayLog> logs, int bolasDoSorteio, Func<int[], ISet<int>, int, int> premioDaCartela)
+    {
+        foreach (PlayLog log in logs)
+        {
+            var c = Campos(log.Dados);
+            int[] abertas = Numeros(c["cartelas"]);
+            int aposta = log.Aposta / abertas.Sum();
+            var bolas = new HashSet<int>(Numeros(c["bolas"]).Take(bolasDoSorteio));
+            if (c.ContainsKey("extras") && c["extras"].Length > 0)
+                foreach (string e in c["extras"].Split(',')) bolas.Add(int.Parse(e.Split(':')[1]));
+            int[] premios = Numeros(c["premios"]);
+            for (int i = 0; i < 4; i++)
+            {
+                int esperado = abertas[i] == 1 ? premioDaCartela(Numeros(c["c" + (i + 1)]), bolas, aposta) : 0;
+                Assert.Equal(esperado, premios[i]);
+            }
+            Assert.Equal(premios.Sum(), log.Premio);
+        }
     }
 }
