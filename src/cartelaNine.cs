@@ -72,12 +72,12 @@ public class cartelaNine : MonoBehaviour
         {
             if (numeros[i] != bola || marcado[i]) continue;
 
-            int antes = figura();
+            int antes = valorDaFigura();
             marcado[i] = true;
             if (i < marcas.Length && marcas[i] != null) marcas[i].SetActive(true);
-            int depois = figura();
+            int depois = valorDaFigura();
 
-            if (depois == 3 && acumuladoAtivo && !pagouAcumulado)
+            if (figura() == 3 && acumuladoAtivo && !pagouAcumulado)
             {
                 pagouAcumulado = true;
                 acumuladoGanho = valorAcumulado;
@@ -95,8 +95,7 @@ public class cartelaNine : MonoBehaviour
     /// <summary>Premio da cartela: a melhor figura vezes a aposta, mais o acumulado se ele saiu nela.</summary>
     public int Ganho(int aposta)
     {
-        int f = figura();
-        int valor = f > 0 ? premios[f - 1] * aposta : 0;
+        int valor = valorDaFigura() * aposta;
         if (pagouAcumulado) valor += acumuladoGanho;
         mostraGanho(valor);
         return valor;
@@ -123,7 +122,7 @@ public class cartelaNine : MonoBehaviour
     }
 
     /// <summary>Falta uma bola numa linha: essa bola faria uma figura maior que a de agora.</summary>
-    public bool temExtra()
+    public virtual bool temExtra()
     {
         if (!gameObject.activeInHierarchy) return false;
         for (int l = 0; l < 3; l++)
@@ -137,7 +136,7 @@ public class cartelaNine : MonoBehaviour
     /// Preco da bola extra por ponto de aposta: para cada linha a que falta uma bola, o preco da figura
     /// que ela faria (linhas feitas mais uma).
     /// </summary>
-    public int valorExtra()
+    public virtual int valorExtra()
     {
         if (!gameObject.activeInHierarchy) return 0;
         int feitas = figura();
@@ -147,6 +146,13 @@ public class cartelaNine : MonoBehaviour
             if (faltam(l) == 1) valor += precosExtra[Mathf.Min(feitas, 2)];
         }
         return valor;
+    }
+
+    // premio por ponto de aposta da melhor figura feita (0 sem figura)
+    protected virtual int valorDaFigura()
+    {
+        int f = figura();
+        return f > 0 ? premios[f - 1] : 0;
     }
 
     // linhas completas: 0 a 3 (3 = cartela cheia)
