@@ -89,6 +89,14 @@ public sealed class Kiosk : IDisposable
         return screen;
     }
 
+    /// <summary>Waits in game time, up to the given seconds, until the condition holds (what the server stand-in
+    /// received, a record that is still in flight after the screen changed); true when it does.</summary>
+    public bool WaitUntil(Func<bool> condition, float seconds = 20f)
+    {
+        for (float t = 0; t < seconds && !condition(); t += 0.5f) Send("wait 0.5");
+        return condition();
+    }
+
     public void Quit()
     {
         process.StandardInput.WriteLine("quit");
