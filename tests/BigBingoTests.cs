@@ -97,13 +97,8 @@ public class BigBingoTests
             k.Send("wait 2");
             k.Send("call BigBingo.btMenu");
             Assert.Contains("scene GameMenu", k.WaitFor("scene GameMenu", 10));
-            StubServer.PlayLog log = null;
-            for (int i = 0; i < 10 && log == null; i++)
-            {
-                log = k.Server.State.PlayLogs.LastOrDefault(p => p.DeviceId == Dev);
-                if (log == null) k.Send("wait 0.5");
-            }
-            Assert.NotNull(log);
+            k.WaitUntil(k.LastPlayLogReceived);
+            StubServer.PlayLog log = k.Server.State.PlayLogs.Last(p => p.DeviceId == Dev);
             Assert.Equal("BigBingo", log.Jogo);
             Assert.Equal(8, log.Aposta);
             Assert.Equal(premios2.Sum(), log.Premio);
@@ -205,7 +200,7 @@ public class BigBingoTests
             screen = k.Show();
             Assert.Equal(30 + ganho - 20 + ganho2, Num(screen, "txtCreditos"));
             Assert.Contains("txtJackpot: R$ 60,", screen);
-            for (int i = 0; i < 10 && !k.Server.State.Travas.Contains(Dev); i++) k.Send("wait 0.5");
+            k.WaitUntil(() => k.Server.State.Travas.Contains(Dev));
             Assert.Contains(Dev, k.Server.State.Travas);
             Assert.Equal(0, k.Server.State.GetDevice(Dev).Destrava);
         }
@@ -240,6 +235,7 @@ public class BigBingoTests
             string screen = k.Show();
             Assert.Contains("txtCreditos: 0", screen);
             Assert.DoesNotContain("pgt_Credito", screen);
+            k.WaitUntil(() => k.Server.State.Cobrancas.Count >= 2 && k.Server.State.CreditNotes.Any(n => n.Tipo == 9));
             Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Select(c => c.Tipo).ToArray());
             Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 1100);
 
@@ -251,6 +247,7 @@ public class BigBingoTests
             Assert.Contains("txtCreditos: 10", k.Show());
             k.Server.State.AddSiteCredit(Dev, -7);
             Assert.Contains("txtCreditos: 0", k.WaitFor("txtCreditos: 0", 12));
+            k.WaitUntil(() => k.Server.State.Cobrancas.Count >= 4);
             Assert.Equal(new[] { 0, 1, 0, 1 }, k.Server.State.Cobrancas.Select(c => c.Tipo).ToArray());
             k.Quit();
             Assert.Equal(0, Credits(k));
@@ -266,7 +263,7 @@ public class BigBingoTests
             k.Send("call AutoSet.setCompra");
             k.Send("call AutoSet.btConfirma");
             Assert.Contains("lblAuto: AUTO", k.Show());
-            for (int i = 0; i < 40 && k.Server.State.PlayLogs.Count(p => p.DeviceId == Dev) < 2; i++) k.Send("wait 1");
+            k.WaitUntil(() => k.Server.State.PlayLogs.Count(p => p.DeviceId == Dev) >= 2, 40);
             StubServer.PlayLog[] logs = k.Server.State.PlayLogs.Where(p => p.DeviceId == Dev).ToArray();
             Assert.True(logs.Length >= 2, "rounds logged: " + logs.Length);
             Assert.All(logs, l => { Assert.True(l.Auto); Assert.Equal(4, l.Aposta); });

@@ -79,6 +79,7 @@ public class BrindeTests
                 credito -= 3;
                 premio = Label(screen, "TextPremio");
                 Assert.Equal(credito, Label(screen, "TextCredito"));
+                k.WaitUntil(k.LastPlayLogReceived);
                 var log = k.Server.State.PlayLogs.Last();
                 Assert.Equal((Dev, 3, 1, premio), (log.DeviceId, log.Aposta, log.Linhas, log.Premio));
             }
@@ -137,6 +138,7 @@ public class BrindeTests
 
             // Strawberries: open until the loser; each prize x bet 2 adds up and is paid into the game.
             screen = ForcaBonus(k, 1, "txtBonusMorango");
+            k.WaitUntil(() => k.Server.State.Travas.Contains(Dev));
             Assert.Contains(Dev, k.Server.State.Travas);
             int antes = Label(screen, "TextPremio");
             int bonus = 0;
@@ -248,11 +250,13 @@ public class BrindeTests
             k.Send("wait 12");
             k.Send("key V");
             k.Send("wait 3");
+            k.WaitUntil(k.LastPlayLogReceived);
             var logs = k.Server.State.PlayLogs;
             Assert.True(logs.Count >= 2, logs.Count + " rounds");
             Assert.Equal((6, 30), (logs[0].Aposta, logs[0].Linhas));
             Coleta(k);
             k.Send("wait 3");
+            k.WaitUntil(k.LastPlayLogReceived);
             Assert.Equal(logs.Count, k.Server.State.PlayLogs.Count);   // stopped
             Assert.Equal(200 - logs.Sum(l => l.Aposta * l.Linhas) + logs.Sum(l => l.Premio), Label(Screen(k), "TextCredito"));
         }
@@ -286,6 +290,7 @@ public class BrindeTests
             k.Send("wait 2");
             Assert.Equal(0, Label(Screen(k), "TextCredito"));
             Assert.Equal(0, Credits(k));
+            k.WaitUntil(() => server.State.Cobrancas.Count >= 2);
             Assert.Equal(new[] { 0, 1 }, server.State.Cobrancas.Select(c => c.Tipo).ToArray());
 
             // The manual password: a wrong one leaves the screen, pgtPass pays.
@@ -300,6 +305,7 @@ public class BrindeTests
             k.Send("wait 2");
             Assert.DoesNotContain("pgt_Credito", Screen(k));
             Assert.Equal(0, Label(Screen(k), "TextCredito"));
+            k.WaitUntil(() => server.State.CreditNotes.Any(n => n.Tipo == 9 && n.Valor == 300));
             Assert.Contains(server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 300 && n.Origem == "senha");
 
             // The site's -7 cashes out.
@@ -310,6 +316,7 @@ public class BrindeTests
             k.Send("key R");
             k.Send("wait 2");
             Assert.Equal(0, Label(Screen(k), "TextCredito"));
+            k.WaitUntil(() => server.State.CreditNotes.Any(n => n.Tipo == 9 && n.Valor == 400));
             Assert.Contains(server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 400 && n.Origem == "site");
 
             // Credit above the automatic payout limit: LockCheck's forced payout takes the credit back to the lobby (with

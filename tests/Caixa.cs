@@ -40,7 +40,7 @@ public static class Caixa
         Assert.Equal(0, Valor(k.Show(), rotulo));
         Assert.Equal(0, k.ReadPrefs().GetProperty("Credits").GetInt32());
         // the server's answer may take longer than a loaded machine's second
-        for (int i = 0; i < 10 && k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev) < 2; i++) k.Send("wait 0.5");
+        k.WaitUntil(() => k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev) >= 2);
         Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Where(c => c.DeviceId == Dev).Select(c => c.Tipo).ToArray());
 
         // The manual password pays with the screen open.
@@ -61,6 +61,7 @@ public static class Caixa
         k.Send("key R");
         k.Send("wait 1");
         Assert.Equal(0, Valor(k.Show(), rotulo));
+        k.WaitUntil(() => k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev) >= 6);
         Assert.Equal(6, k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev));
     }
 }

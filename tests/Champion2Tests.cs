@@ -178,6 +178,7 @@ public class Champion2Tests
             tela = Espera(k);
             Assert.Contains("txtInf: APERTE JOGAR", tela);
 
+            k.WaitUntil(k.LastPlayLogReceived);
             var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == "Champion2").ToList();
             Assert.Equal(rodadas, logs.Count);
             PlayLog log = logs.Last();
@@ -219,6 +220,7 @@ public class Champion2Tests
             if (tela.Contains("lblExtra:")) { k.Send("call Champion2.cancelarExtra"); k.Send("wait 3"); tela = Espera(k); }
             int cheia = Enumerable.Range(1, 4).Count(c => Marcas(tela, c).Count == 25);
             Assert.True(cheia >= 1);
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Single(l => l.Jogo == "Champion2");
             int[] premios = Numeros(Campos(log.Dados)["premios"]);
             // the full card: 1000 a bet plus the bet's 5% of the pot (10000 cents at coin 1)
@@ -253,6 +255,7 @@ public class Champion2Tests
             }
             k.Send("key V");
             Assert.DoesNotContain("lblAuto: AUTO", k.Show());
+            k.WaitUntil(k.LastPlayLogReceived);
             var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == "Champion2").ToList();
             Assert.True(logs.Count >= 3);
             Assert.All(logs, l => Assert.True(l.Auto));
@@ -310,6 +313,7 @@ public class Champion2Tests
             k.Send("key R");
             k.Send("wait 0.5");
             Assert.Equal(0, Creditos(k.Show()));
+            k.WaitUntil(() => k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev) >= 4);
             Assert.Equal(new[] { 0, 0, 0, 0 }, k.Server.State.Cobrancas.Where(c => c.DeviceId == Dev).Select(c => c.Tipo).ToArray());
         }
     }

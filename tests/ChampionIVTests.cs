@@ -67,6 +67,7 @@ public class ChampionIVTests
             var prefs = k.ReadPrefs();
             Assert.True(prefs.GetProperty("hallo-apostado").GetInt32() > 0);
             if (premio > 0) Assert.True(prefs.GetProperty("hallo-premiado").GetInt32() > 0);
+            k.WaitUntil(k.LastPlayLogReceived);
             Assert.Contains(k.Server.State.PlayLogs, l => l.Jogo == "ChampionIV" && l.Premio == premio);
 
             k.Send("call ChampionIV.Menu");
@@ -90,6 +91,7 @@ public class ChampionIVTests
             Assert.DoesNotContain("lblAuto: AUTO", tela);
             Assert.True(Valor(tela, "txtCreditos") < 40);
             k.Send("wait 3");
+            k.WaitUntil(k.LastPlayLogReceived);
             Assert.Contains(k.Server.State.PlayLogs, l => l.Jogo == "ChampionIV" && l.Auto && l.Aposta == 40);
             Assert.True(k.ReadPrefs().GetProperty("hallo-apostado").GetInt32() >= 2 * 40);
         }
@@ -121,6 +123,7 @@ public class ChampionIVTests
             k.Send("wait 1");
             Assert.Contains("txtCreditos: 0", k.Show());
             Assert.Equal(0, Creditos(k));
+            k.WaitUntil(() => k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev) >= 2);
             Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Where(c => c.DeviceId == Dev).Select(c => c.Tipo).ToArray());
 
             // The manual password pays with the screen open.

@@ -87,6 +87,7 @@ public class CopaTests
                 Assert.Equal(prize > 29, bigWin);
                 k.Send("wait 2");
             }
+            k.WaitUntil(k.LastPlayLogReceived);
             Assert.Contains(k.Server.State.PlayLogs, p => p.Tipo == "luz" && p.Jogo == "Copa" && p.DeviceId == Dev);
 
             int credits = Num(k.Show(), "txtCreditos");
@@ -95,6 +96,7 @@ public class CopaTests
             k.Send("key R");
             k.Send("wait 2");
             Assert.Equal(0, Num(k.Show(), "txtCreditos"));
+            k.WaitUntil(() => k.Server.State.Cobrancas.Any(c => c.DeviceId == Dev && c.Tipo == 1));
             Assert.Contains(k.Server.State.Cobrancas, c => c.DeviceId == Dev && c.Tipo == 1);
             Assert.Equal(credits * 10, k.ReadPrefs().GetProperty("lastPay").GetInt32());
         }
@@ -151,6 +153,7 @@ public class CopaTests
             Assert.DoesNotContain("lblGratis", screen);
             Assert.Equal(-1, k.ReadPrefs().GetProperty("CopalastBonus").GetInt32());
             Assert.True(Num(screen, "txtCreditos") >= 0);
+            k.WaitUntil(k.LastPlayLogReceived);
             Assert.Contains(k.Server.State.PlayLogs, p => p.Tipo == "luz" && p.Dados.Contains("bonus=-1,-1,-1,"));
         }
     }
@@ -164,6 +167,7 @@ public class CopaTests
             k.Send("call Copa.sendLogin demo 1234 x demo");
             k.Send("wait 2");
             Assert.DoesNotContain("txtMsg:", k.Show());
+            k.WaitUntil(() => k.Server.State.Requests.Any(r => r.Contains("rotinas_987/identificaCliente.php")));
             Assert.Contains(k.Server.State.Requests, r => r.Contains("rotinas_987/identificaCliente.php?id=demo&si=7110eda4d09e062aa5e4a390b0a572ac0d2c0220"));
             k.Send("call Copa.sendLogin demo 999 x demo");
             k.Send("wait 2");

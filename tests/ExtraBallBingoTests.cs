@@ -164,6 +164,7 @@ public abstract class ExtraBallBingoTests
                 k.Send("key B");
                 for (int i = 0; i < 12 && Valor(k.Show(), "txtBolas") != 0; i++) k.Send("wait 0.5");
                 k.Send("wait 1");
+                k.WaitUntil(k.LastPlayLogReceived);
             }
             tela = k.Show();
 
@@ -239,6 +240,7 @@ public abstract class ExtraBallBingoTests
                 tela = k.Show();
                 Assert.Contains("lblExtraOff:", tela);
                 k.Send("wait 5");
+                k.WaitUntil(k.LastPlayLogReceived);
                 PlayLog aberto = k.Server.State.PlayLogs.Last(l => l.Jogo == NoLog);
                 int[] ordem = Numeros(Campos(aberto.Dados)["bolas"]);
                 int[] mostradas = Regex.Matches(tela, "^" + BolaExtra + ": (\\d+)$", RegexOptions.Multiline).Select(m => int.Parse(m.Groups[1].Value)).ToArray();
@@ -246,6 +248,7 @@ public abstract class ExtraBallBingoTests
             }
             k.Send("wait 5");
             // the last round logged with extras: the draw can take a branch that logs a round without them
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == NoLog && Campos(l.Dados).ContainsKey("extras"));
             var extras = Campos(log.Dados)["extras"].Split(',');
             Assert.EndsWith(":" + pedido, extras[0]);

@@ -112,6 +112,7 @@ public class HotBingoTests
             if (tela.Contains("lblExtra:")) { k.Send("key B"); k.Send("wait 4"); }
             tela = k.Show();
 
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Single(l => l.Jogo == "HotBingo");
             Assert.Equal(4, log.Aposta);
             ConfereRodadas(new[] { log });
@@ -179,6 +180,7 @@ public class HotBingoTests
             if (recusada) { k.Send("key B"); k.Send("wait 0.5"); }
             tela = k.Show();
             k.Send("wait 4");
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == "HotBingo");
             var campos = Campos(log.Dados);
             int[] ordem = Numeros(campos["bolas"]);
@@ -216,11 +218,12 @@ public class HotBingoTests
             tela = k.Show();
             Assert.Equal(15, Regex.Matches(tela, "^m1_\\d+: \\*$", RegexOptions.Multiline).Count);
             if (tela.Contains("lblExtra:")) k.Send("key B");
-            for (int i = 0; i < 20 && Logs(k) == antes; i++) k.Send("wait 0.5");
+            k.WaitUntil(() => Logs(k) > antes, 10);
             k.Send("wait 4");
             tela = k.Show();
 
             // 1000 a bet for the full card, plus the jackpot in credits (what it showed, grown by this round's share).
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == "HotBingo");
             int premio1 = Numeros(Campos(log.Dados)["premios"])[0];
             Assert.True(premio1 >= 3000 + acumulado, "card 1 " + premio1 + ", jackpot " + acumulado);
@@ -230,6 +233,7 @@ public class HotBingoTests
             Assert.Equal(0, k.ReadPrefs().GetProperty("premio").GetInt32());
 
             // The forced round is closed: the release is taken back on the server.
+            k.WaitUntil(() => k.Server.State.Travas.Contains(Dev));
             Assert.Contains(Dev, k.Server.State.Travas);
             Assert.Equal(0, k.Server.State.GetDevice(Dev).Destrava);
         }
@@ -247,9 +251,10 @@ public class HotBingoTests
             k.Send("key G");
             k.Send("key V");
             Assert.Contains("lblAuto: AUTO", k.Show());
-            for (int i = 0; i < 60 && Logs(k) < 4; i++) k.Send("wait 2");
+            k.WaitUntil(() => Logs(k) >= 4, 120);
             k.Send("call HotBingo.dAuto");
             Assert.DoesNotContain("lblAuto: AUTO", k.Show());
+            k.WaitUntil(k.LastPlayLogReceived);
             var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == "HotBingo").ToList();
             Assert.True(logs.Count >= 4);
             Assert.All(logs, l => Assert.True(l.Auto));

@@ -97,6 +97,15 @@ public sealed class Kiosk : IDisposable
         return condition();
     }
 
+    /// <summary>True when the server holds the program's last play log (the sequence LogJogada keeps in PlayerPrefs).</summary>
+    public bool LastPlayLogReceived()
+    {
+        JsonElement seq;
+        if (!File.Exists(Path.Combine(DataDir, "playerprefs.json")) || !ReadPrefs().TryGetProperty("logJogadaSeq", out seq)) return true;
+        int n = seq.GetInt32();
+        return Server.State.PlayLogs.Any(l => l.Seq == n);
+    }
+
     public void Quit()
     {
         process.StandardInput.WriteLine("quit");

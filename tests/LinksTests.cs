@@ -33,12 +33,6 @@ public class LinksTests
         return k;
     }
 
-    static bool Until(Kiosk k, System.Func<bool> done, float seconds = 20f)
-    {
-        for (float t = 0; t < seconds && !done(); t += 0.5f) k.Send("wait 0.5");
-        return done();
-    }
-
     [Fact]
     public void ParametersAreSyncedAndTheJackpotLockIsHandedBack()
     {
@@ -53,7 +47,7 @@ public class LinksTests
 
             // What a game does once it has paid the released jackpot.
             k.Send("call ServerGame.TravarAgora");
-            Assert.True(Until(k, () => k.Server.State.Travas.Contains("dev-on")));
+            Assert.True(k.WaitUntil(() => k.Server.State.Travas.Contains("dev-on")));
             Assert.Equal(0, k.Server.State.GetDevice("dev-on").Destrava);
             k.Send("wait 1");
             k.Quit();
@@ -83,7 +77,7 @@ public class LinksTests
 
             k.Server.State.SetSilent("add_creditos_novo.php", false);
             Again(k);
-            Assert.True(Until(k, () => k.Server.State.CreditNotes.Count == 1));
+            Assert.True(k.WaitUntil(() => k.Server.State.CreditNotes.Count == 1));
             Assert.Equal(500, k.Server.State.CreditNotes[0].Valor);
             k.Send("wait 1");
             k.Quit();
@@ -98,7 +92,7 @@ public class LinksTests
         {
             InLobby(k);
             k.Send("key Alpha3");
-            Assert.True(Until(k, () => k.Server.State.Readings.Any(r => r.DeviceId == "dev-on" && r.Entrada == 500)));
+            Assert.True(k.WaitUntil(() => k.Server.State.Readings.Any(r => r.DeviceId == "dev-on" && r.Entrada == 500)));
 
             k.Server.State.SetSilent("sendleiturarealtime.php", true);
             k.Send("key Alpha1");
@@ -111,7 +105,7 @@ public class LinksTests
 
             k.Server.State.SetSilent("sendleiturarealtime.php", false);
             Again(k);
-            Assert.True(Until(k, () => k.Server.State.Readings.Any(r => r.Entrada == 800 && r.EntradaVirtual == 800)));
+            Assert.True(k.WaitUntil(() => k.Server.State.Readings.Any(r => r.Entrada == 800 && r.EntradaVirtual == 800)));
         }
     }
 
@@ -123,7 +117,7 @@ public class LinksTests
             InLobby(k);
             k.Send("key Alpha3");
             // Checkpoints are stored only when their signature checks.
-            Assert.True(Until(k, () => k.Server.State.Checkpoints.Any(c => c.DeviceId == "dev-on" && c.Credito == 500)));
+            Assert.True(k.WaitUntil(() => k.Server.State.Checkpoints.Any(c => c.DeviceId == "dev-on" && c.Credito == 500)));
         }
     }
 
@@ -135,7 +129,7 @@ public class LinksTests
             // A difficulty the site left blank makes the parameter sync fail.
             k.Server.State.SetParam("dev-on", "dificuldade", "");
             InLinks(k);
-            Assert.True(Until(k, () => k.Server.State.CrashLogs.Count > 0));
+            Assert.True(k.WaitUntil(() => k.Server.State.CrashLogs.Count > 0));
             CrashLog crash = k.Server.State.CrashLogs[0];
             Assert.Equal(("dev-on", "1.5.0"), (crash.DeviceId, crash.Version));
             Assert.Contains("Type: Exception", crash.Text);

@@ -80,6 +80,7 @@ public class LobbyTests
             k.Server.State.AddSiteCredit(Dev, 2);
             Assert.Contains("txtGanho: R$ 9,50", k.WaitFor("R$ 9,50", 12));
             k.Send("wait 2");
+            k.WaitUntil(() => k.Server.State.CreditNotes.Count(n => n.DeviceId == Dev) >= 3);
             var notes = k.Server.State.CreditNotes.Where(n => n.DeviceId == Dev).Select(n => n.Valor + "/" + n.Tipo).ToArray();
             Assert.Equal(new[] { "500/1", "250/4", "200/2" }, notes);
             k.Quit();
@@ -106,6 +107,7 @@ public class LobbyTests
             screen = k.Show();
             Assert.Contains("txtGanho: R$ 0,00", screen);
             Assert.DoesNotContain("pgt_Credito", screen);
+            k.WaitUntil(() => k.Server.State.Cobrancas.Count >= 2 && k.Server.State.CreditNotes.Any(n => n.Tipo == 9));
             Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Select(c => c.Tipo).ToArray());
             Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 500);
         }
@@ -130,6 +132,7 @@ public class LobbyTests
             Assert.Contains("txtGanho: R$ 0,00", screen);
             Assert.DoesNotContain("pgt_Credito", screen);
             k.Send("wait 2");
+            k.WaitUntil(() => k.Server.State.CreditNotes.Any(n => n.Tipo == 9));
             Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 500 && n.Origem == "senha");
         }
     }

@@ -71,6 +71,7 @@ public class MainScriptTests
             screen = Screen(k);
             int premio = Label(screen, "TextPremio");
             Assert.Equal(208, Label(screen, "TextCredito"));
+            k.WaitUntil(k.LastPlayLogReceived);
             var log = k.Server.State.PlayLogs.Last();
             Assert.Equal(Dev, log.DeviceId);
             Assert.Equal((2, 1, premio), (log.Aposta, log.Linhas, log.Premio));
@@ -101,6 +102,7 @@ public class MainScriptTests
             k.Send("wait 2");
             Assert.Equal(0, Label(Screen(k), "TextCredito"));
             Assert.Equal(0, Credits(k));
+            k.WaitUntil(() => k.Server.State.Cobrancas.Count >= 2);
             Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Select(c => c.Tipo).ToArray());
         }
     }
@@ -118,6 +120,7 @@ public class MainScriptTests
             k.Server.State.Update(Dev, d => d.Destrava2 = 0);
             string screen = Screen(k);
             Assert.Contains("txtBonusMorango: 0", screen);
+            k.WaitUntil(() => k.Server.State.Travas.Contains(Dev));
             Assert.Contains(Dev, k.Server.State.Travas);
 
             // Open strawberries until the loser ends the round (the first pick never loses).

@@ -157,7 +157,9 @@ public abstract class NinetyBallBingoTests
         Assert.Equal(4 * moeda, prefs.GetProperty("hallo-apostado").GetInt32());
 
         // A round that paid nothing is logged when the next one starts (its Reset closes it).
+        k.WaitUntil(k.LastPlayLogReceived);
         if (!k.Server.State.PlayLogs.Any(l => l.Jogo == NoLog)) { k.Send("key B"); k.Send("wait 1"); }
+        k.WaitUntil(k.LastPlayLogReceived);
         PlayLog log = k.Server.State.PlayLogs.First(l => l.Jogo == NoLog);
         Assert.Equal(4, log.Aposta);
         Assert.Equal(creditos - 4 + log.Premio, depois);
@@ -219,6 +221,7 @@ public abstract class NinetyBallBingoTests
         // Declining ends the round: the log has the extra, and its cards pay by the table.
         if (extra.tela.Contains("lblExtra:")) k.Send("key B");
         k.Send("wait 2");
+        k.WaitUntil(k.LastPlayLogReceived);
         PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == NoLog);
         Assert.Contains(extrasNoLog, log.Dados);
         Assert.Contains(":" + extra.pedido, Campos(log.Dados)["extras"]);
@@ -326,6 +329,7 @@ public abstract class NinetyBallBingoTests
             // The next round closes the forced one: the release is taken back on the server.
             k.Send("key B");
             k.Send("wait 2");
+            k.WaitUntil(() => k.Server.State.Travas.Contains(Dev));
             Assert.Contains(Dev, k.Server.State.Travas);
             Assert.Equal(0, k.Server.State.GetDevice(Dev).Destrava);
         }
@@ -343,9 +347,10 @@ public abstract class NinetyBallBingoTests
             k.Send("key G");
             k.Send("key V");
             Assert.Contains("lblAuto: AUTO", k.Show());
-            for (int i = 0; i < EsperasDoAuto && k.Server.State.PlayLogs.Count(l => l.Jogo == NoLog) < RodadasDoAuto; i++) k.Send("wait 2");
+            k.WaitUntil(() => k.Server.State.PlayLogs.Count(l => l.Jogo == NoLog) >= RodadasDoAuto, EsperasDoAuto * 2);
             k.Send("call " + Classe + ".dAuto");
             Assert.DoesNotContain("lblAuto: AUTO", k.Show());
+            k.WaitUntil(k.LastPlayLogReceived);
             var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == NoLog).ToList();
             Assert.True(logs.Count >= RodadasDoAuto);
             Assert.All(logs, l => Assert.True(l.Auto));

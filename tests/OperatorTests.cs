@@ -29,11 +29,6 @@ public class OperatorTests
         return k.Server.State.GetDevice("dev-on").EnviarLeitura;
     }
 
-    static void WaitUntil(Kiosk k, Func<bool> done)
-    {
-        for (int i = 0; i < 40 && !done(); i++) k.Send("wait 0.25");
-    }
-
     [Fact]
     public void KeyFourTogglesThePanelWithItsFiguresAndReportsItToTheServer()
     {
@@ -46,7 +41,7 @@ public class OperatorTests
             string screen = Screen(k);
             Assert.Contains("txtID: ID: dev-on", screen);
             Assert.Contains("SaldoGeral: R$ 50,00 (%Pgto: 75%)", screen);
-            WaitUntil(k, () => PanelOnServer(k));
+            k.WaitUntil(() => PanelOnServer(k));
             Assert.True(PanelOnServer(k));
 
             // a credit of R$ 10,00 from the keyboard, then its payout
@@ -59,7 +54,7 @@ public class OperatorTests
 
             k.Send("call AdmScreen.showAdm");
             Assert.DoesNotContain("LEITURA", k.Show());
-            WaitUntil(k, () => !PanelOnServer(k));
+            k.WaitUntil(() => !PanelOnServer(k));
             Assert.False(PanelOnServer(k));
         }
     }
@@ -86,7 +81,7 @@ public class OperatorTests
         {
             k.Send("scene Operador");
             k.Send("call AdmScreen.showAdm");
-            WaitUntil(k, () => PanelOnServer(k));
+            k.WaitUntil(() => PanelOnServer(k));
 
             // within 20 s of the operator's own change the server's state is ignored
             k.Send("call AdmScreen.SyncServidor 0");
@@ -137,7 +132,7 @@ public class OperatorTests
             k.Send("type Security.senha aaa");
             k.Send("call Security.validarSenha");
             Assert.Contains("Kiosky", k.Show());
-            WaitUntil(k, () => k.Server.State.CreditNotes.Count >= 1);
+            k.WaitUntil(() => k.Server.State.CreditNotes.Count >= 1);
             k.Quit();
 
             // the totals go out as notes 91 and 92 before they are zeroed: the first is sent at once, the second

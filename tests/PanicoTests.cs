@@ -148,6 +148,7 @@ public class PanicoTests
                     tela = k.Show();
                     credito += premio;
                     pagos++;
+                    k.WaitUntil(k.LastPlayLogReceived);
                     Assert.Equal(premio, k.Server.State.PlayLogs.Where(l => l.Jogo == Jogo).Last().Premio);
                 }
                 Assert.Equal(credito, Valor(tela, "txtCreditos"));
@@ -202,6 +203,7 @@ public class PanicoTests
             k.Send("wait 1");
             Assert.Contains("txtCreditos: 0", k.Show());
             Assert.Equal(credito * 10, k.ReadPrefs().GetProperty("lastPay").GetInt32());
+            k.WaitUntil(() => k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev) >= 2);
             Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Where(c => c.DeviceId == Dev).Select(c => c.Tipo).ToArray());
 
             // Back to the lobby (with more than one game enabled).
@@ -251,6 +253,7 @@ public class PanicoTests
             k.Send("key R");
             k.Send("wait 1");
             Assert.Contains("txtCreditos: 0", k.Show());
+            k.WaitUntil(() => k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev) >= 4);
             Assert.Equal(new[] { 0, 1, 0, 1 }, k.Server.State.Cobrancas.Where(c => c.DeviceId == Dev).Select(c => c.Tipo).ToArray());
         }
     }
@@ -354,6 +357,7 @@ public class PanicoTests
             tela = k.Show();
             Assert.True(credito + (ganhou ? ganho * 2 : 0) == Valor(tela, "txtCreditos"), credito + " " + ganho + " " + ganhou + "\n" + tela);
             // The play log keeps the doubled win, or the round's win when the double-up lost it (its loss in the bonus data).
+            k.WaitUntil(k.LastPlayLogReceived);
             Assert.Equal(ganhou ? ganho * 2 : ganho, k.Server.State.PlayLogs.Where(l => l.Jogo == Jogo).Last().Premio);
 
             // The site unlocks the Calice jackpot (destrava 4): the next round has five Calices on a line and pays the
@@ -373,6 +377,7 @@ public class PanicoTests
             tela = k.Show();
             Assert.Contains(Linhas, l => LinhaDaTela(tela, l).All(f => f == "Calice"));
             Assert.Equal(credito - aposta + pote + PremioDaTela(tela) * aposta / 13, Valor(tela, "txtCreditos"));
+            k.WaitUntil(() => k.Server.State.Travas.Contains(Dev));
             Assert.Contains(Dev, k.Server.State.Travas);
         }
     }

@@ -1,6 +1,7 @@
 // The small parts as a user reaches them: the language bar, the on-screen and physical keyboards, the pop-ups and
 // the long press.
 using System.Collections.Generic;
+using System.Linq;
 using Xunit;
 
 public class PartsTests
@@ -161,6 +162,7 @@ public class PartsTests
             k.Send("call BrowserUI.OnForwardButtonClick");
             k.Send("wait 1");
             Assert.Contains("addressInputFieldText: " + jogos, k.Show());
+            k.WaitUntil(() => k.Server.State.Requests.Any(r => r.StartsWith("/site/jogos.html")));
             Assert.Contains(k.Server.State.Requests, r => r.StartsWith("/site/jogos.html"));
 
             k.Send("type SearchUI.searchInputField aaa");

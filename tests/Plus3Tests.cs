@@ -124,6 +124,7 @@ public class Plus3Tests
             k.Send("wait 8");
             tela = k.Show();
 
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Single(l => l.Jogo == "Plus3");
             Assert.Equal(8, log.Aposta);
             Assert.Equal(creditos - 8 + log.Premio, Creditos(tela));
@@ -193,6 +194,7 @@ public class Plus3Tests
             k.Send("wait 1");
             tela = k.Show();
             k.Send("wait 8");
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == "Plus3");
             var c2 = Campos(log.Dados);
             int[] ordem = Numeros(c2["bolas"]);
@@ -244,8 +246,10 @@ public class Plus3Tests
             Assert.Equal(0, k.ReadPrefs().GetProperty("premio").GetInt32());
             Match depois = Regex.Match(tela, "^txtAcumulado: R\\$ ([\\d.]+),(\\d\\d)$", RegexOptions.Multiline);
             Assert.True(int.Parse(depois.Groups[1].Value.Replace(".", "") + depois.Groups[2].Value) < acumulado);
+            k.WaitUntil(() => k.Server.State.Travas.Contains(Dev));
             Assert.Contains(Dev, k.Server.State.Travas);
             Assert.Equal(0, k.Server.State.GetDevice(Dev).Destrava);
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Single(l => l.Jogo == "Plus3");
             Assert.Equal(premio, log.Premio);
         }
@@ -263,9 +267,10 @@ public class Plus3Tests
             k.Send("key G");
             k.Send("key V");
             Assert.Contains("lblAuto: AUTO", k.Show());
-            for (int i = 0; i < 60 && k.Server.State.PlayLogs.Count(l => l.Jogo == "Plus3") < 3; i++) k.Send("wait 2");
+            k.WaitUntil(() => k.Server.State.PlayLogs.Count(l => l.Jogo == "Plus3") >= 3, 120);
             k.Send("call Plus3Main.dAuto");
             Assert.DoesNotContain("lblAuto: AUTO", k.Show());
+            k.WaitUntil(k.LastPlayLogReceived);
             var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == "Plus3").ToList();
             Assert.True(logs.Count >= 3);
             Assert.All(logs, l => Assert.True(l.Auto));

@@ -65,6 +65,7 @@ public class RouletteTests
             Assert.Contains("numnumeroSorteado: 17", screen);
             Assert.Contains("txtDinheiro: R$ 129,00", screen);
             Assert.Contains("numnQuenteFrio: 17", screen);
+            k.WaitUntil(k.LastPlayLogReceived);
             k.Quit();
             Assert.Equal(12900, Credits(k));
             PlayLog log = Assert.Single(k.Server.State.PlayLogs, p => p.Tipo == "roleta");
@@ -192,6 +193,7 @@ public class RouletteTests
             k.Send("key R");
             k.Send("wait 1");
             Assert.Contains("txtDinheiro: R$ 0,00", k.Show());
+            k.WaitUntil(() => k.Server.State.Cobrancas.Count >= 2);
             Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Select(c => c.Tipo).ToArray());
 
             // the manual payment with the password

@@ -45,14 +45,16 @@ public class ShowBall3Tests : ExtraBallBingoTests
             Assert.True(premio >= 4500 + acumulado, "prize " + premio + ", jackpot " + acumulado);
 
             k.Send("key B");
-            for (int i = 0; i < 30 && !k.Server.State.PlayLogs.Any(l => l.Jogo == NoLog); i++) k.Send("wait 0.5");
+            k.WaitUntil(() => k.Server.State.PlayLogs.Any(l => l.Jogo == NoLog), 15);
             k.Send("wait 5");
             tela = k.Show();
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Single(l => l.Jogo == NoLog);
             int[] premios = Numeros(Campos(log.Dados)["premios"]);
             Assert.True(premios[0] >= 4500 + acumulado);
             Assert.Equal(log.Credito, Creditos(tela));
             Assert.Equal(0, k.ReadPrefs().GetProperty("premio").GetInt32());
+            k.WaitUntil(() => k.Server.State.Travas.Contains(Dev));
             Assert.Contains(Dev, k.Server.State.Travas);
             Assert.Equal(0, k.Server.State.GetDevice(Dev).Destrava);
         }
@@ -70,9 +72,10 @@ public class ShowBall3Tests : ExtraBallBingoTests
             k.Send("key G");
             k.Send("key V");
             Assert.Contains("lblAuto: AUTO", k.Show());
-            for (int i = 0; i < 60 && k.Server.State.PlayLogs.Count(l => l.Jogo == NoLog) < 3; i++) k.Send("wait 2");
+            k.WaitUntil(() => k.Server.State.PlayLogs.Count(l => l.Jogo == NoLog) >= 3, 120);
             k.Send("call " + Cena + ".dAuto");
             Assert.DoesNotContain("lblAuto: AUTO", k.Show());
+            k.WaitUntil(k.LastPlayLogReceived);
             var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == NoLog).ToList();
             Assert.True(logs.Count >= 3);
             Assert.All(logs, l => Assert.True(l.Auto));

@@ -48,6 +48,7 @@ public class SilverBallTests : NinetyBallBingoTests
         k.Send("wait 2");
         tela = k.Show();
 
+        k.WaitUntil(k.LastPlayLogReceived);
         PlayLog log = k.Server.State.PlayLogs.Single(l => l.Jogo == NoLog);
         Assert.Equal(4, log.Aposta);
         Assert.Equal(tubo, Numeros(Campos(log.Dados)["bolas"]).Take(33).ToArray());
@@ -82,6 +83,7 @@ public class SilverBallTests : NinetyBallBingoTests
             if (recusada) Assert.Equal(7, Regex.Matches(tela, "^lblCancelada\\d: CANCELADA$", RegexOptions.Multiline).Count);
             k.Send("key B");
             k.Send("wait 2");
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == NoLog);
             int[] ordem = Numeros(Campos(log.Dados)["bolas"]);
             if (recusada) Assert.Equal(ordem.Skip(34).Take(7).ToArray(), mostradas.Skip(mostradas.Length - 7).ToArray());

@@ -185,6 +185,7 @@ public class SlotSevenTests
             Assert.Equal(LinesPay(reels, 1, 20) + jackpotCredits, p.Premio);
             Assert.Equal(before - 20 + p.Premio, p.Credito);
             k.Send("wait 3");
+            k.WaitUntil(() => k.Server.State.Travas.Contains(Dev));
             Assert.Contains(Dev, k.Server.State.Travas);
             Assert.Equal(0, k.Server.State.GetDevice(Dev).Destrava);
             Assert.True(Jackpot(k.Show()) < jackpot);
@@ -204,6 +205,7 @@ public class SlotSevenTests
             Assert.True(plays.Length >= 2);
             Assert.All(plays, p => Assert.True(p.Auto));
             StopAuto(k);
+            k.WaitUntil(k.LastPlayLogReceived);
             int stopped = Plays(k).Length;
             k.Send("wait 8");
             Assert.Equal(stopped, Plays(k).Length);
@@ -247,6 +249,7 @@ public class SlotSevenTests
             screen = k.Show();
             Assert.False(screen.Contains("txtCred:"), screen);
             Assert.Equal(0, Shown(screen, "Credit"));
+            k.WaitUntil(() => k.Server.State.Cobrancas.Count >= 2 && k.Server.State.CreditNotes.Count >= 4);
             Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Select(c => c.Tipo).ToArray());
             Assert.Equal(new[] { "100/1", "200/2", "500/3" },
                 k.Server.State.CreditNotes.Where(n => n.DeviceId == Dev && n.Tipo != 9).Select(n => n.Valor + "/" + n.Tipo).ToArray());
@@ -261,6 +264,7 @@ public class SlotSevenTests
             screen = k.WaitFor("Credit: 0", 10);
             Assert.False(screen.Contains("txtCred:"), screen);
             k.Send("wait 2");
+            k.WaitUntil(() => k.Server.State.CreditNotes.Any(n => n.Tipo == 9 && n.Valor == 200));
             Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 200 && n.Origem == "site");
             k.Quit();
             Assert.Equal(0, Pref(k, "Credits"));
@@ -346,6 +350,7 @@ public class SlotSevenTests
                 k.Send("key V");
                 WaitPlays(k, seen + rounds, 60);
                 StopAuto(k);
+                k.WaitUntil(k.LastPlayLogReceived);
                 PlayLog[] plays = Plays(k);
                 foreach (PlayLog p in plays.Skip(seen))
                 {

@@ -36,7 +36,7 @@ public class SlotsTests
     // Runs frames until the n-th play log of the game reaches the server (the round's end), then lets the screen settle.
     static string AteRodada(Kiosk k, int n, int segundos = 30)
     {
-        for (int i = 0; i < segundos * 2 && Rodadas(k) < n; i++) k.Send("wait 0.5");
+        k.WaitUntil(() => Rodadas(k) >= n, segundos);
         Assert.True(Rodadas(k) >= n, "round " + n + " did not end");
         k.Send("wait 1.5");
         return k.Show();
@@ -118,6 +118,7 @@ public class SlotsTests
             k.Send("key B");
             for (int i = 0; i < 20 && k.Show().Contains("txtAuto:"); i++) k.Send("wait 0.5");
             k.Send("wait 6");
+            k.WaitUntil(k.LastPlayLogReceived);
             int antes = Rodadas(k);
             k.Send("wait 8");
             Assert.Equal(antes, Rodadas(k));
@@ -133,6 +134,7 @@ public class SlotsTests
             k.Send("wait 1");
             Assert.Contains("txtCredito: 0", k.Show());
             Assert.Equal(credito, k.ReadPrefs().GetProperty("lastPay").GetInt32());
+            k.WaitUntil(() => k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev) >= 2);
             Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Where(c => c.DeviceId == Dev).Select(c => c.Tipo).ToArray());
 
             k.Send("call Jaltalor.SlotController.GotoMenu");
@@ -161,6 +163,7 @@ public class SlotsTests
             int[] multiplos = { 3, 5, 8, 10, 25, 100, 250 };
             Assert.True(premio == 0 || multiplos.Any(m => premio % (m * 100) == 0 && premio / (m * 100) <= 5), "bonus prize " + premio);
             Assert.Equal(500 - 50 + premio, Valor(tela, "txtCredito"));
+            k.WaitUntil(() => k.Server.State.Travas.Contains(Dev));
             Assert.Contains(Dev, k.Server.State.Travas);
 
             // After the bonus the round is over: R opens the payout screen.

@@ -78,6 +78,7 @@ public class StartTests
             k.Send("submit LoginScript.txtDono");
             screen = k.WaitFor("lblJogo:");
             Assert.Contains("scene Kiosky" + System.Environment.NewLine + "versaoTxt:", screen);
+            k.WaitUntil(() => k.Server.State.Requests.Any(r => r.StartsWith("/verificar_status.php") && r.Contains("dono=Joao")));
             Assert.Contains(k.Server.State.Requests, r => r.StartsWith("/verificar_status.php") && r.Contains("idprod=dev-new") && r.Contains("dono=Joao"));
             k.Quit();
             var prefs = k.ReadPrefs();

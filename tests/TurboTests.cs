@@ -123,6 +123,7 @@ public class TurboTests
             tela = FimDoSorteio(k);
             Assert.True(Regex.Matches(tela, "^m[1-4]_\\d+: \\*$", RegexOptions.Multiline).Count > 0);
             tela = Encerra(k, tela);
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Single(l => l.Jogo == "Turbo90");
             Assert.Equal(4, log.Aposta);
             ConfereRodadas(new[] { log });
@@ -135,6 +136,7 @@ public class TurboTests
 
             k.Send("call Toggle.OnPointerClick");
             Assert.Contains("scene GameMenu", k.WaitFor("lblJogo:", 5));
+            k.WaitUntil(k.LastPlayLogReceived);
             Assert.Single(k.Server.State.PlayLogs);
         }
     }
@@ -180,6 +182,7 @@ public class TurboTests
             // cards pay by the table.
             tela = Encerra(k, tela);
             Assert.Contains("extra3Num:", tela);
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == "Turbo90");
             Assert.Equal("0:" + Numeros(Campos(log.Dados)["bolas"])[33] + ":" + preco, Campos(log.Dados)["extras"].Split(',')[0]);
             ConfereRodadas(k.Server.State.PlayLogs.Where(l => l.Jogo == "Turbo90"));
@@ -212,6 +215,7 @@ public class TurboTests
             int acumulado = Valor(tela, "acumCartela1");
             Assert.Equal(mostrado + 1, acumulado);
             tela = Encerra(k, tela);
+            k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Single(l => l.Jogo == "Turbo90");
             int[] premios = Numeros(Campos(log.Dados)["premios"]);
             // 1000 a bet for the full card, plus the jackpot in credits; the jackpot starts again from its initial value.
@@ -219,6 +223,7 @@ public class TurboTests
             Assert.Equal(100 - 12 + log.Premio, Creditos(tela));
             Assert.True(Dinheiro(tela, "txtAcumulado") < mostrado, "jackpot " + Dinheiro(tela, "txtAcumulado") + " after " + mostrado);
             k.Send("wait 1");
+            k.WaitUntil(() => k.Server.State.Travas.Contains(Dev));
             Assert.Contains(Dev, k.Server.State.Travas);
             Assert.Equal(0, k.Server.State.GetDevice(Dev).Destrava);
 
@@ -279,9 +284,10 @@ public class TurboTests
             k.Send("key G");
             k.Send("key V");
             Assert.Contains("lblAuto: AUTO", k.Show());
-            for (int i = 0; i < 40 && k.Server.State.PlayLogs.Count(l => l.Jogo == "Turbo90") < 4; i++) k.Send("wait 2");
+            k.WaitUntil(() => k.Server.State.PlayLogs.Count(l => l.Jogo == "Turbo90") >= 4, 80);
             k.Send("call TurboScript.dAuto");
             Assert.DoesNotContain("lblAuto: AUTO", k.Show());
+            k.WaitUntil(k.LastPlayLogReceived);
             var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == "Turbo90").ToList();
             Assert.True(logs.Count >= 4);
             Assert.All(logs, l => Assert.True(l.Auto));
