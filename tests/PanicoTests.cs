@@ -318,8 +318,8 @@ public class PanicoTests
         using (var k = new Kiosk())
         {
             // A machine that has paid less than its target (RTP account of the scene): the raffler forces a prize
-            // every 5th round.
-            Registrado(k, new Dictionary<string, object> { { "rtp-apostado|" + Cena, 20000f }, { "Rodada", 4 } });
+            // every 5th round. (A float pref keeps its decimal point, as PlayerPrefs.SetFloat writes it.)
+            Registrado(k, new Dictionary<string, object> { { "rtp-apostado|" + Cena, 20000.5f }, { "Rodada", 4 } });
             k.Send("scene " + Cena);
             k.Send("wait 1");
             for (int i = 0; i < 5; i++) k.Send("key P");
