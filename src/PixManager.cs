@@ -55,10 +55,10 @@ public class PixManager : MonoBehaviour
         if (!habilitado && pixUI != null) pixUI.SetActive(false);
     }
 
-    /// <summary>Pagamento do Pix confirmado: o valor (centavos) entra como credito de origem Pix.</summary>
+    /// <summary>Pagamento do Pix confirmado na tela aberta: o valor (centavos) entra como credito de origem Pix.</summary>
     public void PixRecebido(int valor)
     {
-        if (valor <= 0 || !SystemConfig.Instance.pixEnabled) return;
+        if (valor <= 0 || !SystemConfig.Instance.pixEnabled || !PixAberto) return;
         new Database("hallo").InsertCreditsFromExternal(valor, 3);
         FechaPix();
         if (onPix != null) onPix();

@@ -4377,6 +4377,10 @@ public class RouletteGame : MonoBehaviour
         {
             GlobalDatabase.Instance.OnCreditsUpdate -= DoTheCredits;
         }
+        if (PixManager.instance != null)
+        {
+            PixManager.instance.onPix -= OnPix;
+        }
     }
 
     public void SetDbValues()
@@ -4537,7 +4541,15 @@ public class RouletteGame : MonoBehaviour
         if (SystemConfig.Instance.pixEnabled && PixManager.instance != null && PixManager.instance.pixUI != null)
         {
             PixManager.instance.pixUI.SetActive(true);
+            PixManager.instance.onPix -= OnPix;
+            PixManager.instance.onPix += OnPix;
         }
+    }
+
+    void OnPix()
+    {
+        Creditos = db.GetCredito() - betMoney;
+        updateTexts();
     }
 
     public void addTicket(int val)

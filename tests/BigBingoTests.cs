@@ -212,24 +212,20 @@ public class BigBingoTests
     }
 
     [Fact]
-    public void CreditsComeInByKeySiteAndPixAndGoOutByThreeClicksThePasswordAndTheSite()
+    public void CreditsComeInByKeyAndSiteAndGoOutByThreeClicksThePasswordAndTheSite()
     {
-        var server = StubServer.GameServer.Start();
-        server.State.SetParam(Dev, "pix_habilitado", "1");
-        using (var k = Jogo(new Kiosk(server)))
+        using (var k = Jogo(new Kiosk()))
         {
             k.Send("key P");
             Assert.Contains("txtCreditos: 60", k.WaitFor("txtCreditos: 60", 2));
             k.Server.State.AddSiteCredit(Dev, 3);
             Assert.Contains("txtCreditos: 90", k.WaitFor("txtCreditos: 90", 12));
-            k.Send("call PixManager.PixRecebido 200");
-            Assert.Contains("txtCreditos: 110", k.WaitFor("txtCreditos: 110", 3));
 
             k.Send("call BigBingo.pagamentoClick");
             k.Send("call BigBingo.pagamentoClick");
             Assert.DoesNotContain("pgt_Credito", k.Show());
             k.Send("call BigBingo.pagamentoClick");
-            Assert.Contains("pgt_Credito: Créditos: 110", k.WaitFor("pgt_Credito"));
+            Assert.Contains("pgt_Credito: Créditos: 90", k.WaitFor("pgt_Credito"));
             for (int i = 0; i < 3; i++) k.Send("call BigBingo.showPass");
             k.Send("type BigBingo.pgPass 0000");
             k.Send("call BigBingo.pagamentoManual");
@@ -241,7 +237,7 @@ public class BigBingoTests
             Assert.Contains("txtCreditos: 0", screen);
             Assert.DoesNotContain("pgt_Credito", screen);
             Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Select(c => c.Tipo).ToArray());
-            Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 1100);
+            Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 900);
 
             // The site's -7 opens the payout (the keys wait while it is open); a second -7 pays.
             k.Send("key P");

@@ -269,6 +269,7 @@ public abstract class ExtraBallBingoTests
             k.Server.State.AddSiteCredit(Dev, 2);
             for (int i = 0; i < 24 && Creditos(k.Show()) != 300; i++) k.Send("wait 0.5");
             Assert.Equal(300, Creditos(k.Show()));
+            k.Send("call " + Cena + ".goToPix");
             k.Send("call PixManager.PixRecebido 30");
             k.Send("wait 0.2");
             Assert.Equal(330, Creditos(k.Show()));

@@ -88,6 +88,25 @@ public class LobbyTests
     }
 
     [Fact]
+    public void APixIsTakenOnlyWhileThePixScreenIsOpen()
+    {
+        using (var k = new Kiosk())
+        {
+            k.Server.State.SetParam(Dev, "pix_habilitado", "1");
+            Lobby(k);
+            k.Send("call GameList.showPix");
+            k.Send("call PixManager.PixRecebido 100");
+            Assert.Contains("txtGanho: R$ 1,00", k.WaitFor("txtGanho: R$ 1,00", 3));
+            // the payment closed the Pix screen: a second one is refused
+            k.Send("call PixManager.PixRecebido 500");
+            k.Send("key Alpha3");
+            Assert.Contains("txtGanho: R$ 6,00", k.Show());
+            Assert.True(k.WaitUntil(() => k.Server.State.CreditNotes.Any(n => n.Tipo == 1)));
+            Assert.Equal(new[] { "100/3", "500/1" }, k.Server.State.CreditNotes.Where(n => n.DeviceId == Dev).Select(n => n.Valor + "/" + n.Tipo).ToArray());
+        }
+    }
+
+    [Fact]
     public void ThreeClicksOnPayShowThePayoutAndTheSecondPayCashesOutWithTheServer()
     {
         using (var k = new Kiosk())

@@ -169,6 +169,29 @@ public class RouletteTests
     }
 
     [Fact]
+    public void APixTakenWithBetsOnTheClothIsShownKeptThroughTheRoundAndPaidOut()
+    {
+        using (var k = new Kiosk())
+        {
+            k.Server.State.SetParam(Dev, "pix_habilitado", "1");
+            k.Server.State.RoletaSortear(20);
+            Roleta(k, 200);
+            k.Send("call RouletteGame.addBet 17");
+            k.Send("call RouletteGame.goToPix");
+            k.Send("call PixManager.PixRecebido 500");
+            Assert.Contains("txtDinheiro: R$ 6,00", k.Show());
+            Assert.Contains("txtDinheiro: R$ 6,00", NextRound(k, 2));
+
+            k.Send("key R");
+            Assert.Contains("pgt_Credito: CRÉDITOS: 600", k.Show());
+            k.Send("key R");
+            Assert.True(k.WaitUntil(() => k.Server.State.CreditNotes.Any(n => n.Tipo == 9)));
+            Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 3 && n.Valor == 500);
+            Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 600);
+        }
+    }
+
+    [Fact]
     public void CreditsComeInByKeyboardTicketAndSiteAndArePaidOutByKeyPasswordAndSite()
     {
         using (var k = new Kiosk())

@@ -223,23 +223,21 @@ public class SlotSevenTests
     }
 
     [Fact]
-    public void CreditsComeByKeySiteAndPixAndLeaveByKeyAndSite()
+    public void CreditsComeByKeyAndSiteAndLeaveByKeyAndSite()
     {
         using (var k = new Kiosk())
         {
-            k.Server.State.SetParam(Dev, "pix_habilitado", "1");
             Game(k);
             k.Send("key P");
             Assert.Equal(10, Shown(k.Show(), "Credit"));
             k.Server.State.AddSiteCredit(Dev, 2);
             Assert.Equal(30, Shown(k.WaitFor("Credit: 30", 10), "Credit"));
-            k.Send("call PixManager.PixRecebido 500");
 
             // Key R opens the cash-out screen with the whole credit, a second R pays it.
             k.Send("key R");
             string screen = k.Show();
-            Assert.Contains("txtCred: Créditos: 80", screen);
-            Assert.Contains("txtValor: R$ 8.00", screen);
+            Assert.Contains("txtCred: Créditos: 30", screen);
+            Assert.Contains("txtValor: R$ 3.00", screen);
             Assert.Contains("txtDisp: Dispositivo: " + Dev, screen);
             k.Send("wait 1");
             k.Send("key R");
@@ -248,9 +246,9 @@ public class SlotSevenTests
             Assert.False(screen.Contains("txtCred:"), screen);
             Assert.Equal(0, Shown(screen, "Credit"));
             Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Select(c => c.Tipo).ToArray());
-            Assert.Equal(new[] { "100/1", "200/2", "500/3" },
+            Assert.Equal(new[] { "100/1", "200/2" },
                 k.Server.State.CreditNotes.Where(n => n.DeviceId == Dev && n.Tipo != 9).Select(n => n.Valor + "/" + n.Tipo).ToArray());
-            Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 800);
+            Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 300);
 
             // The site's -7 opens the cash-out screen; a second -7 pays.
             k.Send("key P");
