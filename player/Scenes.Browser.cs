@@ -1,6 +1,8 @@
 // Scene Navegador: the club's site in the kiosk's browser (BrowserWebView over the browser stand-in) with its
 // navigation bar (BrowserUI), the search box (SearchUI) whose hidden words open the configuration screen
-// (ConfigUI), the game menu or the readings panel, and the session both close with.
+// (ConfigUI), the game menu or the readings panel, and the session both close with. Localization holds the three
+// language tables of Resources/Texts, each with its countries; the loading text is a LocalizedText.
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,13 +14,20 @@ public static partial class Scenes
         AddGlobalDatabase();
         AddCamera();
         Add<SessionManager>("SessionManager");
-        Add<Localization>("Localization");
+        Set(Add<Localization>("Localization"), "languages", new List<Localization.Language>
+        {
+            Lingua("Portuguese", SystemConfig.CountryName.Brazil, SystemConfig.CountryName.Portugal),
+            Lingua("English", SystemConfig.CountryName.England),
+            Lingua("Spanish", SystemConfig.CountryName.Spain),
+        });
 
         BrowserWebView view = Add<BrowserWebView>("WebView");
         GameObject pagina = new GameObject("Browser");
         pagina.transform.SetParent(view.transform, false);
         Set(view, "browser", pagina.AddComponent<ZenFulcrum.EmbeddedBrowser.Browser>());
-        Set(view, "loadingText", Label(view.transform, "loadingText", ""));
+        Text carregando = Label(view.transform, "loadingText", "");
+        Set(view, "loadingText", carregando);
+        Set(carregando.gameObject.AddComponent<LocalizedText>(), "key", "Loading");
 
         BrowserUI ui = Add<BrowserUI>("BrowserUI");
         GameObject barra = Panel(ui.transform, "content");
@@ -38,6 +47,11 @@ public static partial class Scenes
         Set(search, "configUI", config);
 
         AddAdmScreen();
+    }
+
+    static Localization.Language Lingua(string tabela, params SystemConfig.CountryName[] paises)
+    {
+        return new Localization.Language { textAsset = Resources.Load<TextAsset>("Texts/" + tabela), countries = new List<SystemConfig.CountryName>(paises) };
     }
 
     static BrowserUI.NavigationButton NavigationButton(Transform parent, string name, UnityEngine.Events.UnityAction onClick)

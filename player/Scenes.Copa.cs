@@ -20,7 +20,6 @@ public static partial class Scenes
     static void BuildCopa2002H()
     {
         ClubServer();
-        Config.Server = Configs.Instance.Server.Address;
 
         AddMachine();
         AddAdmScreen();

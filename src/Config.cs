@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public static class Config
 {
-    public static string Server = string.Empty;
+    public static string Server { get { return Configs.Instance.Server.Address; } }
     public static string AppVer = Application.version;
     public static string Pass_Salt = string.Empty;
     public static string DevID = string.Empty;

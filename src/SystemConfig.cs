@@ -42,14 +42,14 @@ public class SystemConfig : ScriptableObject
 
     Action<CountryConfig> onCountryUpdate;
 
-    /// <summary>Avisa o pais da maquina; quem assina ja recebe o pais salvo, se houver.</summary>
+    /// <summary>Avisa o pais da maquina; quem assina ja recebe o pais salvo (sem pais salvo, o Brasil, como os jogos o leem).</summary>
     public event Action<CountryConfig> OnCountryUpdate
     {
         add
         {
             onCountryUpdate += value;
             CountryName pais;
-            if (Enum.TryParse(PlayerPrefs.GetString("Country", string.Empty), out pais))
+            if (Enum.TryParse(PlayerPrefs.GetString("Country", "Brazil"), out pais))
                 value(new CountryConfig { Country = pais });
         }
         remove { onCountryUpdate -= value; }
@@ -58,6 +58,6 @@ public class SystemConfig : ScriptableObject
     // senha dos parametros (a mesma do painel de configuracao)
     public string ConfigurationPassword { get { return PlayerPrefs.GetString("ConfigurationPassword", "aaa"); } }
 
-    // senha que leva ao menu de jogos; sem senha salva, nenhuma busca abre o menu
-    public string GamesPassword { get { return PlayerPrefs.GetString("GamesPassword", string.Empty); } }
+    // senha que leva ao menu de jogos
+    public string GamesPassword { get { return PlayerPrefs.GetString("GamesPassword", "jogos"); } }
 }

@@ -164,7 +164,7 @@ public class CopaTests
             k.Send("call Copa.sendLogin demo 1234 x demo");
             k.Send("wait 2");
             Assert.DoesNotContain("txtMsg:", k.Show());
-            Assert.Contains(k.Server.State.Requests, r => r.Contains("rotinas_987/identificaCliente.php?id=demo&si=7110eda4d09e062aa5e4a390b0a572ac0d2c0220"));
+            Assert.True(k.WaitUntil(() => k.Server.State.Requests.Any(r => r.Contains("rotinas_987/identificaCliente.php?id=demo&si=7110eda4d09e062aa5e4a390b0a572ac0d2c0220"))));
             k.Send("call Copa.sendLogin demo 999 x demo");
             k.Send("wait 2");
             Assert.Contains("txtMsg: NOSH", k.Show());

@@ -169,6 +169,10 @@ public class PartsTests
             k.Send("type SearchUI.searchInputField leitura");
             k.Send("submit SearchUI.searchInputField");
             Assert.Contains("lblLeitura: LEITURA", k.Show());
+            // the games password, "jogos" where none is stored
+            k.Send("type SearchUI.searchInputField jogos");
+            k.Send("submit SearchUI.searchInputField");
+            Assert.Contains("scene GameMenu", k.WaitFor("scene GameMenu", 5));
         }
     }
 }

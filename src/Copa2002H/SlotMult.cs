@@ -68,9 +68,9 @@ namespace Copa2002H
             if (EndSpin != null) EndSpin();
         }
 
-        public bool Get5X() { if (Turns5X < 1) return false; Turns5X--; return true; }
-        public bool Get3X() { if (Turns3X < 1) return false; Turns3X--; return true; }
-        public bool Get2X() { if (Turns2X < 1) return false; Turns2X--; return true; }
-        public bool Get1X() { if (Turns1X < 1) return false; Turns1X--; return true; }
+        public bool Get5X() { if (Turns5X < 1) return false; Turns5X--; updateCounters(); return true; }
+        public bool Get3X() { if (Turns3X < 1) return false; Turns3X--; updateCounters(); return true; }
+        public bool Get2X() { if (Turns2X < 1) return false; Turns2X--; updateCounters(); return true; }
+        public bool Get1X() { if (Turns1X < 1) return false; Turns1X--; updateCounters(); return true; }
     }
 }
