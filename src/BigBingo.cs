@@ -734,6 +734,8 @@ public partial class BigBingo : MonoBehaviour
 		{
 			t.interactable = true;
 		}
+		if (mesaLimpa)
+			AtualizaAposta ();
 	}
 
 	public void endDemo()

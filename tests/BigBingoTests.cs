@@ -316,6 +316,32 @@ public class BigBingoTests
     }
 
     [Fact]
+    public void CreditReopensTheClosedCardsAndTheRoundIsChargedForTheFour()
+    {
+        using (var k = new Kiosk())
+        {
+            k.Server.State.Update(Dev, d => d.Games = new List<int> { 0, 1 });
+            k.Prefs(new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 } });
+            k.Start(Dev);
+            k.WaitFor("lblJogo:");
+            k.Send("key G");
+            k.Send("key B");
+            Assert.Contains("c4fechada: FECHADA", k.WaitFor("c4fechada", 15));
+            // Card 4 alone opened at bet x2, then credit in: the four cards open at x2.
+            k.Send("key M");
+            k.Send("key G");
+            Assert.Contains("txtAposta: 2", k.Show());
+            k.Send("key P");
+            k.Send("wait 2");
+            k.Send("key B");
+            k.Send("wait 0.5");
+            string screen = k.Show();
+            Assert.Contains("txtAposta: 8", screen);
+            Assert.Contains("txtCreditos: 2", screen);
+        }
+    }
+
+    [Fact]
     public void ARoundStakingTheLastCreditsIsDrawnToTheEndBeforeTheNoCreditScreen()
     {
         using (var k = new Kiosk())
