@@ -150,6 +150,7 @@ public partial class TurboScript : MonoBehaviour
 	/// </summary>
 	private void extraSort(){
 		bolas = raffleManager.GetAllRaffledNumbers ().ToArray ();
+		int sorteadas = 32; // the draw's 33 balls: slot k's extra is ball 32 + k of the order, bought or not
 
 	beep.Stop ();
 

@@ -176,12 +176,15 @@ public class TurboTests
             Assert.Equal(antes - preco, Creditos(tela));
             Assert.Equal(antes - preco, k.ReadPrefs().GetProperty("Credits").GetInt32());
 
-            // Declining ends the round: the balls that would have come are shown, the log has the extra bought, and its
-            // cards pay by the table.
+            // Declining ends the round: the balls that would have come are shown (slot k the draw's ball 32 + k), the log
+            // has the extra bought, and its cards pay by the table.
             tela = Encerra(k, tela);
-            Assert.Contains("extra3Num:", tela);
+            Assert.True(k.WaitUntil(() => k.Server.State.PlayLogs.Any(l => l.Jogo == "Turbo90" && l.Dados.Contains(";extras="))));
             PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == "Turbo90");
-            Assert.Equal("0:" + Numeros(Campos(log.Dados)["bolas"])[33] + ":" + preco, Campos(log.Dados)["extras"].Split(',')[0]);
+            int[] ordem = Numeros(Campos(log.Dados)["bolas"]);
+            Assert.Equal("0:" + ordem[33] + ":" + preco, Campos(log.Dados)["extras"].Split(',')[0]);
+            Assert.Contains("extra2Num: " + ordem[34], tela);
+            Assert.Contains("extra3Num: " + ordem[35], tela);
             ConfereRodadas(k.Server.State.PlayLogs.Where(l => l.Jogo == "Turbo90"));
             Assert.Equal(log.Credito, Creditos(tela));
         }
