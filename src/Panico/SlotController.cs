@@ -2271,7 +2271,7 @@ namespace Panico
 
 
             MPlayer.WinCoinsBonus = 0;
-            frmGanho.ShowValue(Idioma.Get("MsgBonusEndWon") + " " + MPlayer.WinCoins.ToString());
+            frmGanho.ShowValue(Idioma.Get("MsgBonusEndWon") + " " + ganho.ToString());
 
             pnDobra.SetActive(false);
             SetInputActivity(true);
