@@ -134,7 +134,7 @@ public static partial class Scenes
             slot.paginasAjuda[i] = pagina;
         }
         slot.valoresPaytable = SevenUi(slot.painelAjuda.transform, "Values");
-        Label(slot.valoresPaytable.transform, "lblValues", "7 7 7 7 7 = 1000");
+        Label(slot.valoresPaytable.transform, "lblValues", "7 7 7 7 7 = " + SlotSevenConf.PremioDe(0, 5));
         GameObject speed = SevenUi(slot.painelAjuda.transform, "BtSpeed");
         speed.AddComponent<Image>();
         slot.spritesVelocidade = SevenSprites("change_speed_", 0, 10, "");
