@@ -135,7 +135,7 @@ public class LobbyTests
     }
 
     [Fact]
-    public void TheNegativeLimitLocksUntilTheReleaseCodeAndCreditAboveMaxForcesThePayout()
+    public void TheNegativeLimitLocksUntilTheReleaseCode()
     {
         using (var k = new Kiosk())
         {
@@ -154,13 +154,24 @@ public class LobbyTests
             k.Send("call LockCheck.onEnterPass");
             Assert.DoesNotContain("lblLock", k.Show());
         }
+    }
+
+    [Fact]
+    public void CreditAboveMaxForcesThePayoutWhichPaysAndKeepsTheLobby()
+    {
         using (var k = new Kiosk())
         {
             k.Server.State.Update(Dev, d => d.MaxCredit = 300);
             Lobby(k);
             k.Send("key Alpha3");
-            string screen = k.WaitFor("txtCreditos", 8);
-            Assert.Contains("txtCreditos: Créditos: 500", screen);
+            Assert.Contains("txtCreditos: Créditos: 500", k.WaitFor("txtCreditos", 8));
+            k.Send("key R");
+            Assert.True(k.WaitUntil(() => k.Server.State.Readings.Any(r => r.Saida == 500)
+                && k.Server.State.CreditNotes.Any(n => n.Tipo == 9 && n.Valor == 500)));
+            string screen = k.Show();
+            Assert.Contains("lblJogo:", screen);
+            Assert.Contains("txtGanho: R$ 0,00", screen);
+            Assert.DoesNotContain("txtCreditos", screen);
         }
     }
 

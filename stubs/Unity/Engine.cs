@@ -243,6 +243,11 @@ namespace UnityEngine
 
         internal static AsyncOperation Unload(Scene scene)
         {
+            if (loadedScenes.Count == 1 && loadedScenes[0].handle == scene.handle)
+            {
+                Debug.LogError("Unloading the last loaded scene " + scene.name + "(build index: " + scene.buildIndex + "), is not supported. Please use SceneManager.LoadScene() to switch to another scene.");
+                return null;
+            }
             var op = new AsyncOperation();
             foreach (GameObject go in objects.ToArray())
                 if (go.scene.handle == scene.handle && go.transform.parent == null) DestroyNow(go);
