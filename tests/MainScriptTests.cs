@@ -106,6 +106,21 @@ public class MainScriptTests
     }
 
     [Fact]
+    public void PlayIsRefusedAfterFiveMinutesWithoutTheDevicesNetwork()
+    {
+        using (var k = new Kiosk())
+        {
+            Game(k);
+            SiteCredit(k, 20);
+            k.Send("network off");
+            k.Send("wait 305");
+            k.Send("key B");
+            k.Send("wait 3");
+            Assert.Equal(200, Label(Screen(k), "TextCredito"));
+        }
+    }
+
+    [Fact]
     public void TheSitesForcedBonusOpensTheStrawberriesAndTheirPrizeIsPaidIntoTheGame()
     {
         using (var k = new Kiosk())

@@ -166,7 +166,7 @@ namespace UnityEngine
         public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static int targetFrameRate = -1;
         public static bool runInBackground = true;
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static string lastOpenedUrl;
 
         public static void Quit() { PlayerPrefs.Save(); Engine.QuitRequested = true; }
