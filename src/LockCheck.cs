@@ -413,7 +413,7 @@ public class LockCheck : MonoBehaviour
                 }
                 if (int.Parse(data.GetString("zerarLeituraVirtual")) == 1 && this.credito < 1)
                 {
-                    jrs.ClearVirtual();
+                    GlobalDatabase.Instance.ClearVirtual(jrs);
                     if (int.Parse(data.GetString("zerarLeituraVirtual")) == 1 && this.credito < 1)
                     {
                         jrs.ClearVirtual();

@@ -529,7 +529,7 @@ public class ServerGame : MonoBehaviour
 
                     if (int.Parse(dados.GetString("zerarLeituraVirtual")) == 1 && credito < 1)
                     {
-                        dbase.ClearVirtual();
+                        GlobalDatabase.Instance.ClearVirtual(dbase);
 
                         if (int.Parse(dados.GetString("zerarLeituraVirtual")) == 1 && credito < 1)
                         {

@@ -116,6 +116,25 @@ public class LinksTests
     }
 
     [Fact]
+    public void TheServersRequestToZeroTheVirtualReadingsIsAnsweredByAZeroedReading()
+    {
+        using (var k = new Kiosk())
+        {
+            k.Prefs(new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", "dev-on" }, { "lang", 0 },
+                { "clearedVirtualOnUpgrade_v1", 1 }, { "EntradaVirtual", 500 }, { "SaidaVirtual", 200 } });
+            k.Start("dev-on");
+            k.WaitFor("scene Kiosky");
+            k.Server.State.Update("dev-on", d => d.ZerarLeituraVirtual = true);
+            k.Send("scene Links");
+            Assert.Contains("scene GameMenu", k.WaitFor("scene GameMenu", 10));
+            Assert.True(k.WaitUntil(() => !k.Server.State.GetDevice("dev-on").ZerarLeituraVirtual));
+            k.Send("scene Links");
+            k.Send("wait 10");
+            Assert.Contains("scene Links", k.Show());
+        }
+    }
+
+    [Fact]
     public void TheCheckpointIsSignedAndStoredByTheServer()
     {
         using (var k = new Kiosk())
