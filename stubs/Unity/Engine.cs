@@ -245,7 +245,7 @@ namespace UnityEngine
         {
             if (loadedScenes.Count == 1 && loadedScenes[0].handle == scene.handle)
             {
-                Debug.LogError("Unloading the last loaded scene " + scene.name + "(build index: " + scene.buildIndex + "), is not supported. Please use SceneManager.LoadScene() to switch to another scene.");
+                Debug.LogError("The only loaded scene (" + scene.name + ") cannot be unloaded; it stays loaded.");
                 return null;
             }
             var op = new AsyncOperation();
