@@ -247,7 +247,7 @@ public class BrindeTests
             Assert.Empty(k.Server.State.PlayLogs);
 
             k.Send("key V");                                  // auto play lowers the bet a line until it fits: 6 x 30
-            k.Send("wait 12");
+            k.WaitUntil(() => k.Server.State.PlayLogs.Count >= 2, 30);
             k.Send("key V");
             k.Send("wait 3");
             k.WaitUntil(k.LastPlayLogReceived);
