@@ -11,12 +11,19 @@ public class BigBingoTests
     const string Dev = "dev-on";
 
     /// <summary>A registered kiosk whose club lists Classico and Big Bingo; R$ 5,00 in (50 credits of 10 cents), then the game.</summary>
-    static Kiosk Jogo(Kiosk k, Action<StubServer.Device> device = null)
+    // A registered kiosk with the lobby and BigBingo enabled, started to the lobby.
+    static Kiosk Lobby(Kiosk k, Action<StubServer.Device> device = null)
     {
         k.Server.State.Update(Dev, d => { d.Games = new List<int> { 0, 1 }; device?.Invoke(d); });
         k.Prefs(new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 } });
         k.Start(Dev);
         k.WaitFor("lblJogo:");
+        return k;
+    }
+
+    static Kiosk Jogo(Kiosk k, Action<StubServer.Device> device = null)
+    {
+        Lobby(k, device);
         k.Send("key Alpha3");
         k.Send("key G");
         k.Send("key B");
@@ -276,12 +283,8 @@ public class BigBingoTests
     [Fact]
     public void WithoutCreditTheCardsCloseAndTheDemoPlaysByItselfThenHandsBack()
     {
-        using (var k = new Kiosk())
+        using (var k = Lobby(new Kiosk()))
         {
-            k.Server.State.Update(Dev, d => d.Games = new List<int> { 0, 1 });
-            k.Prefs(new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 } });
-            k.Start(Dev);
-            k.WaitFor("lblJogo:");
             k.Send("key G");
             k.Send("key B");
             Assert.Contains("txtCreditos: 0", k.WaitFor("scene BigBingo", 10));
@@ -311,12 +314,8 @@ public class BigBingoTests
     [Fact]
     public void CreditReopensTheClosedCardsAndTheRoundIsChargedForTheFour()
     {
-        using (var k = new Kiosk())
+        using (var k = Lobby(new Kiosk()))
         {
-            k.Server.State.Update(Dev, d => d.Games = new List<int> { 0, 1 });
-            k.Prefs(new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 } });
-            k.Start(Dev);
-            k.WaitFor("lblJogo:");
             k.Send("key G");
             k.Send("key B");
             Assert.Contains("c4fechada: FECHADA", k.WaitFor("c4fechada", 15));
@@ -337,12 +336,8 @@ public class BigBingoTests
     [Fact]
     public void ARoundStakingTheLastCreditsIsDrawnToTheEndBeforeTheNoCreditScreen()
     {
-        using (var k = new Kiosk())
+        using (var k = Lobby(new Kiosk()))
         {
-            k.Server.State.Update(Dev, d => d.Games = new List<int> { 0, 1 });
-            k.Prefs(new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 } });
-            k.Start(Dev);
-            k.WaitFor("lblJogo:");
             k.Send("key Alpha2");
             k.Send("key Alpha2");
             k.Send("key G");

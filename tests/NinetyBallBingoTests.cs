@@ -341,21 +341,7 @@ public abstract class NinetyBallBingoTests
         using (var k = new Kiosk())
         {
             NoJogo(k);
-            for (int i = 0; i < 5; i++) k.Send("key P");
-            k.Send("wait 2");
-            k.Send("key V");
-            k.Send("key G");
-            k.Send("key V");
-            Assert.Contains("lblAuto: AUTO", k.Show());
-            k.WaitUntil(() => k.Server.State.PlayLogs.Count(l => l.Jogo == NoLog) >= RodadasDoAuto, EsperasDoAuto * 2);
-            k.Send("call " + Classe + ".dAuto");
-            Assert.DoesNotContain("lblAuto: AUTO", k.Show());
-            k.WaitUntil(k.LastPlayLogReceived);
-            var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == NoLog).ToList();
-            Assert.True(logs.Count >= RodadasDoAuto);
-            Assert.All(logs, l => Assert.True(l.Auto));
-            Assert.All(logs, l => Assert.True(!l.Dados.Contains(";extras=") || Campos(l.Dados)["extras"].Split(',').Length == 1));
-            ConfereRodadas(logs);
+            ConfereRodadas(Auto(k, NoLog, Classe, RodadasDoAuto, EsperasDoAuto * 2));
         }
     }
 

@@ -261,21 +261,7 @@ public class Plus3Tests
         using (var k = new Kiosk())
         {
             NoJogo(k);
-            for (int i = 0; i < 5; i++) k.Send("key P");
-            k.Send("wait 2");
-            k.Send("key V");
-            k.Send("key G");
-            k.Send("key V");
-            Assert.Contains("lblAuto: AUTO", k.Show());
-            k.WaitUntil(() => k.Server.State.PlayLogs.Count(l => l.Jogo == "Plus3") >= 3, 120);
-            k.Send("call Plus3Main.dAuto");
-            Assert.DoesNotContain("lblAuto: AUTO", k.Show());
-            k.WaitUntil(k.LastPlayLogReceived);
-            var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == "Plus3").ToList();
-            Assert.True(logs.Count >= 3);
-            Assert.All(logs, l => Assert.True(l.Auto));
-            Assert.All(logs, l => Assert.True(!l.Dados.Contains(";extras=") || Campos(l.Dados)["extras"].Split(',').Length == 1));
-            ConfereRodadas(logs);
+            ConfereRodadas(Auto(k, "Plus3", "Plus3Main", 3, 120));
         }
     }
 

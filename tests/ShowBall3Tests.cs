@@ -66,21 +66,7 @@ public class ShowBall3Tests : ExtraBallBingoTests
         using (var k = new Kiosk())
         {
             NoJogo(k);
-            for (int i = 0; i < 5; i++) k.Send("key P");
-            k.Send("wait 2");
-            k.Send("key V");
-            k.Send("key G");
-            k.Send("key V");
-            Assert.Contains("lblAuto: AUTO", k.Show());
-            k.WaitUntil(() => k.Server.State.PlayLogs.Count(l => l.Jogo == NoLog) >= 3, 120);
-            k.Send("call " + Cena + ".dAuto");
-            Assert.DoesNotContain("lblAuto: AUTO", k.Show());
-            k.WaitUntil(k.LastPlayLogReceived);
-            var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == NoLog).ToList();
-            Assert.True(logs.Count >= 3);
-            Assert.All(logs, l => Assert.True(l.Auto));
-            Assert.All(logs, l => Assert.True(!l.Dados.Contains(";extras=") || Campos(l.Dados)["extras"].Split(',').Length == 1));
-            ConfereRodadas(logs);
+            ConfereRodadas(Auto(k, NoLog, Cena, 3, 120));
         }
     }
 }

@@ -1,5 +1,5 @@
-// What the bingo tests read: a number shown on the screen and the fields of a play log the server received; and the
-// check of a round's card prizes against the game's rule.
+// What the bingo tests read: a number shown on the screen and the fields of a play log the server received; the
+// check of a round's card prizes against the game's rule; and their auto play.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,6 +26,30 @@ public static class Tela
     public static Dictionary<string, string> Campos(string dados)
     {
         return dados.Split(';').Select(p => p.Split('=')).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
+    }
+
+    /// <summary>
+    /// Auto play from the game's screen with 5 credits in by key P (V opens its settings, G takes one extra a round, V starts
+    /// it) until the server has <paramref name="rodadas"/> rounds of <paramref name="jogo"/>, then <paramref name="classe"/>.dAuto
+    /// stops it; returns the game's rounds, each checked to be auto with one extra bought at most.
+    /// </summary>
+    public static List<PlayLog> Auto(Kiosk k, string jogo, string classe, int rodadas, float segundos)
+    {
+        for (int i = 0; i < 5; i++) k.Send("key P");
+        k.Send("wait 2");
+        k.Send("key V");
+        k.Send("key G");
+        k.Send("key V");
+        Assert.Contains("lblAuto: AUTO", k.Show());
+        k.WaitUntil(() => k.Server.State.PlayLogs.Count(l => l.Jogo == jogo) >= rodadas, segundos);
+        k.Send("call " + classe + ".dAuto");
+        Assert.DoesNotContain("lblAuto: AUTO", k.Show());
+        k.WaitUntil(k.LastPlayLogReceived);
+        var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == jogo).ToList();
+        Assert.True(logs.Count >= rodadas);
+        Assert.All(logs, l => Assert.True(l.Auto));
+        Assert.All(logs, l => Assert.True(!l.Dados.Contains(";extras=") || Campos(l.Dados)["extras"].Split(',').Length == 1));
+        return logs;
     }
 
     /// <summary>

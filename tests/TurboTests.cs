@@ -280,21 +280,7 @@ public class TurboTests
         using (var k = new Kiosk())
         {
             NoJogo(k);
-            for (int i = 0; i < 5; i++) k.Send("key P");
-            k.Send("wait 2");
-            k.Send("key V");
-            k.Send("key G");
-            k.Send("key V");
-            Assert.Contains("lblAuto: AUTO", k.Show());
-            k.WaitUntil(() => k.Server.State.PlayLogs.Count(l => l.Jogo == "Turbo90") >= 4, 80);
-            k.Send("call TurboScript.dAuto");
-            Assert.DoesNotContain("lblAuto: AUTO", k.Show());
-            k.WaitUntil(k.LastPlayLogReceived);
-            var logs = k.Server.State.PlayLogs.Where(l => l.Jogo == "Turbo90").ToList();
-            Assert.True(logs.Count >= 4);
-            Assert.All(logs, l => Assert.True(l.Auto));
-            Assert.All(logs, l => Assert.True(!l.Dados.Contains(";extras=") || Campos(l.Dados)["extras"].Split(',').Length == 1));
-            ConfereRodadas(logs);
+            ConfereRodadas(Auto(k, "Turbo90", "TurboScript", 4, 80));
         }
     }
 
