@@ -49,6 +49,8 @@ public class BrindeTests
     }
 
     // Collects a prize waiting on the screen (the next key B pays it into the credits).
+    static int Seq(Kiosk k) { return k.ReadPrefs().TryGetProperty("LottoSeq", out var s) ? s.GetInt32() : 0; }
+
     static void Coleta(Kiosk k)
     {
         if (Label(Screen(k), "TextPremio") > 0) { k.Send("key B"); k.Send("wait 1"); }
@@ -104,14 +106,18 @@ public class BrindeTests
     static string ForcaBonus(Kiosk k, int tipo, string rotulo)
     {
         k.Server.State.Update(Dev, d => d.Destrava2 = 0);
+        k.WaitForPoll();
         k.Send("wait 6");
-        for (int i = 0; i < 2; i++)         // a bonus leaves its payment scheduled: the first B may only collect it
+        // a bonus leaves its payment scheduled: the first B may only collect it; a spin (LottoSeq) must see the 0
+        int seq = Seq(k);
+        for (int i = 0; i < 4 && (i < 2 || Seq(k) == seq); i++)
         {
             k.Send("key B");
             k.Send("wait 3");
             Coleta(k);
         }
         k.Server.State.Update(Dev, d => d.Destrava2 = tipo);
+        k.WaitForPoll();
         k.Send("wait 6");
         k.Send("key B");
         return k.WaitFor(rotulo, 10);

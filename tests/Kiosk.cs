@@ -97,6 +97,16 @@ public sealed class Kiosk : IDisposable
         return condition();
     }
 
+    /// <summary>Waits in game time, bounded, until a realtime poll of the program (verificar_realtime_novo.php) has reached
+    /// the server since the call, and a second more for its answer: the server's state as it is now has reached the game.</summary>
+    public void WaitForPoll(float seconds = 20f)
+    {
+        Func<int> polls = () => Server.State.Requests.Count(r => r.StartsWith("/verificar_realtime_novo.php"));
+        int antes = polls();
+        WaitUntil(() => polls() > antes, seconds);
+        Send("wait 1");
+    }
+
     /// <summary>True when the server holds the program's last play log (the sequence LogJogada keeps in PlayerPrefs).</summary>
     public bool LastPlayLogReceived()
     {
