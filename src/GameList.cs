@@ -1212,7 +1212,7 @@ public class GameList : MonoBehaviour {
 							curServer = Configs.Instance.Server.rServer;
 
 						if (SafeParse(jroot.GetString("zerarLeituraVirtual")) == 1 && credito < 1) {
-							dbase.ClearVirtual();
+							GlobalDatabase.Instance.ClearVirtual(dbase);
 							StartCoroutine(LockCheck.instance.SendProcess(
 								GlobalDatabase.Instance.Entrada,
 								GlobalDatabase.Instance.Saida,

@@ -198,6 +198,28 @@ public class LobbyTests
     }
 
     [Fact]
+    public void TheServersRequestToZeroTheVirtualReadingsEndsWithAZeroedReadingAndTheLobbyStays()
+    {
+        using (var k = new Kiosk())
+        {
+            Lobby(k);
+            k.Send("key Alpha3");
+            k.Send("key R");
+            k.Send("wait 1");
+            k.Send("key R");
+            Assert.True(k.WaitUntil(() => k.Server.State.Readings.Any(r => r.EntradaVirtual == 500 && r.SaidaVirtual == 500)));
+            k.Server.State.Update(Dev, d => d.ZerarLeituraVirtual = true);
+            Assert.True(k.WaitUntil(() => !k.Server.State.GetDevice(Dev).ZerarLeituraVirtual));
+            Assert.Contains(k.Server.State.Readings, r => r.Entrada == 500 && r.EntradaVirtual == 0 && r.SaidaVirtual == 0);
+            // the lobby's poll sends its own reading (no sequence) only while it clears: none once the request ended
+            int sent = k.Server.State.Readings.Count(r => r.Seq == null);
+            k.Send("wait 10");
+            Assert.Equal(sent, k.Server.State.Readings.Count(r => r.Seq == null));
+            Assert.Contains("lblJogo:", k.Show());
+        }
+    }
+
+    [Fact]
     public void TheServerTurningTheDeviceOffLoadsBloqueado()
     {
         using (var k = new Kiosk())
