@@ -163,6 +163,9 @@ public class SlotSevenTests
             int[,] reels = Reels(p);
             if (Safes(reels) < 4) Assert.Equal(LinesPay(reels, 1, 20), p.Premio);
             Assert.Equal(p.Credito, Shown(k.Show(), "Credit"));
+            k.Send("click btSair");
+            k.Send("click bt_REGISTRO_DE_JOGADA");
+            Assert.Matches(@"ap: 20  pr:\s*" + p.Premio + @"  cred:\s*" + p.Credito, k.Show());
             k.Quit();
             Assert.Equal(200, Pref(k, "hallo-apostado"));
             Assert.Equal(p.Credito * 10, Pref(k, "Credits"));
@@ -225,21 +228,26 @@ public class SlotSevenTests
     }
 
     [Fact]
-    public void CreditsComeByKeyAndSiteAndLeaveByKeyAndSite()
+    public void CreditsComeByKeySiteAndPixAndLeaveByKeyAndSite()
     {
         using (var k = new Kiosk())
         {
+            k.Server.State.SetParam(Dev, "pix_habilitado", "1");
             Game(k);
             k.Send("key P");
             Assert.Equal(10, Shown(k.Show(), "Credit"));
             k.Server.State.AddSiteCredit(Dev, 2);
             Assert.Equal(30, Shown(k.WaitFor("Credit: 30", 10), "Credit"));
+            k.Send("click btSair");
+            k.Send("click bt_PIX");
+            k.Send("call PixManager.PixRecebido 500");
+            Assert.Equal(80, Shown(k.Show(), "Credit"));
 
             // Key R opens the cash-out screen with the whole credit, a second R pays it.
             k.Send("key R");
             string screen = k.Show();
-            Assert.Contains("txtCred: Créditos: 30", screen);
-            Assert.Contains("txtValor: R$ 3.00", screen);
+            Assert.Contains("txtCred: Créditos: 80", screen);
+            Assert.Contains("txtValor: R$ 8.00", screen);
             Assert.Contains("txtDisp: Dispositivo: " + Dev, screen);
             k.Send("wait 1");
             k.Send("key R");
@@ -247,11 +255,11 @@ public class SlotSevenTests
             screen = k.Show();
             Assert.False(screen.Contains("txtCred:"), screen);
             Assert.Equal(0, Shown(screen, "Credit"));
-            k.WaitUntil(() => k.Server.State.Cobrancas.Count >= 2 && k.Server.State.CreditNotes.Count >= 4);
+            k.WaitUntil(() => k.Server.State.Cobrancas.Count >= 2 && k.Server.State.CreditNotes.Count >= 5);
             Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Select(c => c.Tipo).ToArray());
-            Assert.Equal(new[] { "100/1", "200/2" },
+            Assert.Equal(new[] { "100/1", "200/2", "500/3" },
                 k.Server.State.CreditNotes.Where(n => n.DeviceId == Dev && n.Tipo != 9).Select(n => n.Valor + "/" + n.Tipo).ToArray());
-            Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 300);
+            Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 800);
 
             // The site's -7 opens the cash-out screen; a second -7 pays.
             k.Send("key P");
