@@ -1359,6 +1359,7 @@ public partial class Bahiti : MonoBehaviour
             }
             else if (!cartelaAutoJogando && premio <= 0 && okey && LockCheck.instance.sPgt)
             {
+                server.resetValor();
 
                 dbase.CashOut();
                 creditos = 0;
@@ -1756,6 +1757,10 @@ public partial class Bahiti : MonoBehaviour
             {
                 sPgt = false;
                 pgtScreen.SetActive(sPgt);
+                cliques = 0;
+                enRiqueta = false;
+                okInt();
+                btnTurbo.GetComponent<Button>().interactable = true;
             }
             creditos += (int)tempoCreditos /variaveis.CurrentGameCoin;
             dbase.InsertCreditsFromExternal((int)tempoCreditos, 1);
@@ -1774,7 +1779,7 @@ public partial class Bahiti : MonoBehaviour
             return;
         }
         cliques++;
-        if (cliques >= 3 && !sPgt)
+        if (cliques >= 3 && !sPgt && creditos > 0)
         {
             btPg = true;
             enRiqueta = true;
@@ -1791,6 +1796,9 @@ public partial class Bahiti : MonoBehaviour
         cliques = 0;
         sPgt = false;
         pgtScreen.SetActive(sPgt);
+            enRiqueta = false;
+            okInt();
+            btnTurbo.GetComponent<Button>().interactable = true;
     }
 
     public void RetirarPagamento()
@@ -2329,7 +2337,21 @@ public partial class Bahiti : MonoBehaviour
         {
             // A tipo 0 reply must say "Descreditado" for saiu to be set. Any other reply clears
             // it.
-            JSON deio = JSON.ParseString(request.Response.DataAsText.Trim());
+            JSON deio = null;
+            try
+            {
+                deio = JSON.ParseString(request.Response.DataAsText.Trim());
+            }
+            catch (Exception)
+            {
+                deio = null;
+            }
+            if (deio == null)
+            {
+                saiu = false;
+                btPg = false;
+                yield break;
+            }
             if (tipo == 0)
             {
                 if (deio.ContainsKey("success"))
@@ -2359,7 +2381,7 @@ public partial class Bahiti : MonoBehaviour
                     else
                     {
                         // When a tipo 1 reply is not "Cobrado", the same request is re-sent until
-                        // it is. Only a null response ends the retry chain.
+                        // it is. Only a null or non-JSON response ends the retry chain.
                         StartCoroutine(cobrar(tipo));
                     }
                 }
