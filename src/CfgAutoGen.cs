@@ -45,9 +45,9 @@ public class CfgAutoGen : MonoBehaviour
 
     public void cUp()
     {
-        // Raises the flag so that togleMax, if fired by the toggle change below, leaves the count
-        // alone instead of resetting it to the maximum or zero.
-        dsi = true;
+        // Raises the flag only when the toggle change below will fire togleMax, so that it leaves
+        // the count alone instead of resetting it to the maximum or zero.
+        dsi = qntExtras >= maxExtras && !todas.isOn;
         if (qntExtras < maxExtras)
         {
             qntExtras++;
@@ -61,7 +61,7 @@ public class CfgAutoGen : MonoBehaviour
 
     public void cDn()
     {
-        dsi = true;
+        dsi = false;
         if (qntExtras > 0)
         {
             qntExtras--;
@@ -69,6 +69,7 @@ public class CfgAutoGen : MonoBehaviour
         }
         if (qntExtras < maxExtras)
         {
+            dsi = todas.isOn;
             todas.isOn = false;
         }
     }
