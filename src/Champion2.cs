@@ -265,6 +265,11 @@ public class Champion2 : MonoBehaviour
 				pagamentoIniciado = true;
 				cobrando = true;
 				RetirarPagamento();
+				pagamentoIniciado = false;
+				if (!sPgt)
+				{
+					cobrando = false;
+				}
 			}
 		}
 	}
@@ -342,7 +347,14 @@ public class Champion2 : MonoBehaviour
 		yield return request.Send();
 		if (request.Response != null)
 		{
-			JSON l = JSON.ParseString(request.Response.DataAsText.Trim());
+			JSON l = null;
+			try { l = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+			if (l == null)
+			{
+				descreditado = false;
+				cobrando = false;
+				yield break;
+			}
 			if (tipo == 0)
 			{
 				if (l.ContainsKey("success"))
@@ -1257,6 +1269,10 @@ public class Champion2 : MonoBehaviour
 			// while it is false.
 			podeJogar = true;
 			ContinuarAutomatico();
+			if (podeJogar && !autoPlay)
+			{
+				HabilitarControles(true);
+			}
 		}
 		else
 		{
@@ -1376,7 +1392,7 @@ public class Champion2 : MonoBehaviour
 		{
 			// The server value is scaled by the database's cents per unit before being stored.
 			valor *= database.GetCentavosBingo();
-			Creditos += valor / variaveis.CurrentGameCoin;
+			Creditos += valor / Mathf.Max(1, variaveis.CurrentGameCoin);
 			database.InsertCreditsFromExternal(valor, 2);
 			server.resetValor();
 			GetDbValues();
@@ -1387,13 +1403,14 @@ public class Champion2 : MonoBehaviour
 			helpScr.SetActive(value: false);
 			// Server cash-out (-7) only runs between rounds, outside auto play, with no unpaid
 			// prize.
-			if (!autoPlay && premioRodada <= 0 && podeJogar && !LockCheck.instance.sPgt)
+			if (!autoPlay && premioRodada <= 0 && podeJogar && (LockCheck.instance == null || !LockCheck.instance.sPgt))
 			{
 				server.resetValor();
 				RetirarPagamento();
 			}
-			else if (!autoPlay && premioRodada <= 0 && podeJogar && LockCheck.instance.sPgt)
+			else if (!autoPlay && premioRodada <= 0 && podeJogar && LockCheck.instance != null && LockCheck.instance.sPgt)
 			{
+				server.resetValor();
 				database.CashOut();
 				Creditos = 0;
 				GetDbValues();
@@ -1801,13 +1818,14 @@ public class Champion2 : MonoBehaviour
 			{
 				int num5 = Mathf.Min(num2, num);
 				Creditos += num5;
+				SetDbValues();
 				num4 += num5;
 				num -= num5;
 				txtInf.text = Idioma.Get("Paid").ToUpper() + ": " + num4;
 				AtualizarTextoCreditos();
 				yield return new WaitForSeconds(num3);
 			}
-			// Credits are written to the database once, after counting ends.
+			// Credits are written to the database at each step and again after counting ends.
 			SetDbValues();
 		}
 	}
