@@ -115,6 +115,11 @@ public partial class ChampionIV : MonoBehaviour
             semaport = true;
             btnCompra = true;
             RetirarPagamento();
+            if (!sPgt)
+            {
+                semaport = false;
+                btnCompra = false;
+            }
             return;
         }
     }
@@ -170,7 +175,7 @@ public partial class ChampionIV : MonoBehaviour
     /// <summary>
     /// mm 0 is sent when the pay screen opens, and any other value when it is paid. A paid call
     /// keeps retrying through new coroutines until the server answers success 1 with "Cobrado";
-    /// with no response at all it stops.
+    /// with no response, or one that is not JSON, it stops.
     /// </summary>
     IEnumerator GoToServer(int mm)
     {
@@ -187,7 +192,21 @@ public partial class ChampionIV : MonoBehaviour
 
         if (request.Response != null)
         {
-            JSON jsonData = JSON.ParseString(request.Response.DataAsText.Trim());
+            JSON jsonData = null;
+            try
+            {
+                jsonData = JSON.ParseString(request.Response.DataAsText.Trim());
+            }
+            catch (Exception)
+            {
+                jsonData = null;
+            }
+            if (jsonData == null)
+            {
+                btnTachado = false;
+                btnCompra = false;
+                yield break;
+            }
 
             if (mm == 0)
             {
@@ -699,6 +718,7 @@ public partial class ChampionIV : MonoBehaviour
             yield return new WaitForSeconds(0.5f);
             run = true;
             Play();
+            if (run) EnableButtons(true);
             yield break;
         }
         txtInf.text = Idioma.Get("PressPlay").ToUpper();
@@ -803,9 +823,8 @@ public partial class ChampionIV : MonoBehaviour
         if (inv > 0)
         {
             inv = inv * db.GetCentavosBingo();
-            // This divides by CurrentGameCoin with no lower bound of 1, unlike the other
-            // conversions in this class.
-            Creditos += inv / variaveis.CurrentGameCoin;
+            // As in GetDbValues, the coin value is held to at least 1.
+            Creditos += inv / Mathf.Max(1, variaveis.CurrentGameCoin);
             db.InsertCreditsFromExternal(inv, 2);
             server.resetValor();
             GetDbValues();
@@ -819,6 +838,7 @@ public partial class ChampionIV : MonoBehaviour
                 RetirarPagamento();
             } else if (!autoMode && ganho <= 0 && run && PagamentoAberto)
             {
+                server.resetValor();
                 db.CashOut();
                 Creditos = 0;
                 GetDbValues();
@@ -940,7 +960,7 @@ public partial class ChampionIV : MonoBehaviour
         if (c > 0)
         {
             // Pays the credits in steps of c/30, held between 1 and 50 per tick, e.g. a win of 900
-            // pays in 30 steps of 30. The balance is saved once at the end.
+            // pays in 30 steps of 30. The balance is saved at each step and again at the end.
             int aMais = Mathf.Clamp((c / 30), 1, 50);
             float time = runA ? 0.01f : 0.03f;
             int creditado = 0;
@@ -950,6 +970,7 @@ public partial class ChampionIV : MonoBehaviour
             {
                 int amount = Mathf.Min(aMais, c);
                 Creditos += amount;
+                SetDbValues();
                 creditado += amount;
                 c -= amount;
                 txtInf.text = Idioma.Get("Paid").ToUpper() + ": " + creditado;
