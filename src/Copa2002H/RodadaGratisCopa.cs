@@ -315,10 +315,10 @@ namespace Copa2002H
                 {
                     positions.Add(25);
                 }
-                // Random.Range with int arguments excludes the upper bound, so the last entry in
-                // positions is never chosen; with every optional stop excluded the pool still
-                // holds 21 fixed stops, so the call never gets an empty range.
-                stopPosition = positions[Random.Range(0, positions.Count - 1)];
+                // Random.Range with int arguments excludes the upper bound, so passing the count
+                // keeps every entry in positions reachable; with every optional stop excluded the
+                // pool still holds 21 fixed stops, so the call never gets an empty range.
+                stopPosition = positions[Random.Range(0, positions.Count)];
                 // When Pifado is set, the forced stop replaces the random pick, bypassing both
                 // bottle and payout checks.
                 if (Pifado)
@@ -503,6 +503,7 @@ namespace Copa2002H
                             {
                                 inBonus = true;
                                 snd.startCald();
+                                lastBonus = 1;
                                 StartCoroutine(showBonus(symbol.Mult));
                             }
                         }
@@ -994,6 +995,7 @@ namespace Copa2002H
             }
             if (bonus == 1)
             {
+                lastBonus = 1;
                 Caldeirao.EndBonus -= onEndBonus;
                 Caldeirao.EndBonus += onEndBonus;
                 Caldeirao.init(Creditos, coin[coinval.coinIndex], replayMode);
@@ -1120,8 +1122,8 @@ namespace Copa2002H
             }
             RefreshDisplay();
             replayMode = false;
-            // lastBonus picks which bottle empties; the cauldron path in OnRouletteStop does not
-            // set it, so it keeps the previous value.
+            // lastBonus picks which bottle empties; the cauldron paths set it to 1 before the
+            // bonus starts.
             Bottles[lastBonus].resetBottle();
             if (slotMult.TotalCounter < 1)
             {
