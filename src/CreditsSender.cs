@@ -121,6 +121,7 @@ public class CreditsSender : MonoBehaviour {
 			CreditLog atual = listaLogCreditos[0];
 			// The count lives only in memory, so restored notes start again at zero.
 			atual.tentativas++;
+			envioDesde = Time.realtimeSinceStartup;
 			LogCredito.Reg(atual.tentativas > 1 ? "REENVIO" : "ENVIO", "seq=" + atual.seq + " tentativa=" + atual.tentativas + " fila=" + listaLogCreditos.Count + " url=" + atual.Url);
 
 			HTTPRequest rqst = new HTTPRequest(new Uri(atual.Url));
