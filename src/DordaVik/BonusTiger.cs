@@ -366,8 +366,8 @@ namespace DordaVik {
             bool ret = 
             false;
 
-            if(SlotsG[0].RayCasters[1].GetSymbol().eiv().name == slots[3].fig.sprite.name &&
-            slots[3].fig.sprite.name == SlotsG[2].RayCasters[1].GetSymbol().eiv().name) {
+            if(SlotsG[0].RayCasters[1].GetSymbol().eiv().name == slots[4].fig.sprite.name &&
+            slots[4].fig.sprite.name == SlotsG[2].RayCasters[1].GetSymbol().eiv().name) {
                 ret = true;
             }
 
