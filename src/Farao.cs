@@ -82,7 +82,13 @@ public class Farao : MonoBehaviour {
 		BestHTTP.HTTPRequest request = new BestHTTP.HTTPRequest(new Uri(url));
 		yield return request.Send();
 		if(request.Response != null){
-			Leguar.TotalJSON.JSON json = Leguar.TotalJSON.JSON.ParseString(request.Response.DataAsText.Trim());
+			Leguar.TotalJSON.JSON json = null;
+			try { json = Leguar.TotalJSON.JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+			if(json == null){
+				connected = false;
+				callingServer = false;
+				yield break;
+			}
 			// For tipo 0, connected turns true only on success=1 with "Descreditado". Any other
 			// reply, a reply without "success", or no response leaves it false, so
 			// RetirarPagamento's second step pays out offline.
@@ -193,6 +199,7 @@ public class Farao : MonoBehaviour {
 				server.resetValor();
 				RetirarPagamento();
 			} else if(!modoAuto && premio <= 0 && isEligable && LockCheck.instance.sPgt){
+				server.resetValor();
 				dbase.CashOut();
 				creditos = 0;
 				GetDbValues();
@@ -505,6 +512,10 @@ public class Farao : MonoBehaviour {
 			if (sPgt) {
 				sPgt = false;
 				pgtScreen.SetActive (sPgt);
+				cliques = 0;
+				onCash = false;
+				UnblockInterface();
+				btnTurbo.GetComponent<Button>().interactable = true;
 			}
 			// eFix is in cents and creditos in coins. For example, 1000 cents with coin 5 adds 200
 			// credits.
@@ -531,6 +542,7 @@ public class Farao : MonoBehaviour {
 			callingServer = true;
 			onCash = true;
 			RetirarPagamento();
+			if(!sPgt){ callingServer = false; onCash = false; }
 		}
 	}
 
@@ -538,6 +550,9 @@ public class Farao : MonoBehaviour {
 		cliques = 0;
 		sPgt = false;
 		pgtScreen.SetActive (sPgt);
+		onCash = false;
+		UnblockInterface();
+		btnTurbo.GetComponent<Button>().interactable = true;
 	}
 
 	/// <summary>
