@@ -620,7 +620,7 @@ namespace GalaxyGalaxyJaltalor
 				{
 					continue;
 				}
-				if (CountJackpotLines(0) == 0 && CountJackpotLines(1) == 0 && CountJackpotLines(2) == 0 && MPlayer.database.getPerce(prize) <= MPlayer.database.PerceConf)
+				if (CountJackpotLines(0) == 0 && CountJackpotLines(1) == 0 && CountJackpotLines(2) == 0 && (prize == 0 || MPlayer.database.getPerce(prize) <= MPlayer.database.PerceConf))
 				{
 					break;
 				}
@@ -657,7 +657,7 @@ namespace GalaxyGalaxyJaltalor
 					Debug.LogWarning("[destrava2] bonus " + destrava + " nao existe neste jogo (tem 1..3)");
 				}
 			}
-			if (!forced && MPlayer.database.getPerce(MPlayer.database.getJackpot(2) * 100 * 2) <= MPlayer.database.PerceConf && MPlayer.database.GetRejogo(MPlayer.database.getJackpot(2) * 100 * 2) <= MPlayer.database.Rejogo && round % 70 == 0 && UnityEngine.Random.Range(0, 100) > 30)
+			if (!forced && MPlayer.controls.JackpotIsOn() && MPlayer.database.getPerce(MPlayer.database.getJackpot(2) * 100 * 2) <= MPlayer.database.PerceConf && MPlayer.database.GetRejogo(MPlayer.database.getJackpot(2) * 100 * 2) <= MPlayer.database.Rejogo && round % 70 == 0 && UnityEngine.Random.Range(0, 100) > 30)
 			{
 				Debug.LogError("Pode Pagar acumulado: " + MPlayer.database.getJackpot(2));
 				ForceJackpot(0);
@@ -788,6 +788,10 @@ namespace GalaxyGalaxyJaltalor
 				{
 					tabela[row + offset] = Figure.Alien2;
 				}
+				else
+				{
+					tabela[row + offset] = Figure.Alien2;
+				}
 			}
 			else if (reelRolls[row] < t1)
 			{
@@ -845,6 +849,10 @@ namespace GalaxyGalaxyJaltalor
 			{
 				tabela[row + offset] = Figure.Foguete;
 			}
+			else
+			{
+				tabela[row + offset] = Figure.Alien2;
+			}
 		}
 
 		private void ForceLine(Figure figure, int count)
@@ -894,7 +902,7 @@ namespace GalaxyGalaxyJaltalor
 			{
 				figure = Figure.FreePlay;
 			}
-			int line = UnityEngine.Random.Range(0, 13);
+			int line = UnityEngine.Random.Range(0, MPlayer.controls.SelectedLinesCount);
 			FillRandomFigures(figure);
 			for (int i = 0; i < 5; i++)
 			{
@@ -942,7 +950,7 @@ namespace GalaxyGalaxyJaltalor
 		private void ForceJackpot(int unused)
 		{
 			Figure figure = Figure.Foguete;
-			int line = UnityEngine.Random.Range(0, 19);
+			int line = UnityEngine.Random.Range(0, MPlayer.controls.SelectedLinesCount);
 			FillRandomFigures(figure);
 			for (int i = 0; i < 5; i++)
 			{
