@@ -296,11 +296,9 @@ public class GameList : MonoBehaviour {
 		menuCriado = true;
 		
 		int aux = 0;
-		int curSkinIndex = 0;
 
-		foreach (var game in Jogos) {
-			game.GetComponent<GameButtonCtl>().gamePos = gameCfg[curSkinIndex].gameRank;
-			curSkinIndex++;
+		foreach (var cfg in gameCfg) {
+			cfg.jogo.GetComponent<GameButtonCtl>().gamePos = cfg.gameRank;
 		}
 
 		foreach (var gameCfg in gameCfg) {
@@ -475,7 +473,7 @@ public class GameList : MonoBehaviour {
 	public void LaunchGame(GameButtonCtl gameToLaunch) {
 		if (launching||IsLockPaying())
 			return;
-		launching = true;
+		launching = gameToLaunch.GameEnabled;
 		if (gameToLaunch.GameEnabled) {
 			// Jogos com AlternateDB "roulette" usam a carteira global, evitando carteira separada.
 			if (gameToLaunch.AlternateDB == "roulette") {
@@ -996,6 +994,10 @@ public class GameList : MonoBehaviour {
 			comunicando = true;
 			pediuCobrar = true;
             Paga();
+			if (!sPgt) {
+				comunicando = false;
+				pediuCobrar = false;
+			}
 		}
 	}
 
@@ -1084,8 +1086,9 @@ public class GameList : MonoBehaviour {
 
 		if (request.Response != null) {
 			if (val == 0) {
-				var jroot = JSON.ParseString(request.Response.DataAsText.Trim());
-				if (jroot.ContainsKey("success")) {
+				JSON jroot = null;
+				try { jroot = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+				if (jroot != null && jroot.ContainsKey("success")) {
 					if (jroot.GetInt("success") == 1 && jroot.GetString("msg") == "Descreditado")
 						podeCobrar = true;
 					else
@@ -1094,8 +1097,9 @@ public class GameList : MonoBehaviour {
 					podeCobrar = false;
 				}
 			} else {
-				var jroot = JSON.ParseString(request.Response.DataAsText.Trim());
-				if (jroot.ContainsKey("success")) {
+				JSON jroot = null;
+				try { jroot = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+				if (jroot != null && jroot.ContainsKey("success")) {
 					if (jroot.GetInt("success") == 1 && jroot.GetString("msg") == "Cobrado")
 						podeCobrar = false;
 					else {
@@ -1145,15 +1149,15 @@ public class GameList : MonoBehaviour {
 			double miniHM = PlayerPrefs.GetInt("MiniHM");
 
 			string uRealtime = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo
-				+ "&acum1=" + acumMin
-				+ "&acum2=" + acumMed
-				+ "&acum3=" + acumMax
-				+ "&acum4=" + acumMax2
+				+ "&acum1=" + acumMin.ToString(CultureInfo.InvariantCulture)
+				+ "&acum2=" + acumMed.ToString(CultureInfo.InvariantCulture)
+				+ "&acum3=" + acumMax.ToString(CultureInfo.InvariantCulture)
+				+ "&acum4=" + acumMax2.ToString(CultureInfo.InvariantCulture)
 				+ "&dispversion=" + lastversion
-				+ "&acum7=" + (miniHM / 100d)
-				+ "&acum8=" + (minorHM / 100d)
-				+ "&acum9=" + (majorHM / 100d)
-				+ "&acum10=" + (grandHM / 100d)
+				+ "&acum7=" + (miniHM / 100d).ToString(CultureInfo.InvariantCulture)
+				+ "&acum8=" + (minorHM / 100d).ToString(CultureInfo.InvariantCulture)
+				+ "&acum9=" + (majorHM / 100d).ToString(CultureInfo.InvariantCulture)
+				+ "&acum10=" + (grandHM / 100d).ToString(CultureInfo.InvariantCulture)
 				+ "&platform=" + SystemInfo.operatingSystem
 				+ "&version=" + Application.version;
 
@@ -1308,18 +1312,18 @@ public class GameList : MonoBehaviour {
 				
 				int jrootsv = int.Parse(jroot.GetString("lastversion"));
 				try {
-					dbase.SetAcum6Ini(double.Parse(jroot.GetString("acum6min")) * 100);
-					dbase.setAcum6Max(double.Parse(jroot.GetString("acum6max")) * 100);
+					dbase.SetAcum6Ini(double.Parse(jroot.GetString("acum6min"), CultureInfo.InvariantCulture) * 100);
+					dbase.setAcum6Max(double.Parse(jroot.GetString("acum6max"), CultureInfo.InvariantCulture) * 100);
 				} catch (Exception ex) {
 					Debug.LogWarning("acum6 min/max invalido do servidor: " + ex.Message);
 				}
 				
 				if (jrootsv != lastversion) {
-					acumMin = double.Parse(jroot.GetString("acum1med"));
-					acumMed = double.Parse(jroot.GetString("acum2med"));
-					acumMax = double.Parse(jroot.GetString("acum3med"));
-					acumMax2 = double.Parse(jroot.GetString("acum4med"));
-					acumBingo = double.Parse(jroot.GetString("acum6med"));
+					acumMin = double.Parse(jroot.GetString("acum1med"), CultureInfo.InvariantCulture);
+					acumMed = double.Parse(jroot.GetString("acum2med"), CultureInfo.InvariantCulture);
+					acumMax = double.Parse(jroot.GetString("acum3med"), CultureInfo.InvariantCulture);
+					acumMax2 = double.Parse(jroot.GetString("acum4med"), CultureInfo.InvariantCulture);
+					acumBingo = double.Parse(jroot.GetString("acum6med"), CultureInfo.InvariantCulture);
 					
 					dbase.SetAcumulado(0, acumMin);
 					dbase.SetAcumulado(1, acumMed);
@@ -1327,34 +1331,34 @@ public class GameList : MonoBehaviour {
 					dbase.SetAcumulado(3, acumMax2);
 					dbase.SetAcumulado(5, acumBingo * 100);
 					
-					PlayerPrefs.SetInt("GrandHM", (int)(double.Parse(jroot.GetString("acum10med")) * 100));
-					PlayerPrefs.SetInt("MajorHM", (int)(double.Parse(jroot.GetString("acum9med")) * 100));
-					PlayerPrefs.SetInt("MinorHM", (int)(double.Parse(jroot.GetString("acum8med")) * 100));
-					PlayerPrefs.SetInt("MiniHM", (int)(double.Parse(jroot.GetString("acum7med")) * 100));
+					PlayerPrefs.SetInt("GrandHM", (int)(double.Parse(jroot.GetString("acum10med"), CultureInfo.InvariantCulture) * 100));
+					PlayerPrefs.SetInt("MajorHM", (int)(double.Parse(jroot.GetString("acum9med"), CultureInfo.InvariantCulture) * 100));
+					PlayerPrefs.SetInt("MinorHM", (int)(double.Parse(jroot.GetString("acum8med"), CultureInfo.InvariantCulture) * 100));
+					PlayerPrefs.SetInt("MiniHM", (int)(double.Parse(jroot.GetString("acum7med"), CultureInfo.InvariantCulture) * 100));
 					
 					Debug.LogError("Site Alterou parametro: ");
 					Debug.LogError("Anterior: " + lastversion + " atual: " + jrootsv);
-					dbase.SetAcum1Ini(double.Parse(jroot.GetString("acum1min")));
-					dbase.SetAcum2Ini(double.Parse(jroot.GetString("acum2min")));
-					dbase.SetAcum3Ini(double.Parse(jroot.GetString("acum3min")));
-					dbase.SetAcum4Ini(double.Parse(jroot.GetString("acum4min")));
+					dbase.SetAcum1Ini(double.Parse(jroot.GetString("acum1min"), CultureInfo.InvariantCulture));
+					dbase.SetAcum2Ini(double.Parse(jroot.GetString("acum2min"), CultureInfo.InvariantCulture));
+					dbase.SetAcum3Ini(double.Parse(jroot.GetString("acum3min"), CultureInfo.InvariantCulture));
+					dbase.SetAcum4Ini(double.Parse(jroot.GetString("acum4min"), CultureInfo.InvariantCulture));
 					
-					dbase.SetAcum1Max(double.Parse(jroot.GetString("acum1max")));
-					dbase.SetAcum2Max(double.Parse(jroot.GetString("acum2max")));
-					dbase.SetAcum3Max(double.Parse(jroot.GetString("acum3max")));
-					dbase.SetAcum4Max(double.Parse(jroot.GetString("acum4max")));
-					dbase.SetAcumulado(4, double.Parse(jroot.GetString("acum5max")));
-					dbase.SetAcuPor(double.Parse(jroot.GetString("porcent_acumu")));
+					dbase.SetAcum1Max(double.Parse(jroot.GetString("acum1max"), CultureInfo.InvariantCulture));
+					dbase.SetAcum2Max(double.Parse(jroot.GetString("acum2max"), CultureInfo.InvariantCulture));
+					dbase.SetAcum3Max(double.Parse(jroot.GetString("acum3max"), CultureInfo.InvariantCulture));
+					dbase.SetAcum4Max(double.Parse(jroot.GetString("acum4max"), CultureInfo.InvariantCulture));
+					dbase.SetAcumulado(4, double.Parse(jroot.GetString("acum5max"), CultureInfo.InvariantCulture));
+					dbase.SetAcuPor(double.Parse(jroot.GetString("porcent_acumu"), CultureInfo.InvariantCulture));
 					
-					PlayerPrefs.SetInt("GrandHMMin", (int)(double.Parse(jroot.GetString("acum10min")) * 100));
-					PlayerPrefs.SetInt("MajorHMMin", (int)(double.Parse(jroot.GetString("acum9min")) * 100));
-					PlayerPrefs.SetInt("MinorHMMin", (int)(double.Parse(jroot.GetString("acum8min")) * 100));
-					PlayerPrefs.SetInt("MiniHMMin", (int)(double.Parse(jroot.GetString("acum7min")) * 100));
+					PlayerPrefs.SetInt("GrandHMMin", (int)(double.Parse(jroot.GetString("acum10min"), CultureInfo.InvariantCulture) * 100));
+					PlayerPrefs.SetInt("MajorHMMin", (int)(double.Parse(jroot.GetString("acum9min"), CultureInfo.InvariantCulture) * 100));
+					PlayerPrefs.SetInt("MinorHMMin", (int)(double.Parse(jroot.GetString("acum8min"), CultureInfo.InvariantCulture) * 100));
+					PlayerPrefs.SetInt("MiniHMMin", (int)(double.Parse(jroot.GetString("acum7min"), CultureInfo.InvariantCulture) * 100));
 					
-					PlayerPrefs.SetInt("GrandHMMax", (int)(double.Parse(jroot.GetString("acum10max")) * 100));
-					PlayerPrefs.SetInt("MajorHMMax", (int)(double.Parse(jroot.GetString("acum9max")) * 100));
-					PlayerPrefs.SetInt("MinorHMMax", (int)(double.Parse(jroot.GetString("acum8max")) * 100));
-					PlayerPrefs.SetInt("MiniHMMax", (int)(double.Parse(jroot.GetString("acum7max")) * 100));
+					PlayerPrefs.SetInt("GrandHMMax", (int)(double.Parse(jroot.GetString("acum10max"), CultureInfo.InvariantCulture) * 100));
+					PlayerPrefs.SetInt("MajorHMMax", (int)(double.Parse(jroot.GetString("acum9max"), CultureInfo.InvariantCulture) * 100));
+					PlayerPrefs.SetInt("MinorHMMax", (int)(double.Parse(jroot.GetString("acum8max"), CultureInfo.InvariantCulture) * 100));
+					PlayerPrefs.SetInt("MiniHMMax", (int)(double.Parse(jroot.GetString("acum7max"), CultureInfo.InvariantCulture) * 100));
 
 					dbase.SetCentavosBingo(int.Parse(jroot.GetString("centavosbingo")));
 					dbase.SetMatematicaSlot(int.Parse(jroot.GetString("matematica_slot")));
