@@ -76,9 +76,11 @@ public class HotBingo : MonoBehaviour
         // A null response means the request got no answer; for tipo 0 that counts as a failed
         // charge.
         if(response != null){
-            // A body that is not valid JSON makes ParseString throw, which ends this coroutine
-            // before cobrando is cleared.
-            JSON json = JSON.ParseString(response.DataAsText.Trim());
+            // A body that is not valid JSON makes ParseString throw; such a body is treated like
+            // a missing response.
+            JSON json = null;
+            try { json = JSON.ParseString(response.DataAsText.Trim()); } catch (Exception) { }
+            if(json == null){ cobrancaOk = false; cobrando = false; yield break; }
             if(a == 0){
             if (json.ContainsKey("success"))
             { if(json.GetInt("success") == 1 && json.GetString("msg") == "Descreditado"){
@@ -756,10 +758,11 @@ public class HotBingo : MonoBehaviour
             {
                 aux = 1;
             }
-            // The whole prize is recorded as paid and the saved pending prize is cleared before
-            // the count-up starts. An interruption mid-animation then cannot pay it twice, but
-            // credito is only saved after the loop.
+            // The whole prize is recorded as paid, the credits including it are saved and the saved
+            // pending prize is cleared before the count-up starts. An interruption mid-animation
+            // then neither pays it twice nor loses it.
             FechamentoRodada.Protegido("IncreasePremiado", delegate () { this.dbase.IncreasePremiado(this.premio * variaveis.CurrentGameCoin); });
+            this.dbase.SetCredito((this.credito + this.premio) * variaveis.CurrentGameCoin);
             clearPremio();
             // The step shrinks as the remainder drops, for example 1001 above 10000, 101 above
             // 1000, 11 above 100, and 1 otherwise; it is never larger than what is left.
@@ -800,8 +803,9 @@ public class HotBingo : MonoBehaviour
                 txtCredito.text = credito.ToString();
                 
             }
-            // Credits are saved in database units once the count-up has finished.
-            this.dbase.SetCredito(this.credito * variaveis.CurrentGameCoin);
+            // The prize was saved with the credits before the count-up, and any credit or cash-out
+            // during it went to the database, so the balance is read back from it.
+            this.credito = this.dbase.GetCredito() / variaveis.CurrentGameCoin;
             txtInfo.text = vezes.ToString();
             yield return new WaitForSeconds(1f);
             enableButtons();
@@ -924,6 +928,7 @@ public class HotBingo : MonoBehaviour
         }
         else if (!modoAuto && premio <= 0 && !pagando && LockCheck.instance.sPgt)
         {
+            this.server.resetValor();
    
             // Finaliza o pagamento no site
             this.dbase.CashOut();
@@ -977,6 +982,8 @@ public class HotBingo : MonoBehaviour
             this.txtTurbo.text = Idioma.Get("Turbo");
             this.txtTurbo.text = Idioma.Get("Turbo");
             this.txtJoga.text = Idioma.Get("Play");
+            CancelInvoke("extraInf");
+            yield return StartCoroutine(finishRound());
             yield return new WaitForSeconds(0.5f);
         }
         if (premio > 0)
@@ -1612,7 +1619,11 @@ public void goToPix(){
     public void FixEntrada(){
          if(eFix > 0){
             if(sPgt){sPgt = false;
-            pgtScreen.SetActive(sPgt);}
+            pgtScreen.SetActive(sPgt);
+            cliques = 0;
+            saqueSolicitado = false;
+            this.enableButtons();
+            this.btnTurbo.GetComponent<Button>().interactable = true;}
             // eFix is in database units. For example, 500 at a coin value of 100 adds 5 credits; a
             // remainder below one coin is not added to local credits.
             credito += (int)eFix / variaveis.CurrentGameCoin; 
@@ -1634,6 +1645,7 @@ public void goToPix(){
          if (!sPgt){
          cobrando = true;saqueSolicitado = true;
             RetirarPagamento();
+            if (!sPgt){ cobrando = false; saqueSolicitado = false; }
          }
         }
     }
@@ -1643,6 +1655,9 @@ public void goToPix(){
         cliques = 0;
         sPgt = false;
         pgtScreen.SetActive(sPgt);
+            saqueSolicitado = false;
+            this.enableButtons();
+            this.btnTurbo.GetComponent<Button>().interactable = true;
     }
 
     /// <summary>
