@@ -1,6 +1,7 @@
 using DG.Tweening;
 using DordaVik;
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
@@ -457,44 +458,44 @@ namespace Jaltalor
                         int nUltimaVersao = int.Parse(json.GetString("lastversion"));
                         if (nUltimaVersao > lastversion)
                         {
-                            this.acumMin = double.Parse(json.GetString("acum1med"));
-                            this.acumMed = double.Parse(json.GetString("acum2med"));
-                            this.acumMax = double.Parse(json.GetString("acum3med"));
-                            this.acumMax2 = double.Parse(json.GetString("acum4med"));
-                            this.acumBingo = double.Parse(json.GetString("acum6med"));
+                            this.acumMin = double.Parse(json.GetString("acum1med"), CultureInfo.InvariantCulture);
+                            this.acumMed = double.Parse(json.GetString("acum2med"), CultureInfo.InvariantCulture);
+                            this.acumMax = double.Parse(json.GetString("acum3med"), CultureInfo.InvariantCulture);
+                            this.acumMax2 = double.Parse(json.GetString("acum4med"), CultureInfo.InvariantCulture);
+                            this.acumBingo = double.Parse(json.GetString("acum6med"), CultureInfo.InvariantCulture);
                             MPlayer.database.dbase.SetAcumulado(0, (this.acumMin));
                             MPlayer.database.dbase.SetAcumulado(1, (this.acumMed));
                             MPlayer.database.dbase.SetAcumulado(2, (this.acumMax));
                             MPlayer.database.dbase.SetAcumulado(3, (this.acumMax2));
                             MPlayer.database.dbase.SetAcumulado(5, (this.acumBingo) * 100);
-                            PlayerPrefs.SetInt("GrandHM", (int)(double.Parse(json.GetString("acum10med")) * 100));
-                            PlayerPrefs.SetInt("MajorHM", (int)(double.Parse(json.GetString("acum9med")) * 100));
-                            PlayerPrefs.SetInt("MinorHM", (int)(double.Parse(json.GetString("acum8med")) * 100));
-                            PlayerPrefs.SetInt("MiniHM", (int)(double.Parse(json.GetString("acum7med")) * 100));
+                            PlayerPrefs.SetInt("GrandHM", (int)(double.Parse(json.GetString("acum10med"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MajorHM", (int)(double.Parse(json.GetString("acum9med"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MinorHM", (int)(double.Parse(json.GetString("acum8med"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MiniHM", (int)(double.Parse(json.GetString("acum7med"), CultureInfo.InvariantCulture) * 100));
 
                             Debug.LogError("Site Alterou parametro: ");
                             Debug.LogError("Anterior: " + lastversion + " atual: " + nUltimaVersao);
 
-                            MPlayer.database.dbase.SetAcum1Ini(double.Parse(json.GetString("acum1min")));
-                            MPlayer.database.dbase.SetAcum2Ini(double.Parse(json.GetString("acum2min")));
-                            MPlayer.database.dbase.SetAcum3Ini(double.Parse(json.GetString("acum3min")));
-                            MPlayer.database.dbase.SetAcum4Ini(double.Parse(json.GetString("acum4min")));
-                            MPlayer.database.dbase.SetAcum1Max(double.Parse(json.GetString("acum1max")));
-                            MPlayer.database.dbase.SetAcum2Max(double.Parse(json.GetString("acum2max")));
-                            MPlayer.database.dbase.SetAcum3Max(double.Parse(json.GetString("acum3max")));
-                            MPlayer.database.dbase.SetAcum4Max(double.Parse(json.GetString("acum4max")));
-                            MPlayer.database.dbase.SetAcumulado(4, double.Parse(json.GetString("acum5max")));
-                            MPlayer.database.dbase.SetAcuPor(double.Parse(json.GetString("porcent_acumu")));
-                            MPlayer.database.dbase.SetAcum6Ini(double.Parse(json.GetString("acum6min")) * 100);
-                            MPlayer.database.dbase.setAcum6Max(double.Parse(json.GetString("acum6max")) * 100);
-                            PlayerPrefs.SetInt("GrandHMMin", (int)(double.Parse(json.GetString("acum10min")) * 100));
-                            PlayerPrefs.SetInt("MajorHMMin", (int)(double.Parse(json.GetString("acum9min")) * 100));
-                            PlayerPrefs.SetInt("MinorHMMin", (int)(double.Parse(json.GetString("acum8min")) * 100));
-                            PlayerPrefs.SetInt("MiniHMMin", (int)(double.Parse(json.GetString("acum7min")) * 100));
-                            PlayerPrefs.SetInt("GrandHMMax", (int)(double.Parse(json.GetString("acum10max")) * 100));
-                            PlayerPrefs.SetInt("MajorHMMax", (int)(double.Parse(json.GetString("acum9max")) * 100));
-                            PlayerPrefs.SetInt("MinorHMMax", (int)(double.Parse(json.GetString("acum8max")) * 100));
-                            PlayerPrefs.SetInt("MiniHMMax", (int)(double.Parse(json.GetString("acum7max")) * 100));
+                            MPlayer.database.dbase.SetAcum1Ini(double.Parse(json.GetString("acum1min"), CultureInfo.InvariantCulture));
+                            MPlayer.database.dbase.SetAcum2Ini(double.Parse(json.GetString("acum2min"), CultureInfo.InvariantCulture));
+                            MPlayer.database.dbase.SetAcum3Ini(double.Parse(json.GetString("acum3min"), CultureInfo.InvariantCulture));
+                            MPlayer.database.dbase.SetAcum4Ini(double.Parse(json.GetString("acum4min"), CultureInfo.InvariantCulture));
+                            MPlayer.database.dbase.SetAcum1Max(double.Parse(json.GetString("acum1max"), CultureInfo.InvariantCulture));
+                            MPlayer.database.dbase.SetAcum2Max(double.Parse(json.GetString("acum2max"), CultureInfo.InvariantCulture));
+                            MPlayer.database.dbase.SetAcum3Max(double.Parse(json.GetString("acum3max"), CultureInfo.InvariantCulture));
+                            MPlayer.database.dbase.SetAcum4Max(double.Parse(json.GetString("acum4max"), CultureInfo.InvariantCulture));
+                            MPlayer.database.dbase.SetAcumulado(4, double.Parse(json.GetString("acum5max"), CultureInfo.InvariantCulture));
+                            MPlayer.database.dbase.SetAcuPor(double.Parse(json.GetString("porcent_acumu"), CultureInfo.InvariantCulture));
+                            MPlayer.database.dbase.SetAcum6Ini(double.Parse(json.GetString("acum6min"), CultureInfo.InvariantCulture) * 100);
+                            MPlayer.database.dbase.setAcum6Max(double.Parse(json.GetString("acum6max"), CultureInfo.InvariantCulture) * 100);
+                            PlayerPrefs.SetInt("GrandHMMin", (int)(double.Parse(json.GetString("acum10min"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MajorHMMin", (int)(double.Parse(json.GetString("acum9min"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MinorHMMin", (int)(double.Parse(json.GetString("acum8min"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MiniHMMin", (int)(double.Parse(json.GetString("acum7min"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("GrandHMMax", (int)(double.Parse(json.GetString("acum10max"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MajorHMMax", (int)(double.Parse(json.GetString("acum9max"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MinorHMMax", (int)(double.Parse(json.GetString("acum8max"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MiniHMMax", (int)(double.Parse(json.GetString("acum7max"), CultureInfo.InvariantCulture) * 100));
 
                             MPlayer.database.dbase.SetCentavosBingo(int.Parse(json.GetString("centavosbingo")));
                             MPlayer.database.dbase.SetMatematicaSlot(int.Parse(json.GetString("matematica_slot")));
@@ -571,25 +572,25 @@ namespace Jaltalor
                 int nUltimaVersao = int.Parse(resposta[0]);
                 if (nUltimaVersao > lastversion)
                 {
-                    this.acumMin = double.Parse(resposta[4]);
-                    this.acumMed = double.Parse(resposta[7]);
-                    this.acumMax = double.Parse(resposta[10]);
-                    this.acumMax2 = double.Parse(resposta[15]);
+                    this.acumMin = double.Parse(resposta[4], CultureInfo.InvariantCulture);
+                    this.acumMed = double.Parse(resposta[7], CultureInfo.InvariantCulture);
+                    this.acumMax = double.Parse(resposta[10], CultureInfo.InvariantCulture);
+                    this.acumMax2 = double.Parse(resposta[15], CultureInfo.InvariantCulture);
                     MPlayer.database.dbase.SetAcumulado(0, (this.acumMin));
                     MPlayer.database.dbase.SetAcumulado(1, (this.acumMed));
                     MPlayer.database.dbase.SetAcumulado(2, (this.acumMax));
                     MPlayer.database.dbase.SetAcumulado(3, (this.acumMax2));
                 }
-                MPlayer.database.dbase.SetAcum1Ini(double.Parse(resposta[3]));
-                MPlayer.database.dbase.SetAcum2Ini(double.Parse(resposta[6]));
-                MPlayer.database.dbase.SetAcum3Ini(double.Parse(resposta[9]));
-                MPlayer.database.dbase.SetAcum4Ini(double.Parse(resposta[14]));
-                MPlayer.database.dbase.SetAcum1Max(double.Parse(resposta[5]));
-                MPlayer.database.dbase.SetAcum2Max(double.Parse(resposta[8]));
-                MPlayer.database.dbase.SetAcum3Max(double.Parse(resposta[11]));
-                MPlayer.database.dbase.SetAcum4Max(double.Parse(resposta[16]));
-                MPlayer.database.dbase.SetAcumulado(4, double.Parse(resposta[19]));
-                MPlayer.database.dbase.SetAcuPor(double.Parse(resposta[12]));
+                MPlayer.database.dbase.SetAcum1Ini(double.Parse(resposta[3], CultureInfo.InvariantCulture));
+                MPlayer.database.dbase.SetAcum2Ini(double.Parse(resposta[6], CultureInfo.InvariantCulture));
+                MPlayer.database.dbase.SetAcum3Ini(double.Parse(resposta[9], CultureInfo.InvariantCulture));
+                MPlayer.database.dbase.SetAcum4Ini(double.Parse(resposta[14], CultureInfo.InvariantCulture));
+                MPlayer.database.dbase.SetAcum1Max(double.Parse(resposta[5], CultureInfo.InvariantCulture));
+                MPlayer.database.dbase.SetAcum2Max(double.Parse(resposta[8], CultureInfo.InvariantCulture));
+                MPlayer.database.dbase.SetAcum3Max(double.Parse(resposta[11], CultureInfo.InvariantCulture));
+                MPlayer.database.dbase.SetAcum4Max(double.Parse(resposta[16], CultureInfo.InvariantCulture));
+                MPlayer.database.dbase.SetAcumulado(4, double.Parse(resposta[19], CultureInfo.InvariantCulture));
+                MPlayer.database.dbase.SetAcuPor(double.Parse(resposta[12], CultureInfo.InvariantCulture));
 
                 bool aGrece = MPlayer.database.dbase.dificul() != int.Parse(resposta[1]);
                 bool zerarleitura = int.Parse(resposta[29]) == 1;
@@ -705,7 +706,7 @@ namespace Jaltalor
                 cliques++;
                 if (cliques >= 3)
                 {
-                    if (!sPgt)
+                    if (!sPgt && MPlayer.Coins > 0)
                     {
                         comunicando = true;
                         pediuCobrar = true;
@@ -859,7 +860,9 @@ namespace Jaltalor
             yield return request.Send();
             if (request.Response != null)
             {
-                Leguar.TotalJSON.JSON json = Leguar.TotalJSON.JSON.ParseString(request.Response.DataAsText.Trim());
+                Leguar.TotalJSON.JSON json = null;
+                try { json = Leguar.TotalJSON.JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+                if (json == null) { podeCobrar = false; comunicando = false; yield break; }
                 if (tipo == 0)
                 {
                     if (json.ContainsKey("success"))
@@ -905,7 +908,7 @@ namespace Jaltalor
             while (true)
             {
                 GetDbValues();
-                string url = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + acumMin + "&acum2=" + acumMed + "&acum3=" + acumMax + "&acum4=" + acumMax2 + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
+                string url = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + acumMin.ToString(CultureInfo.InvariantCulture) + "&acum2=" + acumMed.ToString(CultureInfo.InvariantCulture) + "&acum3=" + acumMax.ToString(CultureInfo.InvariantCulture) + "&acum4=" + acumMax2.ToString(CultureInfo.InvariantCulture) + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
 
                 BestHTTP.HTTPRequest request = new BestHTTP.HTTPRequest(new Uri(url));
                 yield return request.Send();
@@ -2036,7 +2039,7 @@ namespace Jaltalor
                         continue;
                     }
                 }
-                if (Rtp.PodePagar(calc))
+                if (calc <= 0 || Rtp.PodePagar(calc))
                 {
                     break;
                 }
