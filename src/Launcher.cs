@@ -199,7 +199,23 @@ public class Launcher : MonoBehaviour {
         {
             var result = request.Response.DataAsText.Trim();
             print(urlTmp + " " + result);
-            var j = JSON.ParseString(result); 
+            JSON j = null;
+            try
+            {
+                j = JSON.ParseString(result);
+            }
+            catch
+            {
+                j = null;
+            }
+            if (j == null)
+            {
+                erroClube = true;
+                clubeUi.SetActive(true);
+                btnSend.interactable = true;
+                ErrMsg.text = Idioma.Get("UnknownJsonError");
+                yield break;
+            }
             int error = j.GetInt("error");
             if( error>0)
             {
@@ -253,7 +269,23 @@ public class Launcher : MonoBehaviour {
             Debug.Log(urlTmp);
             var result = request.Response.DataAsText.Trim();
             print(result);
-            var j = JSON.ParseString(result); 
+            JSON j = null;
+            try
+            {
+                j = JSON.ParseString(result);
+            }
+            catch
+            {
+                j = null;
+            }
+            if (j == null)
+            {
+                erroClube = true;
+                clubeUi.SetActive(true);
+                btnSend.interactable = true;
+                ErrMsg.text = Idioma.Get("UnknownJsonError");
+                yield break;
+            }
             int error = j.GetInt("error");
             if( error>0)
             {
@@ -455,7 +487,7 @@ public class Launcher : MonoBehaviour {
             {
                 if (!valoresDoServidor)
                 {
-                    if (!int.TryParse(dados[2], out valor))
+                    if (dados.Length < 3 || !int.TryParse(dados[2], out valor))
                     {
                         valor = 400000;
                     }
@@ -471,6 +503,10 @@ public class Launcher : MonoBehaviour {
                 }
                 LockCheck.instance.startMonitor2();
                 SceneUtils.LoadMainScene();
+            }
+            else if (dados.Length < 2)
+            {
+                SceneManager.LoadScene(PlayerPrefs.GetInt("NewKiosky", 1) == 0 ? "Main" : "Kiosky");
             }
             else
             {
