@@ -72,8 +72,8 @@ public class Localization : MonoBehaviour
 
                     if (!string.IsNullOrEmpty(key) && !string.IsNullOrEmpty(value))
                     {
-                        // Add throws on a key repeated within the same file.
-                        item.texts.Add(key, value);
+                        // A key repeated within the same file keeps its last value.
+                        item.texts[key] = value;
                     }
                 }
             }
