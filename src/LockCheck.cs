@@ -301,6 +301,7 @@ public class LockCheck : MonoBehaviour
                 s_monitor = StartCoroutine(monitor_pagamento());
             }
         }
+        CancelInvoke("checkLock");
         Invoke("checkLock", 5f);
     }
 
@@ -364,7 +365,7 @@ public class LockCheck : MonoBehaviour
     {
         while (sPgt)
         {
-            string url = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + cs + "&acum2=" + cov + "&acum3=" + cow + "&acum4=" + cox + "&acum6=" + (double)jrs.GetAcumulado(5) / 100.0 + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
+            string url = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + cs.ToString(CultureInfo.InvariantCulture) + "&acum2=" + cov.ToString(CultureInfo.InvariantCulture) + "&acum3=" + cow.ToString(CultureInfo.InvariantCulture) + "&acum4=" + cox.ToString(CultureInfo.InvariantCulture) + "&acum6=" + ((double)jrs.GetAcumulado(5) / 100.0).ToString(CultureInfo.InvariantCulture) + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
             BestHTTP.HTTPRequest www = new BestHTTP.HTTPRequest(new Uri(url));
             yield return www.Send();
             if (www.Response == null)
@@ -472,6 +473,7 @@ public class LockCheck : MonoBehaviour
                 SceneUtils.LoadMainScene();
             }
         }
+        s_monitor = null;
     }
 
     public void Paga()
