@@ -160,7 +160,7 @@ public class NineBals : MonoBehaviour
 	/// <summary>
 	/// Cash-out handshake with the server. tipo 0 asks for the debit and sets pgtV only on success
 	/// 1 with msg "Descreditado". tipo 1 confirms; it retries immediately, with no limit or delay,
-	/// until it gets "Cobrado" or the response is null.
+	/// until it gets "Cobrado" or the response is null or not JSON.
 	/// </summary>
 	IEnumerator sendRetiro(int todo)
 	{
@@ -175,9 +175,17 @@ public class NineBals : MonoBehaviour
 		
 		if (request.Response != null)
 		{
-			// ParseString throws on a body that is not JSON, so enviandoPgt would stay true and
-			// pagamentoClick would stay blocked.
-			JSON j = JSON.ParseString(request.Response.DataAsText.Trim());
+			// ParseString throws on a body that is not JSON; such a body is treated like a missing
+			// response.
+			JSON j = null;
+			try { j = JSON.ParseString(request.Response.DataAsText.Trim()); }
+			catch (Exception) { j = null; }
+			if (j == null)
+			{
+				pgtV = false;
+				enviandoPgt = false;
+				yield break;
+			}
 			
 			if (todo == 0)
 			{
@@ -1011,6 +1019,11 @@ public class NineBals : MonoBehaviour
 			enlock = true;
 			enviandoPgt = true;
 			RetirarPagamento();
+			if (!sPgt)
+			{
+				enlock = false;
+				enviandoPgt = false;
+			}
 		}
 	}
 	
@@ -1019,6 +1032,9 @@ public class NineBals : MonoBehaviour
         cliques = 0;
         sPgt = false;
         pgtScreen.SetActive(sPgt);
+        enlock = false;
+        liberaBotoes();
+        btnTurbo.GetComponent<Button>().interactable = true;
 	}
 	
 	/// <summary>
@@ -1192,6 +1208,7 @@ public class NineBals : MonoBehaviour
 			}
 			else if (!modoAuto && premio <= 0 && dbdone && LockCheck.instance.sPgt)
 			{
+				server.resetValor();
 				dbase.CashOut();
 				creditos = 0;
 				GetDbValues();
@@ -1656,14 +1673,14 @@ public class NineBals : MonoBehaviour
 	}
 
     /// <summary>
-    /// R always requests cash-out unless PIX is open. Other keys are skipped while paying. Holding
+    /// R requests cash-out unless PIX is open or a draw is running. Other keys are skipped while paying. Holding
     /// N and Y together goes to the menu. Keypad credit values depend on InterfaceMode.
     /// </summary>
     void verificaTeclas() //Keystrokes
     {
 		if (Input.GetKeyDown(KeyCode.R) && !PixManager.PixAberto)
 		{
-			RetirarPagamento();
+			if (dbdone) RetirarPagamento();
 			return;
 		}
 		
@@ -2002,6 +2019,10 @@ public class NineBals : MonoBehaviour
 			if (sPgt) {
 				sPgt = false;
 				pgtScreen.SetActive(sPgt);
+				cliques = 0;
+				enlock = false;
+				liberaBotoes();
+				btnTurbo.GetComponent<Button>().interactable = true;
             		}
             		// Integer division drops any remainder. With CurrentGameCoin 50 and eFix 120,
             		// creditos gains 2, but the database insert still records 120.
