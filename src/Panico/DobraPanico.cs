@@ -136,7 +136,8 @@ namespace Panico {
         }
 
         void finishFadeOut() {
-            canClick = true;
+            if (btnTake.interactable)
+                canClick = true;
         }
 
         /// <summary>
@@ -250,9 +251,9 @@ namespace Panico {
         /// 100 becomes 200, 400, then 800.
         /// </summary>
         IEnumerator setupOpenDoor() {
-            yield return new WaitForSeconds(1.5f);
-
             btnTake.interactable = false;
+
+            yield return new WaitForSeconds(1.5f);
 
             // A win before the last round fades into the next round and lets the player take the
             // winnings.
