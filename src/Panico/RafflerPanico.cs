@@ -366,7 +366,7 @@ namespace Panico
                 }
 				}
              }
-             else if ((Rtp.Ligado ? MPlayer.database.PodePagarBonus(100 * MPlayer.controls.LineBet) : MPlayer.database.getPerce(800 * MPlayer.controls.LineBet) <= MPlayer.database.PerceConf && MPlayer.database.GetRejogo(800 * MPlayer.controls.LineBet) < MaxReplay) && !travouAcumulado && (rodada % 30) == 0 && !freeSpin)
+             if ((Rtp.Ligado ? MPlayer.database.PodePagarBonus(100 * MPlayer.controls.LineBet) : MPlayer.database.getPerce(800 * MPlayer.controls.LineBet) <= MPlayer.database.PerceConf && MPlayer.database.GetRejogo(800 * MPlayer.controls.LineBet) < MaxReplay) && !travouAcumulado && (rodada % 30) == 0 && !freeSpin)
 			{
 				Debug.LogError("Bonus forcado");
 				if (this.bonusPool.Count == 0)
@@ -513,6 +513,7 @@ namespace Panico
                     this.tabela[row + offset] = Figure.Pirulito;
                     return;
                 }
+                this.tabela[row + offset] = Figure.Pirulito;
             }
             else
             {
@@ -584,7 +585,9 @@ namespace Panico
                 if (this.reelRolls[row] < t14)
                 {
                     this.tabela[row + offset] = Figure.Calice;
+                    return;
                 }
+                this.tabela[row + offset] = Figure.Pirulito;
             }
         }
 
@@ -963,12 +966,12 @@ namespace Panico
                 }
                 if ((Prize)arrayList[index] == Prize.Prize3Marreta)
                 {
-                    this.PlaceLinePrize(Figure.Marreta, 4);
+                    this.PlaceLinePrize(Figure.Marreta, 3);
                     return true;
                 }
                 if ((Prize)arrayList[index] == Prize.Prize4Marreta)
                 {
-                    this.PlaceLinePrize(Figure.Marreta, 5);
+                    this.PlaceLinePrize(Figure.Marreta, 4);
                     return true;
                 }
                 if ((Prize)arrayList[index] == Prize.Prize3Revolver)
@@ -1013,7 +1016,7 @@ namespace Panico
             if (option == 0) fig = Figure.Caveira;
             else if (option == 1) fig = Figure.Frank;
             else fig = Figure.Abobora;
-            int rand = UnityEngine.Random.Range(0, 13);
+            int rand = UnityEngine.Random.Range(0, this.MPlayer.controls.SelectedLinesCount);
             this.FillRandomTable(fig);
             for (int i2 = 0; i2 < 3; i2++)
             {
@@ -1064,7 +1067,7 @@ namespace Panico
         private void ForceJackpot(int jackpot)
         {
             // Monta uma tela de jackpot: 0 o Calice, 1 o Revolver, 2 a Marreta.
-            // Escolhe uma linha (0..12) e preenche suas 5 posicoes com o icone do jackpot.
+            // Escolhe uma linha ativa e preenche suas 5 posicoes com o icone do jackpot.
             Figure fig;
             if (jackpot == 0)
             {
@@ -1078,7 +1081,7 @@ namespace Panico
             {
                 fig = Figure.Marreta;
             }
-            int rand = UnityEngine.Random.Range(0, 13);
+            int rand = UnityEngine.Random.Range(0, this.MPlayer.controls.SelectedLinesCount);
             this.FillRandomTable(fig);
             for (int i2 = 0; i2 < 5; i2++)
             {
