@@ -260,47 +260,47 @@ namespace Panico
                         int versionBD = int.Parse(resp.GetString("lastversion"));
                         if (versionBD > lastversion)
                         {
-                            acumMin = double.Parse(resp.GetString("acum1med"));
-                            acumMed = double.Parse(resp.GetString("acum2med"));
-                            acumMax = double.Parse(resp.GetString("acum3med"));
-                            acumMax2 = double.Parse(resp.GetString("acum4med"));
-                            acumBingo = double.Parse(resp.GetString("acum6med"));
+                            acumMin = double.Parse(resp.GetString("acum1med"), CultureInfo.InvariantCulture);
+                            acumMed = double.Parse(resp.GetString("acum2med"), CultureInfo.InvariantCulture);
+                            acumMax = double.Parse(resp.GetString("acum3med"), CultureInfo.InvariantCulture);
+                            acumMax2 = double.Parse(resp.GetString("acum4med"), CultureInfo.InvariantCulture);
+                            acumBingo = double.Parse(resp.GetString("acum6med"), CultureInfo.InvariantCulture);
                             dbase.SetAcumulado(0, acumMin);
                             dbase.SetAcumulado(1, acumMed);
                             dbase.SetAcumulado(2, acumMax);
                             dbase.SetAcumulado(3, acumMax2);
                             dbase.SetAcumulado(5, acumBingo * 100);
 
-                            PlayerPrefs.SetInt("GrandHM", (int)(double.Parse(resp.GetString("acum10med")) * 100d));
-                            PlayerPrefs.SetInt("MajorHM", (int)(double.Parse(resp.GetString("acum9med")) * 100d));
-                            PlayerPrefs.SetInt("MinorHM", (int)(double.Parse(resp.GetString("acum8med")) * 100d));
-                            PlayerPrefs.SetInt("MiniHM", (int)(double.Parse(resp.GetString("acum7med")) * 100d));
+                            PlayerPrefs.SetInt("GrandHM", (int)(double.Parse(resp.GetString("acum10med"), CultureInfo.InvariantCulture) * 100d));
+                            PlayerPrefs.SetInt("MajorHM", (int)(double.Parse(resp.GetString("acum9med"), CultureInfo.InvariantCulture) * 100d));
+                            PlayerPrefs.SetInt("MinorHM", (int)(double.Parse(resp.GetString("acum8med"), CultureInfo.InvariantCulture) * 100d));
+                            PlayerPrefs.SetInt("MiniHM", (int)(double.Parse(resp.GetString("acum7med"), CultureInfo.InvariantCulture) * 100d));
 
                             Debug.LogError("Site Alterou parametro: ");
                             Debug.LogError("Anterior: " + lastversion + " atual: " + versionBD);
-                            dbase.SetAcum1Ini(double.Parse(resp.GetString("acum1min")));
-                            dbase.SetAcum2Ini(double.Parse(resp.GetString("acum2min")));
-                            dbase.SetAcum3Ini(double.Parse(resp.GetString("acum3min")));
-                            dbase.SetAcum4Ini(double.Parse(resp.GetString("acum4min")));
-                            dbase.SetAcum1Max(double.Parse(resp.GetString("acum1max")));
-                            dbase.SetAcum2Max(double.Parse(resp.GetString("acum2max")));
-                            dbase.SetAcum3Max(double.Parse(resp.GetString("acum3max")));
-                            dbase.SetAcum4Max(double.Parse(resp.GetString("acum4max")));
-                            dbase.SetAcumulado(4, double.Parse(resp.GetString("acum5max")));
-                            dbase.SetAcuPor(double.Parse(resp.GetString("porcent_acumu")));
-                            dbase.SetAcum6Ini(double.Parse(resp.GetString("acum6min")) * 100);
-                            dbase.setAcum6Max(double.Parse(resp.GetString("acum6max")) * 100);
+                            dbase.SetAcum1Ini(double.Parse(resp.GetString("acum1min"), CultureInfo.InvariantCulture));
+                            dbase.SetAcum2Ini(double.Parse(resp.GetString("acum2min"), CultureInfo.InvariantCulture));
+                            dbase.SetAcum3Ini(double.Parse(resp.GetString("acum3min"), CultureInfo.InvariantCulture));
+                            dbase.SetAcum4Ini(double.Parse(resp.GetString("acum4min"), CultureInfo.InvariantCulture));
+                            dbase.SetAcum1Max(double.Parse(resp.GetString("acum1max"), CultureInfo.InvariantCulture));
+                            dbase.SetAcum2Max(double.Parse(resp.GetString("acum2max"), CultureInfo.InvariantCulture));
+                            dbase.SetAcum3Max(double.Parse(resp.GetString("acum3max"), CultureInfo.InvariantCulture));
+                            dbase.SetAcum4Max(double.Parse(resp.GetString("acum4max"), CultureInfo.InvariantCulture));
+                            dbase.SetAcumulado(4, double.Parse(resp.GetString("acum5max"), CultureInfo.InvariantCulture));
+                            dbase.SetAcuPor(double.Parse(resp.GetString("porcent_acumu"), CultureInfo.InvariantCulture));
+                            dbase.SetAcum6Ini(double.Parse(resp.GetString("acum6min"), CultureInfo.InvariantCulture) * 100);
+                            dbase.setAcum6Max(double.Parse(resp.GetString("acum6max"), CultureInfo.InvariantCulture) * 100);
 
 
-                            PlayerPrefs.SetInt("GrandHMMin", (int)(double.Parse(resp.GetString("acum10min")) * 100d));
-                            PlayerPrefs.SetInt("MajorHMMin", (int)(double.Parse(resp.GetString("acum9min")) * 100d));
-                            PlayerPrefs.SetInt("MinorHMMin", (int)(double.Parse(resp.GetString("acum8min")) * 100d));
-                            PlayerPrefs.SetInt("MiniHMMin", (int)(double.Parse(resp.GetString("acum7min")) * 100d));
+                            PlayerPrefs.SetInt("GrandHMMin", (int)(double.Parse(resp.GetString("acum10min"), CultureInfo.InvariantCulture) * 100d));
+                            PlayerPrefs.SetInt("MajorHMMin", (int)(double.Parse(resp.GetString("acum9min"), CultureInfo.InvariantCulture) * 100d));
+                            PlayerPrefs.SetInt("MinorHMMin", (int)(double.Parse(resp.GetString("acum8min"), CultureInfo.InvariantCulture) * 100d));
+                            PlayerPrefs.SetInt("MiniHMMin", (int)(double.Parse(resp.GetString("acum7min"), CultureInfo.InvariantCulture) * 100d));
 
-                            PlayerPrefs.SetInt("GrandHMMax", (int)(double.Parse(resp.GetString("acum10max")) * 100d));
-                            PlayerPrefs.SetInt("MajorHMMax", (int)(double.Parse(resp.GetString("acum9max")) * 100d));
-                            PlayerPrefs.SetInt("MinorHMMax", (int)(double.Parse(resp.GetString("acum8max")) * 100d));
-                            PlayerPrefs.SetInt("MiniHMMax", (int)(double.Parse(resp.GetString("acum7max")) * 100d));
+                            PlayerPrefs.SetInt("GrandHMMax", (int)(double.Parse(resp.GetString("acum10max"), CultureInfo.InvariantCulture) * 100d));
+                            PlayerPrefs.SetInt("MajorHMMax", (int)(double.Parse(resp.GetString("acum9max"), CultureInfo.InvariantCulture) * 100d));
+                            PlayerPrefs.SetInt("MinorHMMax", (int)(double.Parse(resp.GetString("acum8max"), CultureInfo.InvariantCulture) * 100d));
+                            PlayerPrefs.SetInt("MiniHMMax", (int)(double.Parse(resp.GetString("acum7max"), CultureInfo.InvariantCulture) * 100d));
 
 
                             dbase.SetCentavosBingo(int.Parse(resp.GetString("centavosbingo")));
@@ -399,10 +399,10 @@ namespace Panico
 
                     if (v > lastversion)
                     {
-                        acumMin = double.Parse(campos[4]);
-                        acumMed = double.Parse(campos[7]);
-                        acumMax = double.Parse(campos[10]);
-                        acumMax2 = double.Parse(campos[15]);
+                        acumMin = double.Parse(campos[4], CultureInfo.InvariantCulture);
+                        acumMed = double.Parse(campos[7], CultureInfo.InvariantCulture);
+                        acumMax = double.Parse(campos[10], CultureInfo.InvariantCulture);
+                        acumMax2 = double.Parse(campos[15], CultureInfo.InvariantCulture);
                         dbase.SetAcumulado(0, acumMin);
                         dbase.SetAcumulado(1, acumMed);
                         dbase.SetAcumulado(2, acumMax);
@@ -412,16 +412,16 @@ namespace Panico
                         if (txtAcum3) txtAcum3.text = acumMax.ToString("F2").Replace(".", ",");
                     }
 
-                    dbase.SetAcum1Ini(double.Parse(campos[3]));
-                    dbase.SetAcum2Ini(double.Parse(campos[6]));
-                    dbase.SetAcum3Ini(double.Parse(campos[9]));
-                    dbase.SetAcum4Ini(double.Parse(campos[14]));
-                    dbase.SetAcum1Max(double.Parse(campos[5]));
-                    dbase.SetAcum2Max(double.Parse(campos[8]));
-                    dbase.SetAcum3Max(double.Parse(campos[11]));
-                    dbase.SetAcum4Max(double.Parse(campos[16]));
-                    dbase.SetAcumulado(4, double.Parse(campos[19]));
-                    dbase.SetAcuPor(double.Parse(campos[12]));
+                    dbase.SetAcum1Ini(double.Parse(campos[3], CultureInfo.InvariantCulture));
+                    dbase.SetAcum2Ini(double.Parse(campos[6], CultureInfo.InvariantCulture));
+                    dbase.SetAcum3Ini(double.Parse(campos[9], CultureInfo.InvariantCulture));
+                    dbase.SetAcum4Ini(double.Parse(campos[14], CultureInfo.InvariantCulture));
+                    dbase.SetAcum1Max(double.Parse(campos[5], CultureInfo.InvariantCulture));
+                    dbase.SetAcum2Max(double.Parse(campos[8], CultureInfo.InvariantCulture));
+                    dbase.SetAcum3Max(double.Parse(campos[11], CultureInfo.InvariantCulture));
+                    dbase.SetAcum4Max(double.Parse(campos[16], CultureInfo.InvariantCulture));
+                    dbase.SetAcumulado(4, double.Parse(campos[19], CultureInfo.InvariantCulture));
+                    dbase.SetAcuPor(double.Parse(campos[12], CultureInfo.InvariantCulture));
 
                     bool mudouDificul = dbase.dificul() != int.Parse(campos[1]);
                     bool zerarVirtual = int.Parse(campos[29]) == 1;
@@ -634,7 +634,9 @@ namespace Panico
             yield return request.Send();
             if (request.Response != null)
             {
-                Leguar.TotalJSON.JSON resp = Leguar.TotalJSON.JSON.ParseString(request.Response.DataAsText.Trim());
+                Leguar.TotalJSON.JSON resp = null;
+                try { resp = Leguar.TotalJSON.JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+                if (resp == null) { podeCobrar = false; comunicando = false; yield break; }
                 if (tipo == 0)
                 {
                     if (resp.ContainsKey("success"))
@@ -693,7 +695,7 @@ namespace Panico
             while (true)
             {
                 GetDbValues();
-                string url = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + acumMin + "&acum2=" + acumMed + "&acum3=" + acumMax + "&acum4=" + acumMax2 + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
+                string url = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + acumMin.ToString(CultureInfo.InvariantCulture) + "&acum2=" + acumMed.ToString(CultureInfo.InvariantCulture) + "&acum3=" + acumMax.ToString(CultureInfo.InvariantCulture) + "&acum4=" + acumMax2.ToString(CultureInfo.InvariantCulture) + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
                 var request = new HTTPRequest(new Uri(url));
                 yield return request.Send();
                 if (request.Response == null)
@@ -1471,6 +1473,7 @@ namespace Panico
             if (StartSpinEvent != null) StartSpinEvent();
 
             int winCoins = 0;
+            bool acumulou = false;
             logWin = 0;
             GameState = 0;
             canDouble = true;
@@ -1947,6 +1950,7 @@ namespace Panico
                         dbase.IncreasePremiado((Math.Max(0, ganho - acumuladoEmCreditos)) * variaveis.CurrentGameCoin);
                         MPlayer.SetWinCoinsCount(0);
                         AcumularAposta(ganho);
+                        acumulou = controls.TotalBet > ganho;
 
                         yield return new WaitForSeconds(2f);
 
@@ -2089,7 +2093,7 @@ namespace Panico
                 fullStoped = true;
             }
 
-            if (!isFreeSpin)
+            if (!isFreeSpin && !acumulou)
             {
                 AcumularAposta(0);
             }
