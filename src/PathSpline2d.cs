@@ -26,7 +26,7 @@ public class PathSpline2d : MonoBehaviour {
 		sprite1.AddComponent<SpriteRenderer>();
 		// The texture must be at least 100 by 100 pixels; at 10 pixels per unit the sprite is 10
 		// units wide.
-		sprite1.GetComponent<SpriteRenderer>().sprite = Sprite.Create(spriteTexture, new Rect(0, 0, 100, 100), new Vector2(50,50) ,10);		
+		sprite1.GetComponent<SpriteRenderer>().sprite = Sprite.Create(spriteTexture, new Rect(0, 0, 100, 100), new Vector2(0.5f,0.5f) ,10);		
 
 		sprite2.AddComponent<SpriteRenderer>();
 		sprite2.GetComponent<SpriteRenderer>().sprite = Sprite.Create(spriteTexture, new Rect(0, 0, 100, 100), new Vector2(0,0) ,10);
