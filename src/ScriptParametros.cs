@@ -59,8 +59,8 @@ public class ScriptParametros : MonoBehaviour
         // fraction.
         int total_retencao = 100 - (int)sldDif.value; //retencao = 100 - dificuldade
         txtRet.text = total_retencao.ToString() + "%";
-        // "F2" formats with two decimals in the current culture, and double.Parse in Salva reads
-        // it back the same way.
+        // "F2" formats with two decimals in the current culture, and double.TryParse in LeCampo
+        // reads it back the same way.
         txtPer.text = dbase.acupor.ToString("F2");
 
 
@@ -78,19 +78,28 @@ public class ScriptParametros : MonoBehaviour
     }
     public void Salva() //método pra guardar valores diretamente no banco de dados
     {
-        // double.Parse throws on an empty or non-numeric field, and the setters after that field
-        // are then skipped.
-        dbase.SetAcumulado(0, double.Parse(txtAcu1Atu.text));
-        dbase.SetAcumulado(1, double.Parse(txtAcu2Atu.text));
-        dbase.SetAcumulado(2, double.Parse(txtAcu3Atu.text));
+        // Every field is read first. If one is empty or non-numeric, nothing is stored and that
+        // field gets the focus.
+        double a1, a2, a3, i1, i2, i3, m1, m2, m3;
+        if (!LeCampo(txtAcu1Atu, out a1) || !LeCampo(txtAcu2Atu, out a2) || !LeCampo(txtAcu3Atu, out a3) ||
+            !LeCampo(txtAcu1Min, out i1) || !LeCampo(txtAcu2Min, out i2) || !LeCampo(txtAcu3Min, out i3) ||
+            !LeCampo(txtAcu1Max, out m1) || !LeCampo(txtAcu2Max, out m2) || !LeCampo(txtAcu3Max, out m3))
+        {
+            Debug.LogWarning("Parametros: invalid numeric field, nothing was saved.");
+            return;
+        }
 
-        dbase.SetAcum1Ini(double.Parse(txtAcu1Min.text));
-        dbase.SetAcum2Ini(double.Parse(txtAcu2Min.text));
-        dbase.SetAcum3Ini(double.Parse(txtAcu3Min.text));
+        dbase.SetAcumulado(0, a1);
+        dbase.SetAcumulado(1, a2);
+        dbase.SetAcumulado(2, a3);
 
-        dbase.SetAcum1Max(double.Parse(txtAcu1Max.text));
-        dbase.SetAcum2Max(double.Parse(txtAcu2Max.text));
-        dbase.SetAcum3Max(double.Parse(txtAcu3Max.text));
+        dbase.SetAcum1Ini(i1);
+        dbase.SetAcum2Ini(i2);
+        dbase.SetAcum3Ini(i3);
+
+        dbase.SetAcum1Max(m1);
+        dbase.SetAcum2Max(m2);
+        dbase.SetAcum3Max(m3);
 
         // The slider values are stored only here, so moving a slider changes just the labels until
         // N is pressed.
@@ -157,5 +166,13 @@ public class ScriptParametros : MonoBehaviour
     private void OnPerceChanged(float valor)
     {
         onValueChanged();
+    }
+
+    private bool LeCampo(InputField campo, out double valor)
+    {
+        if (double.TryParse(campo.text, out valor))
+            return true;
+        campo.ActivateInputField();
+        return false;
     }
 }
