@@ -150,11 +150,11 @@ public class ServerGame : MonoBehaviour
 
                 if (temposql > lastversion)
                 {
-                    acumMin = double.Parse(dados.GetString("acum1med"));
-                    acumMed = double.Parse(dados.GetString("acum2med"));
-                    acumMax = double.Parse(dados.GetString("acum3med"));
-                    acumMax2 = double.Parse(dados.GetString("acum4med"));
-                    acumBingo = double.Parse(dados.GetString("acum6med"));
+                    acumMin = double.Parse(dados.GetString("acum1med"), CultureInfo.InvariantCulture);
+                    acumMed = double.Parse(dados.GetString("acum2med"), CultureInfo.InvariantCulture);
+                    acumMax = double.Parse(dados.GetString("acum3med"), CultureInfo.InvariantCulture);
+                    acumMax2 = double.Parse(dados.GetString("acum4med"), CultureInfo.InvariantCulture);
+                    acumBingo = double.Parse(dados.GetString("acum6med"), CultureInfo.InvariantCulture);
 
                     dbase.SetAcumulado(0, acumMin); // Min
                     dbase.SetAcumulado(1, acumMed); // Med
@@ -162,38 +162,38 @@ public class ServerGame : MonoBehaviour
                     dbase.SetAcumulado(3, acumMax2); // Max2
                     dbase.SetAcumulado(5, acumBingo*100f); //Acum6
 
-                    PlayerPrefs.SetInt("GrandHM", (int) (double.Parse(dados.GetString("acum10med")) * 100d));
-                    PlayerPrefs.SetInt("MajorHM", (int) (double.Parse(dados.GetString("acum9med")) * 100d));
-                    PlayerPrefs.SetInt("MinorHM", (int) (double.Parse(dados.GetString("acum8med")) * 100d));
-                    PlayerPrefs.SetInt("MiniHM", (int) (double.Parse(dados.GetString("acum7med")) * 100d));
+                    PlayerPrefs.SetInt("GrandHM", (int) (double.Parse(dados.GetString("acum10med"), CultureInfo.InvariantCulture) * 100d));
+                    PlayerPrefs.SetInt("MajorHM", (int) (double.Parse(dados.GetString("acum9med"), CultureInfo.InvariantCulture) * 100d));
+                    PlayerPrefs.SetInt("MinorHM", (int) (double.Parse(dados.GetString("acum8med"), CultureInfo.InvariantCulture) * 100d));
+                    PlayerPrefs.SetInt("MiniHM", (int) (double.Parse(dados.GetString("acum7med"), CultureInfo.InvariantCulture) * 100d));
 
                     Debug.LogError("Site Alterou parametro: ");
                     Debug.LogError("Anterior: " + lastversion + " atual: " + temposql);
 
 
-                    dbase.SetAcum1Ini(double.Parse(dados.GetString("acum1min")));
-                    dbase.SetAcum2Ini(double.Parse(dados.GetString("acum2min")));
-                    dbase.SetAcum3Ini(double.Parse(dados.GetString("acum3min")));
-                    dbase.SetAcum4Ini(double.Parse(dados.GetString("acum4min")));
-                    dbase.SetAcum1Max(double.Parse(dados.GetString("acum1max")));
-                    dbase.SetAcum2Max(double.Parse(dados.GetString("acum2max")));
-                    dbase.SetAcum3Max(double.Parse(dados.GetString("acum3max")));
-                    dbase.SetAcum4Max(double.Parse(dados.GetString("acum4max")));
+                    dbase.SetAcum1Ini(double.Parse(dados.GetString("acum1min"), CultureInfo.InvariantCulture));
+                    dbase.SetAcum2Ini(double.Parse(dados.GetString("acum2min"), CultureInfo.InvariantCulture));
+                    dbase.SetAcum3Ini(double.Parse(dados.GetString("acum3min"), CultureInfo.InvariantCulture));
+                    dbase.SetAcum4Ini(double.Parse(dados.GetString("acum4min"), CultureInfo.InvariantCulture));
+                    dbase.SetAcum1Max(double.Parse(dados.GetString("acum1max"), CultureInfo.InvariantCulture));
+                    dbase.SetAcum2Max(double.Parse(dados.GetString("acum2max"), CultureInfo.InvariantCulture));
+                    dbase.SetAcum3Max(double.Parse(dados.GetString("acum3max"), CultureInfo.InvariantCulture));
+                    dbase.SetAcum4Max(double.Parse(dados.GetString("acum4max"), CultureInfo.InvariantCulture));
 
-                    dbase.SetAcumulado(4, double.Parse(dados.GetString("acum5max"))); //Acumulado max
-                    dbase.SetAcuPor(double.Parse(dados.GetString("porcent_acumu"))); // Porcentagem
-                    dbase.SetAcum6Ini(double.Parse(dados.GetString("acum6min")) * 100f);
-                    dbase.setAcum6Max(double.Parse(dados.GetString("acum6max")) * 100f);
+                    dbase.SetAcumulado(4, double.Parse(dados.GetString("acum5max"), CultureInfo.InvariantCulture)); //Acumulado max
+                    dbase.SetAcuPor(double.Parse(dados.GetString("porcent_acumu"), CultureInfo.InvariantCulture)); // Porcentagem
+                    dbase.SetAcum6Ini(double.Parse(dados.GetString("acum6min"), CultureInfo.InvariantCulture) * 100f);
+                    dbase.setAcum6Max(double.Parse(dados.GetString("acum6max"), CultureInfo.InvariantCulture) * 100f);
 
-                    PlayerPrefs.SetInt("GrandHMMin", (int) (double.Parse(dados.GetString("acum10min")) * 100d));
-                    PlayerPrefs.SetInt("MajorHMMin", (int) (double.Parse(dados.GetString("acum9min")) * 100d));
-                    PlayerPrefs.SetInt("MinorHMMin", (int) (double.Parse(dados.GetString("acum8min")) * 100d));
-                    PlayerPrefs.SetInt("MiniHMMin", (int) (double.Parse(dados.GetString("acum7min")) * 100d));
+                    PlayerPrefs.SetInt("GrandHMMin", (int) (double.Parse(dados.GetString("acum10min"), CultureInfo.InvariantCulture) * 100d));
+                    PlayerPrefs.SetInt("MajorHMMin", (int) (double.Parse(dados.GetString("acum9min"), CultureInfo.InvariantCulture) * 100d));
+                    PlayerPrefs.SetInt("MinorHMMin", (int) (double.Parse(dados.GetString("acum8min"), CultureInfo.InvariantCulture) * 100d));
+                    PlayerPrefs.SetInt("MiniHMMin", (int) (double.Parse(dados.GetString("acum7min"), CultureInfo.InvariantCulture) * 100d));
 
-                    PlayerPrefs.SetInt("GrandHMMax", (int) (double.Parse(dados.GetString("acum10max")) * 100d));
-                    PlayerPrefs.SetInt("MajorHMMax", (int) (double.Parse(dados.GetString("acum9max")) * 100d));
-                    PlayerPrefs.SetInt("MinorHMMax", (int) (double.Parse(dados.GetString("acum8max")) * 100d));
-                    PlayerPrefs.SetInt("MiniHMMax", (int) (double.Parse(dados.GetString("acum7max")) * 100d));
+                    PlayerPrefs.SetInt("GrandHMMax", (int) (double.Parse(dados.GetString("acum10max"), CultureInfo.InvariantCulture) * 100d));
+                    PlayerPrefs.SetInt("MajorHMMax", (int) (double.Parse(dados.GetString("acum9max"), CultureInfo.InvariantCulture) * 100d));
+                    PlayerPrefs.SetInt("MinorHMMax", (int) (double.Parse(dados.GetString("acum8max"), CultureInfo.InvariantCulture) * 100d));
+                    PlayerPrefs.SetInt("MiniHMMax", (int) (double.Parse(dados.GetString("acum7max"), CultureInfo.InvariantCulture) * 100d));
 
                     dbase.SetCentavosBingo(int.Parse(dados.GetString("centavosbingo")));
                     dbase.SetMatematicaSlot(int.Parse(dados.GetString("matematica_slot")));
@@ -447,16 +447,16 @@ public class ServerGame : MonoBehaviour
                 Configs.Instance.Server.Address +
                 "verificar_realtime_novo.php" +
                 "?idprod=" + dispositivo +
-                "&acum1=" + acumMin +
-                "&acum2=" + acumMed +
-                "&acum3=" + acumMax +
-                "&acum4=" + acumMax2 +
+                "&acum1=" + acumMin.ToString(CultureInfo.InvariantCulture) +
+                "&acum2=" + acumMed.ToString(CultureInfo.InvariantCulture) +
+                "&acum3=" + acumMax.ToString(CultureInfo.InvariantCulture) +
+                "&acum4=" + acumMax2.ToString(CultureInfo.InvariantCulture) +
                 "&dispversion=" + lastversion +
-                "&acum6=" + (dbase.GetAcumulado(5) / 100d) +
-                "&acum7=" + (mini / 100d) +
-                "&acum8=" + (minor / 100d) +
-                "&acum9=" + (major / 100d) +
-                "&acum10=" + (grand / 100d) +
+                "&acum6=" + (dbase.GetAcumulado(5) / 100d).ToString(CultureInfo.InvariantCulture) +
+                "&acum7=" + (mini / 100d).ToString(CultureInfo.InvariantCulture) +
+                "&acum8=" + (minor / 100d).ToString(CultureInfo.InvariantCulture) +
+                "&acum9=" + (major / 100d).ToString(CultureInfo.InvariantCulture) +
+                "&acum10=" + (grand / 100d).ToString(CultureInfo.InvariantCulture) +
                 "&platform=" + SystemInfo.operatingSystem +
                 "&version=" + Application.version;
 
@@ -548,7 +548,7 @@ public class ServerGame : MonoBehaviour
 
                     if (dados.GetString("creditos") != "SC")
                     {
-                        this.valor = float.Parse(dados.GetString("creditos"));
+                        this.valor = float.Parse(dados.GetString("creditos"), CultureInfo.InvariantCulture);
                         resetActivity();
                         if (this.valor != -7f)
                         {
