@@ -112,7 +112,13 @@ public partial class TurboScript : MonoBehaviour
 		HTTPRequest request = new HTTPRequest(new Uri(url));
 		yield return request.Send();
 		if (request.Response != null) {
-				JSON js = JSON.ParseString(request.Response.DataAsText.Trim());
+				JSON js = null;
+				try { js = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+				if (js == null) {
+					if (tipo == 0) descreditado = false; else StartCoroutine(sendCobrar(tipo));
+					assincPgt = false;
+					yield break;
+				}
 
 				if(tipo == 0){
 				if(js.ContainsKey("success")){
@@ -519,10 +525,11 @@ public partial class TurboScript : MonoBehaviour
 			helpScr.SetActive (false);
 			// The cash-out runs only between rounds, with no prize pending and no automatic play;
 			// otherwise the print coroutine takes over.
-			if (!modoAuto && premio <= 0 && !pagando && !LockCheck.instance.sPgt) {
+			if (!modoAuto && premio <= 0 && !pagando && (LockCheck.instance == null || !LockCheck.instance.sPgt)) {
 				server.resetValor ();
 				RetirarPagamento();
-			}else if (!modoAuto && premio <= 0 && !pagando && LockCheck.instance.sPgt) {
+			}else if (!modoAuto && premio <= 0 && !pagando && LockCheck.instance != null && LockCheck.instance.sPgt) {
+				server.resetValor ();
 				dbase.CashOut();
 				credito=0;
 				GetDbValues();
@@ -565,9 +572,10 @@ public partial class TurboScript : MonoBehaviour
 	IEnumerator Start(){
 
 		// Removes the handler before adding it so a restarted scene never holds it twice.
-		if (LockCheck.instance != null)
+		if (LockCheck.instance != null) {
 			LockCheck.instance.onPay -= OnPay;
-		LockCheck.instance.onPay += OnPay;
+			LockCheck.instance.onPay += OnPay;
+		}
 
 		pgtScreen=GameObject.Find("pagamento");
 		pgtScreen.SetActive (false);
@@ -681,6 +689,10 @@ public partial class TurboScript : MonoBehaviour
 		if (sPgt) {
 			sPgt = false;
 			pgtScreen.SetActive (sPgt);
+			cliques = 0;
+			checkMenuButtons();
+			btnTurbo.GetComponent<Button> ().interactable = true;
+			btnLock=false;
 		}
 			credito += (int)eFix / (float)variaveis.CurrentGameCoin;
 			dbase.InsertCreditsFromExternal((int)eFix, 1);
@@ -701,6 +713,7 @@ public partial class TurboScript : MonoBehaviour
 			assincPgt = true;
 			btnLock = true;
 			RetirarPagamento ();
+			if (!sPgt) { assincPgt = false; btnLock = false; }
 		}
 	}
 
@@ -708,6 +721,7 @@ public partial class TurboScript : MonoBehaviour
 
 	void cancelarPagamento(){
 		cliques = 0;
+		btnLock = false;
 		sPgt = false;
 		pgtScreen.SetActive (sPgt);
 	}
@@ -1821,10 +1835,11 @@ public partial class TurboScript : MonoBehaviour
 			var minChunk = Mathf.Max (1, premioRestante / 30);
 			if (minChunk < 1)
 				minChunk = 1;
-			// The prize total is recorded and the stored prize cleared before the count-up, so
-			// credits are only written to the database once, after the loop.
+			// The prize total is recorded, the credits including the prize are saved and the stored
+			// prize cleared before the count-up, so a restart during it keeps the prize.
 			FechamentoRodada.Protegido ("IncreasePremiado", () =>
 				dbase.IncreasePremiado (premio * variaveis.CurrentGameCoin));
+			dbase.SetCredito (((int)credito + premio) * variaveis.CurrentGameCoin);
 			zeraPremio ();
 		while (premioRestante > 0) {
 			if (premioRestante > 10000) {
@@ -1852,9 +1867,9 @@ public partial class TurboScript : MonoBehaviour
 				txtCredito.text = Idioma.Get ("Credit") + " " + Mathf.Floor (credito);
 		}
 
-		// Credits are persisted only here, after the whole count-up; until then the increments
-		// exist only in memory.
-		dbase.SetCredito (((int)credito) * variaveis.CurrentGameCoin);
+		// The prize was saved with the credits before the count-up, and any credit or cash-out
+		// during it went to the database, so the balance is read back from it.
+		credito = dbase.GetCredito () / variaveis.CurrentGameCoin;
 
 		txtInfo.text = Idioma.Get ("Paid") + ": " + paid;
 
