@@ -13,6 +13,15 @@ public class VerticalDemoClicker : MonoBehaviour {
 		SwipeDetector.OnSwipeUp += gotoNextItem;
 	}
 
+	void OnDestroy()
+	{
+		if (LevelMenu2D.I != null)
+			LevelMenu2D.I.OnItemClicked -= jogarPromo;
+		
+		SwipeDetector.OnSwipeDown -= gotoBackItem;
+		SwipeDetector.OnSwipeUp -= gotoNextItem;
+	}
+
 	void gotoNextItem()
 	{
 		LevelMenu2D.I.gotoBackItem();
