@@ -173,7 +173,9 @@ namespace Copa2002H
             yield return request.Send();
             if (request.Response != null)
             {
-                JSON json = JSON.ParseString(request.Response.DataAsText.Trim());
+                JSON json = null;
+                try { json = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+                if (json == null) { this.descreditado = false; this.cobrancaEnviando = false; yield break; }
                 if (tipo == 0)
                 {
                     this.descreditado = json.ContainsKey("success") && json.GetInt("success") == 1 && json.GetString("msg") == "Descreditado";
@@ -244,7 +246,7 @@ namespace Copa2002H
                     {
                         this.potesSite[i] = this.potes[i] / 100d;
                     }
-                    extra = "&acum7=" + this.potesSite[3] + "&acum8=" + this.potesSite[2] + "&acum9=" + this.potesSite[1] + "&acum10=" + this.potesSite[0];
+                    extra = "&acum7=" + this.potesSite[3].ToString(CultureInfo.InvariantCulture) + "&acum8=" + this.potesSite[2].ToString(CultureInfo.InvariantCulture) + "&acum9=" + this.potesSite[1].ToString(CultureInfo.InvariantCulture) + "&acum10=" + this.potesSite[0].ToString(CultureInfo.InvariantCulture);
                 }
                 string url = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + this.dispositivo + extra + "&dispversion=" + this.lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
                 HTTPRequest request = new HTTPRequest(new Uri(url));
@@ -411,11 +413,11 @@ namespace Copa2002H
             }
             if (versao != this.lastversion)
             {
-                this.acumulado1 = double.Parse(json.GetString("acum1med"));
-                this.acumulado2 = double.Parse(json.GetString("acum2med"));
-                this.acumulado3 = double.Parse(json.GetString("acum3med"));
-                this.acumulado4 = double.Parse(json.GetString("acum4med"));
-                this.acumulado6 = double.Parse(json.GetString("acum6med"));
+                this.acumulado1 = double.Parse(json.GetString("acum1med"), CultureInfo.InvariantCulture);
+                this.acumulado2 = double.Parse(json.GetString("acum2med"), CultureInfo.InvariantCulture);
+                this.acumulado3 = double.Parse(json.GetString("acum3med"), CultureInfo.InvariantCulture);
+                this.acumulado4 = double.Parse(json.GetString("acum4med"), CultureInfo.InvariantCulture);
+                this.acumulado6 = double.Parse(json.GetString("acum6med"), CultureInfo.InvariantCulture);
                 this.dbase.SetAcumulado(0, this.acumulado1);
                 this.dbase.SetAcumulado(1, this.acumulado2);
                 this.dbase.SetAcumulado(2, this.acumulado3);
@@ -423,18 +425,18 @@ namespace Copa2002H
                 this.dbase.SetAcumulado(5, this.acumulado6 * 100d);
                 Debug.LogError("Site Alterou parametro: ");
                 Debug.LogError("Anterior: " + this.lastversion + " atual: " + versao);
-                this.dbase.SetAcum1Ini(double.Parse(json.GetString("acum1min")));
-                this.dbase.SetAcum2Ini(double.Parse(json.GetString("acum2min")));
-                this.dbase.SetAcum3Ini(double.Parse(json.GetString("acum3min")));
-                this.dbase.SetAcum4Ini(double.Parse(json.GetString("acum4min")));
-                this.dbase.SetAcum1Max(double.Parse(json.GetString("acum1max")));
-                this.dbase.SetAcum2Max(double.Parse(json.GetString("acum2max")));
-                this.dbase.SetAcum3Max(double.Parse(json.GetString("acum3max")));
-                this.dbase.SetAcum4Max(double.Parse(json.GetString("acum4max")));
-                this.dbase.SetAcumulado(4, double.Parse(json.GetString("acum5max")));
-                this.dbase.SetAcuPor(double.Parse(json.GetString("porcent_acumu")));
-                this.dbase.SetAcum6Ini(double.Parse(json.GetString("acum6min")) * 100d);
-                this.dbase.setAcum6Max(double.Parse(json.GetString("acum6max")) * 100d);
+                this.dbase.SetAcum1Ini(double.Parse(json.GetString("acum1min"), CultureInfo.InvariantCulture));
+                this.dbase.SetAcum2Ini(double.Parse(json.GetString("acum2min"), CultureInfo.InvariantCulture));
+                this.dbase.SetAcum3Ini(double.Parse(json.GetString("acum3min"), CultureInfo.InvariantCulture));
+                this.dbase.SetAcum4Ini(double.Parse(json.GetString("acum4min"), CultureInfo.InvariantCulture));
+                this.dbase.SetAcum1Max(double.Parse(json.GetString("acum1max"), CultureInfo.InvariantCulture));
+                this.dbase.SetAcum2Max(double.Parse(json.GetString("acum2max"), CultureInfo.InvariantCulture));
+                this.dbase.SetAcum3Max(double.Parse(json.GetString("acum3max"), CultureInfo.InvariantCulture));
+                this.dbase.SetAcum4Max(double.Parse(json.GetString("acum4max"), CultureInfo.InvariantCulture));
+                this.dbase.SetAcumulado(4, double.Parse(json.GetString("acum5max"), CultureInfo.InvariantCulture));
+                this.dbase.SetAcuPor(double.Parse(json.GetString("porcent_acumu"), CultureInfo.InvariantCulture));
+                this.dbase.SetAcum6Ini(double.Parse(json.GetString("acum6min"), CultureInfo.InvariantCulture) * 100d);
+                this.dbase.setAcum6Max(double.Parse(json.GetString("acum6max"), CultureInfo.InvariantCulture) * 100d);
                 this.AtualizarPainel();
                 this.dbase.SetCentavosBingo(int.Parse(json.GetString("centavosbingo")));
                 this.dbase.SetMatematicaSlot(int.Parse(json.GetString("matematica_slot")));
@@ -529,7 +531,7 @@ namespace Copa2002H
                 return;
             }
             this.cliquesPagamento++;
-            if (this.cliquesPagamento >= 3 && !this.telaPagamento)
+            if (this.cliquesPagamento >= 3 && !this.telaPagamento && this.Creditos > 0)
             {
                 this.cobrancaEnviando = true;
                 this.pagamentoIniciado = true;
@@ -1804,6 +1806,7 @@ namespace Copa2002H
 
         private IEnumerator ReplayBonus(int tipo)
         {
+            this.lastBonus = tipo;
             yield return new WaitForSeconds(4f);
             this.Replay.SetActive(false);
             if (tipo == 0)
