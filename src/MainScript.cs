@@ -941,7 +941,7 @@ void OnPix() {
         } else {
             cliques += 1;
         }
-		if(cliques >= 3 && !sPgt){
+		if(cliques >= 3 && !sPgt && credito > 0){
             enviandoCobranca = true;
             pagamentoIniciado = true;
 			Paga();
@@ -1163,11 +1163,11 @@ public bool podeFrear = false;
             bool versaoNova = respVers > lastversion;
             bool jaTratadoNaSessao = acumuladoJaTratadoNaSessao();
 
-            acumMin  = resolverAcumulado(acumMin,  double.Parse(resposeObj.GetString("acum1med")), snapAcumMin,  versaoNova, jaTratadoNaSessao);
-            acumMed  = resolverAcumulado(acumMed,  double.Parse(resposeObj.GetString("acum2med")), snapAcumMed,  versaoNova, jaTratadoNaSessao);
-            acumMax  = resolverAcumulado(acumMax,  double.Parse(resposeObj.GetString("acum3med")), snapAcumMax,  versaoNova, jaTratadoNaSessao);
-            acumMax2 = resolverAcumulado(acumMax2, double.Parse(resposeObj.GetString("acum4med")), snapAcumMax2, versaoNova, jaTratadoNaSessao);
-            acumBingo = double.Parse(resposeObj.GetString("acum6med"));
+            acumMin  = resolverAcumulado(acumMin,  double.Parse(resposeObj.GetString("acum1med"), CultureInfo.InvariantCulture), snapAcumMin,  versaoNova, jaTratadoNaSessao);
+            acumMed  = resolverAcumulado(acumMed,  double.Parse(resposeObj.GetString("acum2med"), CultureInfo.InvariantCulture), snapAcumMed,  versaoNova, jaTratadoNaSessao);
+            acumMax  = resolverAcumulado(acumMax,  double.Parse(resposeObj.GetString("acum3med"), CultureInfo.InvariantCulture), snapAcumMax,  versaoNova, jaTratadoNaSessao);
+            acumMax2 = resolverAcumulado(acumMax2, double.Parse(resposeObj.GetString("acum4med"), CultureInfo.InvariantCulture), snapAcumMax2, versaoNova, jaTratadoNaSessao);
+            acumBingo = double.Parse(resposeObj.GetString("acum6med"), CultureInfo.InvariantCulture);
 
             dbase.SetAcumulado(0, acumMin);
             dbase.SetAcumulado(1, acumMed);
@@ -1178,44 +1178,44 @@ public bool podeFrear = false;
 
             try{
                 // valores invalidos do servidor nao devem interromper o metodo
-                dbase.SetAcum6Ini(double.Parse(resposeObj.GetString("acum6min")) * 100);
-                dbase.setAcum6Max(double.Parse(resposeObj.GetString("acum6max")) * 100);
+                dbase.SetAcum6Ini(double.Parse(resposeObj.GetString("acum6min"), CultureInfo.InvariantCulture) * 100);
+                dbase.setAcum6Max(double.Parse(resposeObj.GetString("acum6max"), CultureInfo.InvariantCulture) * 100);
             }catch(Exception ex){ UnityEngine.Debug.LogWarning("acum6 min/max invalido do servidor: " + ex.Message); }
 
             try{
-                dbase.SetAcum1Ini(double.Parse(resposeObj.GetString("acum1min")));
-                dbase.SetAcum2Ini(double.Parse(resposeObj.GetString("acum2min")));
-                dbase.SetAcum3Ini(double.Parse(resposeObj.GetString("acum3min")));
-                dbase.SetAcum4Ini(double.Parse(resposeObj.GetString("acum4min")));
+                dbase.SetAcum1Ini(double.Parse(resposeObj.GetString("acum1min"), CultureInfo.InvariantCulture));
+                dbase.SetAcum2Ini(double.Parse(resposeObj.GetString("acum2min"), CultureInfo.InvariantCulture));
+                dbase.SetAcum3Ini(double.Parse(resposeObj.GetString("acum3min"), CultureInfo.InvariantCulture));
+                dbase.SetAcum4Ini(double.Parse(resposeObj.GetString("acum4min"), CultureInfo.InvariantCulture));
 
-                dbase.SetAcum1Max(double.Parse(resposeObj.GetString("acum1max")));
-                dbase.SetAcum2Max(double.Parse(resposeObj.GetString("acum2max")));
-                dbase.SetAcum3Max(double.Parse(resposeObj.GetString("acum3max")));
-                dbase.SetAcum4Max(double.Parse(resposeObj.GetString("acum4max")));
+                dbase.SetAcum1Max(double.Parse(resposeObj.GetString("acum1max"), CultureInfo.InvariantCulture));
+                dbase.SetAcum2Max(double.Parse(resposeObj.GetString("acum2max"), CultureInfo.InvariantCulture));
+                dbase.SetAcum3Max(double.Parse(resposeObj.GetString("acum3max"), CultureInfo.InvariantCulture));
+                dbase.SetAcum4Max(double.Parse(resposeObj.GetString("acum4max"), CultureInfo.InvariantCulture));
 
-                dbase.SetAcumulado(4, double.Parse(resposeObj.GetString("acum5max")));
-                dbase.SetAcuPor(double.Parse(resposeObj.GetString("porcent_acumu")));
+                dbase.SetAcumulado(4, double.Parse(resposeObj.GetString("acum5max"), CultureInfo.InvariantCulture));
+                dbase.SetAcuPor(double.Parse(resposeObj.GetString("porcent_acumu"), CultureInfo.InvariantCulture));
             }catch(Exception ex){ UnityEngine.Debug.LogWarning("config de acumulado invalida do servidor: " + ex.Message); }
             
             if (respVers != lastversion)
             {
-                PlayerPrefs.SetInt("GrandHM", (int)(double.Parse(resposeObj.GetString("acum10med")) * 100));
-                PlayerPrefs.SetInt("MajorHM", (int)(double.Parse(resposeObj.GetString("acum9med")) * 100));
-                PlayerPrefs.SetInt("MinorHM", (int)(double.Parse(resposeObj.GetString("acum8med")) * 100));
-                PlayerPrefs.SetInt("MiniHM", (int)(double.Parse(resposeObj.GetString("acum7med")) * 100));
+                PlayerPrefs.SetInt("GrandHM", (int)(double.Parse(resposeObj.GetString("acum10med"), CultureInfo.InvariantCulture) * 100));
+                PlayerPrefs.SetInt("MajorHM", (int)(double.Parse(resposeObj.GetString("acum9med"), CultureInfo.InvariantCulture) * 100));
+                PlayerPrefs.SetInt("MinorHM", (int)(double.Parse(resposeObj.GetString("acum8med"), CultureInfo.InvariantCulture) * 100));
+                PlayerPrefs.SetInt("MiniHM", (int)(double.Parse(resposeObj.GetString("acum7med"), CultureInfo.InvariantCulture) * 100));
 
                 Debug.LogError("Site Alterou parametro: ");
                 Debug.LogError("Anterior: " + lastversion + " atual: " + respVers);
 
-                PlayerPrefs.SetInt("GrandHMMin", (int)(double.Parse(resposeObj.GetString("acum10min")) * 100));
-                PlayerPrefs.SetInt("MajorHMMin", (int)(double.Parse(resposeObj.GetString("acum9min")) * 100));
-                PlayerPrefs.SetInt("MinorHMMin", (int)(double.Parse(resposeObj.GetString("acum8min")) * 100));
-                PlayerPrefs.SetInt("MiniHMMin", (int)(double.Parse(resposeObj.GetString("acum7min")) * 100));
+                PlayerPrefs.SetInt("GrandHMMin", (int)(double.Parse(resposeObj.GetString("acum10min"), CultureInfo.InvariantCulture) * 100));
+                PlayerPrefs.SetInt("MajorHMMin", (int)(double.Parse(resposeObj.GetString("acum9min"), CultureInfo.InvariantCulture) * 100));
+                PlayerPrefs.SetInt("MinorHMMin", (int)(double.Parse(resposeObj.GetString("acum8min"), CultureInfo.InvariantCulture) * 100));
+                PlayerPrefs.SetInt("MiniHMMin", (int)(double.Parse(resposeObj.GetString("acum7min"), CultureInfo.InvariantCulture) * 100));
 
-                PlayerPrefs.SetInt("GrandHMMax", (int)(double.Parse(resposeObj.GetString("acum10max")) * 100));
-                PlayerPrefs.SetInt("MajorHMMax", (int)(double.Parse(resposeObj.GetString("acum9max")) * 100));
-                PlayerPrefs.SetInt("MinorHMMax", (int)(double.Parse(resposeObj.GetString("acum8max")) * 100));
-                PlayerPrefs.SetInt("MiniHMMax", (int)(double.Parse(resposeObj.GetString("acum7max")) * 100));
+                PlayerPrefs.SetInt("GrandHMMax", (int)(double.Parse(resposeObj.GetString("acum10max"), CultureInfo.InvariantCulture) * 100));
+                PlayerPrefs.SetInt("MajorHMMax", (int)(double.Parse(resposeObj.GetString("acum9max"), CultureInfo.InvariantCulture) * 100));
+                PlayerPrefs.SetInt("MinorHMMax", (int)(double.Parse(resposeObj.GetString("acum8max"), CultureInfo.InvariantCulture) * 100));
+                PlayerPrefs.SetInt("MiniHMMax", (int)(double.Parse(resposeObj.GetString("acum7max"), CultureInfo.InvariantCulture) * 100));
                 
                 dbase.SetCentavosBingo(int.Parse(resposeObj.GetString("centavosbingo")));
                 dbase.SetMatematicaSlot(int.Parse(resposeObj.GetString("matematica_slot")));
@@ -1321,10 +1321,10 @@ public bool podeFrear = false;
         string[] res = request.Response.DataAsText.Trim().Split('#');
         int respVers = int.Parse(res[0]);
         if (respVers > lastversion) {
-            acumMin = double.Parse(res[4]);
-            acumMed = double.Parse(res[7]);
-            acumMax = double.Parse(res[10]);
-            acumMax2 = double.Parse(res[15]);
+            acumMin = double.Parse(res[4], CultureInfo.InvariantCulture);
+            acumMed = double.Parse(res[7], CultureInfo.InvariantCulture);
+            acumMax = double.Parse(res[10], CultureInfo.InvariantCulture);
+            acumMax2 = double.Parse(res[15], CultureInfo.InvariantCulture);
             dbase.SetAcumulado(0, acumMin);
             dbase.SetAcumulado(1, acumMed);
             dbase.SetAcumulado(2, acumMax);
@@ -1335,16 +1335,16 @@ public bool podeFrear = false;
             if (txtAcum3) txtAcum3.text = acumMax.ToString("F2").Replace(".", ",");
             if (txtAcum4) txtAcum4.text = acumMax2.ToString("F2").Replace(".", ",");
         }
-        dbase.SetAcum1Ini(double.Parse(res[3]));
-        dbase.SetAcum2Ini(double.Parse(res[6]));
-        dbase.SetAcum3Ini(double.Parse(res[9]));
-        dbase.SetAcum4Ini(double.Parse(res[14]));
-        dbase.SetAcum1Max(double.Parse(res[5]));
-        dbase.SetAcum2Max(double.Parse(res[8]));
-        dbase.SetAcum3Max(double.Parse(res[11]));
-        dbase.SetAcum4Max(double.Parse(res[16]));
-        dbase.SetAcumulado(4, double.Parse(res[19]));
-        dbase.SetAcuPor(double.Parse(res[12]));
+        dbase.SetAcum1Ini(double.Parse(res[3], CultureInfo.InvariantCulture));
+        dbase.SetAcum2Ini(double.Parse(res[6], CultureInfo.InvariantCulture));
+        dbase.SetAcum3Ini(double.Parse(res[9], CultureInfo.InvariantCulture));
+        dbase.SetAcum4Ini(double.Parse(res[14], CultureInfo.InvariantCulture));
+        dbase.SetAcum1Max(double.Parse(res[5], CultureInfo.InvariantCulture));
+        dbase.SetAcum2Max(double.Parse(res[8], CultureInfo.InvariantCulture));
+        dbase.SetAcum3Max(double.Parse(res[11], CultureInfo.InvariantCulture));
+        dbase.SetAcum4Max(double.Parse(res[16], CultureInfo.InvariantCulture));
+        dbase.SetAcumulado(4, double.Parse(res[19], CultureInfo.InvariantCulture));
+        dbase.SetAcuPor(double.Parse(res[12], CultureInfo.InvariantCulture));
         bool mudouDificuldade = dbase.dificul() != int.Parse(res[1]);
         bool zerarVirtual = int.Parse(res[29]) == 1;
         if (mudouDificuldade || zerarVirtual) {
@@ -2014,7 +2014,7 @@ public string INTERFACE_LINHA = "Y";
                 snapAcumMed = acumMed;
                 snapAcumMax = acumMax;
                 snapAcumMax2 = acumMax2;
-                acmArg = "&acum1=" + acumMin + "&acum2=" + acumMed + "&acum3=" + acumMax + "&acum4=" + acumMax2;
+                acmArg = "&acum1=" + acumMin.ToString(CultureInfo.InvariantCulture) + "&acum2=" + acumMed.ToString(CultureInfo.InvariantCulture) + "&acum3=" + acumMax.ToString(CultureInfo.InvariantCulture) + "&acum4=" + acumMax2.ToString(CultureInfo.InvariantCulture);
             }
             string url = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + acmArg
                 + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
@@ -2137,7 +2137,9 @@ public string INTERFACE_LINHA = "Y";
         HTTPRequest request = new HTTPRequest(new Uri(url));
         yield return request.Send();
         if (request.Response != null) {
-            JSON response = JSON.ParseString(request.Response.DataAsText.Trim());
+            JSON response = null;
+            try { response = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+            if (response == null) { this.cobrancaDescreditada = false; this.enviandoCobranca = false; yield break; }
             if (tipo == 0) {
                 if (response.ContainsKey("success") &&
                     response.GetInt("success") == 1 &&
