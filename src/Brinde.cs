@@ -354,7 +354,9 @@ public class Brinde : MonoBehaviour {
 
         if (request.Response != null)
         {
-            JSON json = JSON.ParseString(request.Response.DataAsText.Trim());
+            JSON json = null;
+            try { json = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+            if (json == null) { descredito = false; fazendoCobranca = false; yield break; }
             if (tipo==0)
             {
                 if(json.ContainsKey("success"))
@@ -1392,7 +1394,7 @@ public class Brinde : MonoBehaviour {
         while (true)
         {
             this.txtId.text = "C" + usuario + "." + dispositivo;
-            string baseurl = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + acumMin + "&acum2=" + acumMed + "&acum3=" + acumMax + "&acum4=" + acumMax2 + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
+            string baseurl = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + acumMin.ToString(CultureInfo.InvariantCulture) + "&acum2=" + acumMed.ToString(CultureInfo.InvariantCulture) + "&acum3=" + acumMax.ToString(CultureInfo.InvariantCulture) + "&acum4=" + acumMax2.ToString(CultureInfo.InvariantCulture) + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
 
             HTTPRequest request = new HTTPRequest(new Uri(baseurl));
 
@@ -2364,48 +2366,48 @@ public class Brinde : MonoBehaviour {
                 int lastversion = int.Parse(json.GetString("lastversion"));
                 if (lastversion > this.lastversion)
                 {
-                    this.acumMin = double.Parse(json.GetString("acum1med"));
-                    this.acumMed = double.Parse(json.GetString("acum2med"));
-                    this.acumMax = double.Parse(json.GetString("acum3med"));
-                    this.acumMax2 = double.Parse(json.GetString("acum4med"));
-                    this.acumBingo = double.Parse(json.GetString("acum6med"));
+                    this.acumMin = double.Parse(json.GetString("acum1med"), CultureInfo.InvariantCulture);
+                    this.acumMed = double.Parse(json.GetString("acum2med"), CultureInfo.InvariantCulture);
+                    this.acumMax = double.Parse(json.GetString("acum3med"), CultureInfo.InvariantCulture);
+                    this.acumMax2 = double.Parse(json.GetString("acum4med"), CultureInfo.InvariantCulture);
+                    this.acumBingo = double.Parse(json.GetString("acum6med"), CultureInfo.InvariantCulture);
                     this.dbase.SetAcumulado(0, this.acumMin);
                     this.dbase.SetAcumulado(1, this.acumMed);
                     this.dbase.SetAcumulado(2, this.acumMax);
                     this.dbase.SetAcumulado(3, this.acumMax2);
                     this.dbase.SetAcumulado(5, this.acumBingo * 100);
 
-                    PlayerPrefs.SetInt("GrandHM", (int)(double.Parse(json.GetString("acum10med")) * 100));
-                    PlayerPrefs.SetInt("MajorHM", (int)(double.Parse(json.GetString("acum9med")) * 100));
-                    PlayerPrefs.SetInt("MinorHM", (int)(double.Parse(json.GetString("acum8med")) * 100));
-                    PlayerPrefs.SetInt("MiniHM", (int)(double.Parse(json.GetString("acum7med")) * 100));
+                    PlayerPrefs.SetInt("GrandHM", (int)(double.Parse(json.GetString("acum10med"), CultureInfo.InvariantCulture) * 100));
+                    PlayerPrefs.SetInt("MajorHM", (int)(double.Parse(json.GetString("acum9med"), CultureInfo.InvariantCulture) * 100));
+                    PlayerPrefs.SetInt("MinorHM", (int)(double.Parse(json.GetString("acum8med"), CultureInfo.InvariantCulture) * 100));
+                    PlayerPrefs.SetInt("MiniHM", (int)(double.Parse(json.GetString("acum7med"), CultureInfo.InvariantCulture) * 100));
 
                     Debug.LogError("Site Alterou parametro: ");
                     Debug.LogError("Anterior: " + this.lastversion + " atual: " + lastversion);
 
-                    this.dbase.SetAcum1Ini(double.Parse(json.GetString("acum1min")));
-                    this.dbase.SetAcum2Ini(double.Parse(json.GetString("acum2min")));
-                    this.dbase.SetAcum3Ini(double.Parse(json.GetString("acum3min")));
-                    this.dbase.SetAcum4Ini(double.Parse(json.GetString("acum4min")));
+                    this.dbase.SetAcum1Ini(double.Parse(json.GetString("acum1min"), CultureInfo.InvariantCulture));
+                    this.dbase.SetAcum2Ini(double.Parse(json.GetString("acum2min"), CultureInfo.InvariantCulture));
+                    this.dbase.SetAcum3Ini(double.Parse(json.GetString("acum3min"), CultureInfo.InvariantCulture));
+                    this.dbase.SetAcum4Ini(double.Parse(json.GetString("acum4min"), CultureInfo.InvariantCulture));
 
-                    this.dbase.SetAcum1Max(double.Parse(json.GetString("acum1max")));
-                    this.dbase.SetAcum2Max(double.Parse(json.GetString("acum2max")));
-                    this.dbase.SetAcum3Max(double.Parse(json.GetString("acum3max")));
-                    this.dbase.SetAcum4Max(double.Parse(json.GetString("acum4max")));
-                    this.dbase.SetAcumulado(4, double.Parse(json.GetString("acum5max")));
+                    this.dbase.SetAcum1Max(double.Parse(json.GetString("acum1max"), CultureInfo.InvariantCulture));
+                    this.dbase.SetAcum2Max(double.Parse(json.GetString("acum2max"), CultureInfo.InvariantCulture));
+                    this.dbase.SetAcum3Max(double.Parse(json.GetString("acum3max"), CultureInfo.InvariantCulture));
+                    this.dbase.SetAcum4Max(double.Parse(json.GetString("acum4max"), CultureInfo.InvariantCulture));
+                    this.dbase.SetAcumulado(4, double.Parse(json.GetString("acum5max"), CultureInfo.InvariantCulture));
 
-                    this.dbase.SetAcuPor(double.Parse(json.GetString("porcent_acumu")));
-                    this.dbase.SetAcum6Ini(double.Parse(json.GetString("acum6min")) * 100);
-                    this.dbase.setAcum6Max(double.Parse(json.GetString("acum6max")) * 100);
+                    this.dbase.SetAcuPor(double.Parse(json.GetString("porcent_acumu"), CultureInfo.InvariantCulture));
+                    this.dbase.SetAcum6Ini(double.Parse(json.GetString("acum6min"), CultureInfo.InvariantCulture) * 100);
+                    this.dbase.setAcum6Max(double.Parse(json.GetString("acum6max"), CultureInfo.InvariantCulture) * 100);
 
-                    PlayerPrefs.SetInt("GrandHMMin", (int)(double.Parse(json.GetString("acum10min")) * 100));
-                    PlayerPrefs.SetInt("MajorHMMin", (int)(double.Parse(json.GetString("acum9min")) * 100));
-                    PlayerPrefs.SetInt("MinorHMMin", (int)(double.Parse(json.GetString("acum8min")) * 100));
-                    PlayerPrefs.SetInt("MiniHMMin", (int)(double.Parse(json.GetString("acum7min")) * 100));
-                    PlayerPrefs.SetInt("GrandHMMax", (int)(double.Parse(json.GetString("acum10max")) * 100));
-                    PlayerPrefs.SetInt("MajorHMMax", (int)(double.Parse(json.GetString("acum9max")) * 100));
-                    PlayerPrefs.SetInt("MinorHMMax", (int)(double.Parse(json.GetString("acum8max")) * 100));
-                    PlayerPrefs.SetInt("MiniHMMax", (int)(double.Parse(json.GetString("acum7max")) * 100));
+                    PlayerPrefs.SetInt("GrandHMMin", (int)(double.Parse(json.GetString("acum10min"), CultureInfo.InvariantCulture) * 100));
+                    PlayerPrefs.SetInt("MajorHMMin", (int)(double.Parse(json.GetString("acum9min"), CultureInfo.InvariantCulture) * 100));
+                    PlayerPrefs.SetInt("MinorHMMin", (int)(double.Parse(json.GetString("acum8min"), CultureInfo.InvariantCulture) * 100));
+                    PlayerPrefs.SetInt("MiniHMMin", (int)(double.Parse(json.GetString("acum7min"), CultureInfo.InvariantCulture) * 100));
+                    PlayerPrefs.SetInt("GrandHMMax", (int)(double.Parse(json.GetString("acum10max"), CultureInfo.InvariantCulture) * 100));
+                    PlayerPrefs.SetInt("MajorHMMax", (int)(double.Parse(json.GetString("acum9max"), CultureInfo.InvariantCulture) * 100));
+                    PlayerPrefs.SetInt("MinorHMMax", (int)(double.Parse(json.GetString("acum8max"), CultureInfo.InvariantCulture) * 100));
+                    PlayerPrefs.SetInt("MiniHMMax", (int)(double.Parse(json.GetString("acum7max"), CultureInfo.InvariantCulture) * 100));
 
                     dbase.SetCentavosBingo(int.Parse(json.GetString("centavosbingo")));
                     this.dbase.SetMatematicaSlot(int.Parse(json.GetString("matematica_slot")));
@@ -2493,29 +2495,29 @@ public class Brinde : MonoBehaviour {
             int lastversion = int.Parse(txt2[0]);
             if (lastversion > this.lastversion)
             {
-                acumMin = double.Parse(txt2[4]);
-                acumMed = double.Parse(txt2[7]);
-                acumMax = double.Parse(txt2[10]);
-                acumMax2 = double.Parse(txt2[15]);
+                acumMin = double.Parse(txt2[4], CultureInfo.InvariantCulture);
+                acumMed = double.Parse(txt2[7], CultureInfo.InvariantCulture);
+                acumMax = double.Parse(txt2[10], CultureInfo.InvariantCulture);
+                acumMax2 = double.Parse(txt2[15], CultureInfo.InvariantCulture);
                 dbase.SetAcumulado(0, acumMin);
                 dbase.SetAcumulado(1, acumMed);
                 dbase.SetAcumulado(2, acumMax);
                 dbase.SetAcumulado(3, acumMax2);
                 atualizaTela();
             }
-            dbase.SetAcum1Ini(double.Parse(txt2[3]));
-            dbase.SetAcum2Ini(double.Parse(txt2[6]));
-            dbase.SetAcum3Ini(double.Parse(txt2[9]));
-            dbase.SetAcum4Ini(double.Parse(txt2[14]));
+            dbase.SetAcum1Ini(double.Parse(txt2[3], CultureInfo.InvariantCulture));
+            dbase.SetAcum2Ini(double.Parse(txt2[6], CultureInfo.InvariantCulture));
+            dbase.SetAcum3Ini(double.Parse(txt2[9], CultureInfo.InvariantCulture));
+            dbase.SetAcum4Ini(double.Parse(txt2[14], CultureInfo.InvariantCulture));
 
-            dbase.SetAcum1Max(double.Parse(txt2[5]));
-            dbase.SetAcum2Max(double.Parse(txt2[8]));
-            dbase.SetAcum3Max(double.Parse(txt2[11]));
-            dbase.SetAcum4Max(double.Parse(txt2[16]));
-            dbase.SetAcumulado(4, double.Parse(txt2[19]));
+            dbase.SetAcum1Max(double.Parse(txt2[5], CultureInfo.InvariantCulture));
+            dbase.SetAcum2Max(double.Parse(txt2[8], CultureInfo.InvariantCulture));
+            dbase.SetAcum3Max(double.Parse(txt2[11], CultureInfo.InvariantCulture));
+            dbase.SetAcum4Max(double.Parse(txt2[16], CultureInfo.InvariantCulture));
+            dbase.SetAcumulado(4, double.Parse(txt2[19], CultureInfo.InvariantCulture));
 
 
-            dbase.SetAcuPor(double.Parse(txt2[12]));
+            dbase.SetAcuPor(double.Parse(txt2[12], CultureInfo.InvariantCulture));
 
             bool modified = (dbase.dificul() != int.Parse(txt2[1]));
             bool modifiedp = (int.Parse(txt2[29]) == 1);
