@@ -196,7 +196,9 @@ public class RouletteGame : MonoBehaviour
         yield return request.Send();
         if (request.Response != null)
         {
-            JSON jsonAdvice = JSON.ParseString(request.Response.DataAsText.Trim());
+            JSON jsonAdvice = null;
+            try { jsonAdvice = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+            if (jsonAdvice == null) { canDescr = false; canCobrar = false; yield break; }
             if (tipo == 0)
             {
                 if (!jsonAdvice.ContainsKey("success"))
@@ -357,11 +359,11 @@ public class RouletteGame : MonoBehaviour
 
                         if (siteVersion > lastversion)
                         {
-                            acum1 = Double.Parse(jsonAdvice.GetString("acum1med"));
-                            acum2 = Double.Parse(jsonAdvice.GetString("acum2med"));
-                            acum3 = Double.Parse(jsonAdvice.GetString("acum3med"));
-                            acum4 = Double.Parse(jsonAdvice.GetString("acum4med"));
-                            acum6 = Double.Parse(jsonAdvice.GetString("acum6med"));
+                            acum1 = Double.Parse(jsonAdvice.GetString("acum1med"), CultureInfo.InvariantCulture);
+                            acum2 = Double.Parse(jsonAdvice.GetString("acum2med"), CultureInfo.InvariantCulture);
+                            acum3 = Double.Parse(jsonAdvice.GetString("acum3med"), CultureInfo.InvariantCulture);
+                            acum4 = Double.Parse(jsonAdvice.GetString("acum4med"), CultureInfo.InvariantCulture);
+                            acum6 = Double.Parse(jsonAdvice.GetString("acum6med"), CultureInfo.InvariantCulture);
 
                             db.SetAcumulado(0, acum1);
                             db.SetAcumulado(1, acum2);
@@ -369,35 +371,35 @@ public class RouletteGame : MonoBehaviour
                             db.SetAcumulado(3, acum4);
                             db.SetAcumulado(5, acum6 * 100);
 
-                            PlayerPrefs.SetInt("GrandHM", (int)(Double.Parse(jsonAdvice.GetString("acum10med")) * 100));
-                            PlayerPrefs.SetInt("MajorHM", (int)(Double.Parse(jsonAdvice.GetString("acum9med")) * 100));
-                            PlayerPrefs.SetInt("MinorHM", (int)(Double.Parse(jsonAdvice.GetString("acum8med")) * 100));
-                            PlayerPrefs.SetInt("MiniHM", (int)(Double.Parse(jsonAdvice.GetString("acum7med")) * 100));
+                            PlayerPrefs.SetInt("GrandHM", (int)(Double.Parse(jsonAdvice.GetString("acum10med"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MajorHM", (int)(Double.Parse(jsonAdvice.GetString("acum9med"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MinorHM", (int)(Double.Parse(jsonAdvice.GetString("acum8med"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MiniHM", (int)(Double.Parse(jsonAdvice.GetString("acum7med"), CultureInfo.InvariantCulture) * 100));
                             Debug.LogError("Site Alterou parametro: ");
                             Debug.LogError("Anterior: " + lastversion + " atual: " + siteVersion);
 
-                            db.SetAcum1Ini(Double.Parse(jsonAdvice.GetString("acum1min")));
-                            db.SetAcum2Ini(Double.Parse(jsonAdvice.GetString("acum2min")));
-                            db.SetAcum3Ini(Double.Parse(jsonAdvice.GetString("acum3min")));
-                            db.SetAcum4Ini(Double.Parse(jsonAdvice.GetString("acum4min")));
-                            db.SetAcum1Max(Double.Parse(jsonAdvice.GetString("acum1max")));
-                            db.SetAcum2Max(Double.Parse(jsonAdvice.GetString("acum2max")));
-                            db.SetAcum3Max(Double.Parse(jsonAdvice.GetString("acum3max")));
-                            db.SetAcum4Max(Double.Parse(jsonAdvice.GetString("acum4max")));
-                            db.SetAcumulado(4, Double.Parse(jsonAdvice.GetString("acum5max")));
-                            db.SetAcuPor(Double.Parse(jsonAdvice.GetString("porcent_acumu")));
-                            db.SetAcum6Ini(Double.Parse(jsonAdvice.GetString("acum6min")) * 100);
-                            db.setAcum6Max(Double.Parse(jsonAdvice.GetString("acum6max")) * 100);
+                            db.SetAcum1Ini(Double.Parse(jsonAdvice.GetString("acum1min"), CultureInfo.InvariantCulture));
+                            db.SetAcum2Ini(Double.Parse(jsonAdvice.GetString("acum2min"), CultureInfo.InvariantCulture));
+                            db.SetAcum3Ini(Double.Parse(jsonAdvice.GetString("acum3min"), CultureInfo.InvariantCulture));
+                            db.SetAcum4Ini(Double.Parse(jsonAdvice.GetString("acum4min"), CultureInfo.InvariantCulture));
+                            db.SetAcum1Max(Double.Parse(jsonAdvice.GetString("acum1max"), CultureInfo.InvariantCulture));
+                            db.SetAcum2Max(Double.Parse(jsonAdvice.GetString("acum2max"), CultureInfo.InvariantCulture));
+                            db.SetAcum3Max(Double.Parse(jsonAdvice.GetString("acum3max"), CultureInfo.InvariantCulture));
+                            db.SetAcum4Max(Double.Parse(jsonAdvice.GetString("acum4max"), CultureInfo.InvariantCulture));
+                            db.SetAcumulado(4, Double.Parse(jsonAdvice.GetString("acum5max"), CultureInfo.InvariantCulture));
+                            db.SetAcuPor(Double.Parse(jsonAdvice.GetString("porcent_acumu"), CultureInfo.InvariantCulture));
+                            db.SetAcum6Ini(Double.Parse(jsonAdvice.GetString("acum6min"), CultureInfo.InvariantCulture) * 100);
+                            db.setAcum6Max(Double.Parse(jsonAdvice.GetString("acum6max"), CultureInfo.InvariantCulture) * 100);
 
-                            PlayerPrefs.SetInt("GrandHMMin", (int)(Double.Parse(jsonAdvice.GetString("acum10min")) * 100));
-                            PlayerPrefs.SetInt("MajorHMMin", (int)(Double.Parse(jsonAdvice.GetString("acum9min")) * 100));
-                            PlayerPrefs.SetInt("MinorHMMin", (int)(Double.Parse(jsonAdvice.GetString("acum8min")) * 100));
-                            PlayerPrefs.SetInt("MiniHMMin", (int)(Double.Parse(jsonAdvice.GetString("acum7min")) * 100));
+                            PlayerPrefs.SetInt("GrandHMMin", (int)(Double.Parse(jsonAdvice.GetString("acum10min"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MajorHMMin", (int)(Double.Parse(jsonAdvice.GetString("acum9min"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MinorHMMin", (int)(Double.Parse(jsonAdvice.GetString("acum8min"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MiniHMMin", (int)(Double.Parse(jsonAdvice.GetString("acum7min"), CultureInfo.InvariantCulture) * 100));
 
-                            PlayerPrefs.SetInt("GrandHMMax", (int)(Double.Parse(jsonAdvice.GetString("acum10max")) * 100));
-                            PlayerPrefs.SetInt("MajorHMMax", (int)(Double.Parse(jsonAdvice.GetString("acum9max")) * 100));
-                            PlayerPrefs.SetInt("MinorHMMax", (int)(Double.Parse(jsonAdvice.GetString("acum8max")) * 100));
-                            PlayerPrefs.SetInt("MiniHMMax", (int)(Double.Parse(jsonAdvice.GetString("acum7max")) * 100));
+                            PlayerPrefs.SetInt("GrandHMMax", (int)(Double.Parse(jsonAdvice.GetString("acum10max"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MajorHMMax", (int)(Double.Parse(jsonAdvice.GetString("acum9max"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MinorHMMax", (int)(Double.Parse(jsonAdvice.GetString("acum8max"), CultureInfo.InvariantCulture) * 100));
+                            PlayerPrefs.SetInt("MiniHMMax", (int)(Double.Parse(jsonAdvice.GetString("acum7max"), CultureInfo.InvariantCulture) * 100));
 
                             db.SetCentavosBingo(int.Parse(jsonAdvice.GetString("centavosbingo")));
                             db.SetMatematicaSlot(int.Parse(jsonAdvice.GetString("matematica_slot")));
@@ -566,8 +568,8 @@ public class RouletteGame : MonoBehaviour
     {
         while (true)
         {
-            string sTest = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + acum1 +
-                    "&acum2=" + acum2 + "&acum3=" + acum3 + "&acum4=" + acum4 + "&dispversion=" + lastversion
+            string sTest = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + acum1.ToString(CultureInfo.InvariantCulture) +
+                    "&acum2=" + acum2.ToString(CultureInfo.InvariantCulture) + "&acum3=" + acum3.ToString(CultureInfo.InvariantCulture) + "&acum4=" + acum4.ToString(CultureInfo.InvariantCulture) + "&dispversion=" + lastversion
                     + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
 
             var tRealTime = new HTTPRequest(new Uri(sTest));
