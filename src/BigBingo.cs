@@ -2367,7 +2367,14 @@ public partial class BigBingo : MonoBehaviour
         yield return request.Send();
         if (request.Response != null)
         {
-            Leguar.TotalJSON.JSON resMsg = Leguar.TotalJSON.JSON.ParseString(request.Response.DataAsText.Trim());
+            Leguar.TotalJSON.JSON resMsg = null;
+            try { resMsg = Leguar.TotalJSON.JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+            if (resMsg == null)
+            {
+                paymentDone = false;
+                cobrando = false;
+                yield break;
+            }
             if (an == 0)
             {
                 if (resMsg.ContainsKey("success"))
@@ -2434,10 +2441,11 @@ public partial class BigBingo : MonoBehaviour
 		{
 			GlobalDatabase.MarcaOrigemSaida("site");
 			helpScr.SetActive (false);
-			if (showhelp == false && Ganho <= 0 && livre && LockCheck.instance.sPgt == false) {
+			if (showhelp == false && Ganho <= 0 && livre && (LockCheck.instance == null || LockCheck.instance.sPgt == false)) {
 				server.resetValor();
 				RetirarPagamento ();
-			} else if (showhelp == false && Ganho <= 0 && livre && LockCheck.instance.sPgt == true) {
+			} else if (showhelp == false && Ganho <= 0 && livre && LockCheck.instance != null && LockCheck.instance.sPgt == true) {
+				server.resetValor();
 				servidores.CashOut ();	
 				Creditos = 0;
 				GetDbValues ();
