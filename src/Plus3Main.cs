@@ -299,7 +299,13 @@ public partial class Plus3Main : MonoBehaviour
         yield return request.Send();
         if (request.Response != null) {
             // The response is trimmed before parsing.
-            JSON json = JSON.ParseString(request.Response.DataAsText.Trim());
+            JSON json = null;
+            try { json = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+            if (json == null) {
+                this.descreditado = false;
+                this.cobrando = false;
+                yield break;
+            }
             if (tipo == 0) {
                 if (json.ContainsKey("success")) {
                     this.descreditado = json.GetInt("success") == 1 && json.GetString("msg") == "Descreditado";
@@ -1726,6 +1732,10 @@ public partial class Plus3Main : MonoBehaviour
             if (sPgt) {
                 sPgt = false;
                 pgtScreen.SetActive(sPgt);
+                cliques = 0;
+                pagamentoSolicitado = false;
+                LiberaBotoes();
+                ((Button)btnTurbo.GetComponent("Button")).interactable = true;
             }
             // Only whole credits are added. For example, 150 with coin 100 adds 1 credit, while
             // the full 150 goes to the database.
@@ -1746,6 +1756,7 @@ public partial class Plus3Main : MonoBehaviour
             pagamentoSolicitado = true;
             cobrando = true;
             RetirarPagamento();
+            if (!sPgt) { pagamentoSolicitado = false; cobrando = false; }
         }
     }
     void cancelarPagamento()
@@ -1753,6 +1764,9 @@ public partial class Plus3Main : MonoBehaviour
         cliques = 0;
         sPgt = false;
         pgtScreen.SetActive(sPgt);
+            pagamentoSolicitado = false;
+            LiberaBotoes();
+            ((Button)btnTurbo.GetComponent("Button")).interactable = true;
     }
     public void RetirarPagamento()
     {
