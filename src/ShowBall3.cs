@@ -301,7 +301,14 @@ public partial class ShowBall3 : MonoBehaviour
         yield return request.Send();
         if (request.Response != null)
         {
-            JSON json = JSON.ParseString(request.Response.DataAsText.Trim());
+            JSON json = null;
+            try { json = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+            if (json == null)
+            {
+                descreditado = false;
+                cobrando = false;
+                yield break;
+            }
             // Type 0: only a success of 1 with the message "Descreditado" marks the device as
             // debited. Every other reply, including a missing key, clears the flag.
             if (type == 0)
@@ -1435,6 +1442,7 @@ public partial class ShowBall3 : MonoBehaviour
             }
             else if (!autoAtivo && premio <= 0 && prontoSorteio && EmPagamento)
             {
+                server.resetValor();
                 dbase.CashOut();
                 creditos = 0;
                 GetDbValues();
@@ -2013,6 +2021,10 @@ public partial class ShowBall3 : MonoBehaviour
             {
                 sPgt = false;
                 pgtScreen.SetActive(sPgt);
+                cliques = 0;
+                pedidoPagamento = false;
+                ativaBotoes();
+                btnTurbo.GetComponent<Button>().interactable = true;
             }
             // Credits are the pending amount divided by the coin value, rounded down. The database
             // records the undivided amount with source 1.
@@ -2036,6 +2048,7 @@ public partial class ShowBall3 : MonoBehaviour
             pedidoPagamento = true;
             cobrando = true;
             RetirarPagamento();
+            if (!sPgt) { pedidoPagamento = false; cobrando = false; }
         }
     }
 
@@ -2044,6 +2057,9 @@ public partial class ShowBall3 : MonoBehaviour
         cliques = 0;
         sPgt = false;
         pgtScreen.SetActive(sPgt);
+            pedidoPagamento = false;
+            ativaBotoes();
+            btnTurbo.GetComponent<Button>().interactable = true;
     }
 
     /// <summary>
