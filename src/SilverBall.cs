@@ -208,7 +208,14 @@ public partial class SilverBall : MonoBehaviour
 		yield return request.Send();
 		if (request.Response != null)
 		{
-			JSON json = JSON.ParseString(request.Response.DataAsText.Trim());
+			JSON json = null;
+			try { json = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
+			if (json == null)
+			{
+				debitedOnServer = false;
+				paymentPending = false;
+				yield break;
+			}
 			if (tipo == 0)
 			{
 				if (json.ContainsKey("success"))
@@ -846,13 +853,14 @@ public partial class SilverBall : MonoBehaviour
 			helpScr.SetActive(value: false);
 			// A cash-out request is handled only with no autoplay and no pending prize; if the
 			// lock is active, credits are cleared directly without the debit step.
-			if (!autoPlay && premio <= 0 && canPlay && !LockCheck.instance.sPgt)
+			if (!autoPlay && premio <= 0 && canPlay && (LockCheck.instance == null || !LockCheck.instance.sPgt))
 			{
 				server.resetValor();
 				RetirarPagamento();
 			}
-			else if (!autoPlay && premio <= 0 && canPlay && LockCheck.instance.sPgt)
+			else if (!autoPlay && premio <= 0 && canPlay && LockCheck.instance != null && LockCheck.instance.sPgt)
 			{
+				server.resetValor();
 				database.CashOut();
 				creditos = 0;
 				GetDbValues();
@@ -1082,6 +1090,10 @@ public partial class SilverBall : MonoBehaviour
 			{
 				sPgt = false;
 				pgtScreen.SetActive(sPgt);
+				cliques = 0;
+				paymentRequested = false;
+				UnlockButtons();
+				btnTurbo.GetComponent<Button>().interactable = true;
 			}
 			// Credits are kept in game units while pendingCredit is raw value, so it is divided by
 			// CurrentGameCoin; integer division drops any remainder, e.g. 150 with a coin of 100
@@ -1381,6 +1393,7 @@ public partial class SilverBall : MonoBehaviour
 				paymentPending = true;
 				paymentRequested = true;
 				RetirarPagamento();
+				if (!sPgt) { paymentPending = false; paymentRequested = false; }
 			}
 		}
 	}
@@ -1390,6 +1403,9 @@ public partial class SilverBall : MonoBehaviour
 		cliques = 0;
 		sPgt = false;
 		pgtScreen.SetActive(sPgt);
+			paymentRequested = false;
+			UnlockButtons();
+			btnTurbo.GetComponent<Button>().interactable = true;
 	}
 
 	public void RetirarPagamento()
