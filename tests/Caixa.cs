@@ -63,5 +63,16 @@ public static class Caixa
         Assert.Equal(0, Valor(k.Show(), rotulo));
         k.WaitUntil(() => k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev) >= 6);
         Assert.Equal(6, k.Server.State.Cobrancas.Count(c => c.DeviceId == Dev));
+
+        // Clicks on COBRAR with no credit open nothing and leave it working once credit comes in.
+        for (int i = 0; i < 3; i++) k.Send("call Button.OnSubmit");
+        Assert.DoesNotContain("pgtCredito:", k.Show());
+        k.Send("key P");
+        k.Send("wait 2");
+        for (int i = 0; i < 3 && !k.Show().Contains("pgtCredito:"); i++) k.Send("call Button.OnSubmit");
+        Assert.Contains("pgtCredito: Créditos: 100", k.Show());
+        k.Send("key R");
+        k.Send("wait 1");
+        Assert.Equal(0, Valor(k.Show(), rotulo));
     }
 }

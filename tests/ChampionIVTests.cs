@@ -90,6 +90,9 @@ public class ChampionIVTests
             Assert.Contains("SEM CRÉDITOS", tela);
             Assert.DoesNotContain("lblAuto: AUTO", tela);
             Assert.True(Valor(tela, "txtCreditos") < 40);
+            // the cards work again once auto play has stopped
+            k.Send("click btnCartela0");
+            Assert.Contains("txtAposta: 30", k.Show());
             k.Send("wait 3");
             k.WaitUntil(k.LastPlayLogReceived);
             Assert.Contains(k.Server.State.PlayLogs, l => l.Jogo == "ChampionIV" && l.Auto && l.Aposta == 40);

@@ -91,6 +91,25 @@ public class FaraoTests : NinetyBallBingoTests
     }
 
     [Fact]
+    public void CreditKeyedInWithThePayScreenOpenClosesItAndCobrarStillWorks()
+    {
+        using (var k = new Kiosk())
+        {
+            NoJogo(k);
+            k.Send("key P");
+            k.Send("wait 2");
+            for (int i = 0; i < 3; i++) k.Send("call Button.OnSubmit");
+            Assert.Contains("pgtCredito: Créditos: 100", k.Show());
+            // a coin, as the acceptor's pulses bring it
+            k.Send("call Farao.poeCredito 100");
+            k.Send("wait 2");
+            Assert.DoesNotContain("pgtCredito:", k.Show());
+            for (int i = 0; i < 3; i++) k.Send("call Button.OnSubmit");
+            Assert.Contains("pgtCredito: Créditos: 200", k.Show());
+        }
+    }
+
+    [Fact]
     public void CreditsComeInFromTheKeyboardTheSiteAndPixAndGoOutByClicksKeyPasswordSiteAndLockCheck()
     {
         using (var k = new Kiosk())

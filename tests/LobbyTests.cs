@@ -129,6 +129,25 @@ public class LobbyTests
             k.WaitUntil(() => k.Server.State.Cobrancas.Count >= 2 && k.Server.State.CreditNotes.Any(n => n.Tipo == 9));
             Assert.Equal(new[] { 0, 1 }, k.Server.State.Cobrancas.Select(c => c.Tipo).ToArray());
             Assert.Contains(k.Server.State.CreditNotes, n => n.Tipo == 9 && n.Valor == 500);
+
+            // Clicks on pay with no credit open nothing and leave it working once credit comes in.
+            for (int i = 0; i < 3; i++) k.Send("call GameList.clickPGT");
+            Assert.DoesNotContain("pgt_Credito", k.Show());
+            k.Send("key Alpha3");
+            for (int i = 0; i < 3 && !k.Show().Contains("pgt_Credito"); i++) k.Send("call GameList.clickPGT");
+            Assert.Contains("pgt_Credito: Créditos: 500", k.WaitFor("pgt_Credito"));
+        }
+    }
+
+    [Fact]
+    public void AClubWithFewerGamesThanTheLobbyHasStillGetsItsMenu()
+    {
+        using (var k = new Kiosk())
+        {
+            k.Server.State.JogosDoClube = 3;
+            k.Server.State.Update(Dev, d => d.Games = new List<int> { 0, 2 });
+            string screen = Lobby(k).Show();
+            Assert.Contains("lblJogo: Classico", screen);
         }
     }
 

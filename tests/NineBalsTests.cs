@@ -24,4 +24,22 @@ public class NineBalsTests : NinetyBallBingoTests
     {
         using (var k = new Kiosk()) CreditosEntramESaem(k);
     }
+
+    [Fact]
+    public void KeyRDuringADrawNeitherOpensThePayScreenNorPays()
+    {
+        using (var k = new Kiosk())
+        {
+            NoJogo(k);
+            k.Send("key P");
+            k.Send("wait 2");
+            k.Send("key B");
+            k.Send("wait 0.2");
+            k.Send("key R");
+            k.Send("key R");
+            string tela = k.Show();
+            Assert.DoesNotContain("pgtCredito:", tela);
+            Assert.Contains(CreditoNaTela(96), tela);
+        }
+    }
 }

@@ -231,6 +231,10 @@ public class OperatorTests
             k.Send("call CfgAutoGen.cDn");
             string screen = k.Show();
             Assert.Contains("txtQntBolasExtras: 4", screen);
+            // one more down with "all" already off, then "all" ticked: the count goes to the maximum
+            k.Send("call CfgAutoGen.cDn");
+            k.Send("call CfgAutoGen.togleMax True");
+            Assert.Contains("txtQntBolasExtras: 5", k.Show());
             Assert.Contains("txtVer: 1.5.0-", screen);
             Assert.DoesNotContain("txtVersao", screen);
             Assert.DoesNotContain("TVM", screen);
