@@ -156,7 +156,7 @@ namespace DordaVik {
                 var n = i;
                 var r = rands[i];
                 // The randomize field is a percent turned into a fraction: 10 becomes 0.1.
-                par.Add(done => SlotsG[n].ehk(this.mainRotateType, this.inRotType, this.outRotType, this.mainRotateTime,
+                par.Add(done => SlotsG[n].Begin(this.mainRotateType, this.inRotType, this.outRotType, this.mainRotateTime,
                 this.mainRotateTimeRandomize / 100f, this.inRotTime, this.outRotTime, this.inRotAngle, this.outRotAngle, r, done));
             }
             par.Start(a);
@@ -351,8 +351,8 @@ namespace DordaVik {
         bool verificarLinha1() {
             bool ret = 
 
-            SlotsG[0].RayCasters[1].GetSymbol().eiv().name == SlotsG[1].RayCasters[1].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[1].GetSymbol().eiv().name == SlotsG[2].RayCasters[1].GetSymbol().eiv().name;
+            SlotsG[0].RayCasters[1].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[1].GetSymbol().GetSprite().name;
 
             return ret;
         }
@@ -366,8 +366,8 @@ namespace DordaVik {
             bool ret = 
             false;
 
-            if(SlotsG[0].RayCasters[1].GetSymbol().eiv().name == slots[4].fig.sprite.name &&
-            slots[4].fig.sprite.name == SlotsG[2].RayCasters[1].GetSymbol().eiv().name) {
+            if(SlotsG[0].RayCasters[1].GetSymbol().GetSprite().name == slots[4].fig.sprite.name &&
+            slots[4].fig.sprite.name == SlotsG[2].RayCasters[1].GetSymbol().GetSprite().name) {
                 ret = true;
             }
 
@@ -378,18 +378,18 @@ namespace DordaVik {
             bool ret = 
             false;
 
-            if(slots[0].fig.sprite.name == SlotsG[1].RayCasters[0].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[0].GetSymbol().eiv().name == slots[2].fig.sprite.name) {
+            if(slots[0].fig.sprite.name == SlotsG[1].RayCasters[0].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[0].GetSymbol().GetSprite().name == slots[2].fig.sprite.name) {
                 ret = true;
             }
 
-            if(slots[0].fig.sprite.name == SlotsG[1].RayCasters[0].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[0].GetSymbol().eiv().name == SlotsG[2].RayCasters[0].GetSymbol().eiv().name) {
+            if(slots[0].fig.sprite.name == SlotsG[1].RayCasters[0].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[0].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[0].GetSymbol().GetSprite().name) {
                 ret = true;
             }
 
-            if(SlotsG[0].RayCasters[0].GetSymbol().eiv().name == SlotsG[1].RayCasters[0].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[0].GetSymbol().eiv().name == slots[2].fig.sprite.name) {
+            if(SlotsG[0].RayCasters[0].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[0].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[0].GetSymbol().GetSprite().name == slots[2].fig.sprite.name) {
                 ret = true;
             }
 
@@ -400,18 +400,18 @@ namespace DordaVik {
             bool ret = 
             false;
 
-            if(slots[6].fig.sprite.name == SlotsG[1].RayCasters[2].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[2].GetSymbol().eiv().name == slots[8].fig.sprite.name) {
+            if(slots[6].fig.sprite.name == SlotsG[1].RayCasters[2].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[2].GetSymbol().GetSprite().name == slots[8].fig.sprite.name) {
                 ret = true;
             }
 
-            if(slots[6].fig.sprite.name == SlotsG[1].RayCasters[2].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[2].GetSymbol().eiv().name == SlotsG[2].RayCasters[2].GetSymbol().eiv().name) {
+            if(slots[6].fig.sprite.name == SlotsG[1].RayCasters[2].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[2].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[2].GetSymbol().GetSprite().name) {
                 ret = true;
             }
 
-            if(SlotsG[0].RayCasters[2].GetSymbol().eiv().name == SlotsG[1].RayCasters[2].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[2].GetSymbol().eiv().name == slots[8].fig.sprite.name) {
+            if(SlotsG[0].RayCasters[2].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[2].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[2].GetSymbol().GetSprite().name == slots[8].fig.sprite.name) {
                 ret = true;
             }
 
@@ -426,33 +426,33 @@ namespace DordaVik {
             bool ret = 
             false;
 
-            if(slots[0].fig.sprite.name == SlotsG[1].RayCasters[1].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[1].GetSymbol().eiv().name == slots[8].fig.sprite.name) {
+            if(slots[0].fig.sprite.name == SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name == slots[8].fig.sprite.name) {
                 ret = true;
             }
 
-            if(slots[0].fig.sprite.name == SlotsG[1].RayCasters[1].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[1].GetSymbol().eiv().name == SlotsG[2].RayCasters[2].GetSymbol().eiv().name) {
+            if(slots[0].fig.sprite.name == SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[2].GetSymbol().GetSprite().name) {
                 ret = true;
             }
 
-            if(SlotsG[0].RayCasters[0].GetSymbol().eiv().name == SlotsG[1].RayCasters[1].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[1].GetSymbol().eiv().name == slots[8].fig.sprite.name) {
+            if(SlotsG[0].RayCasters[0].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name == slots[8].fig.sprite.name) {
                 ret = true;
             }
 
             if(slots[0].fig.sprite.name == slots[4].fig.sprite.name &&
-            slots[4].fig.sprite.name == SlotsG[2].RayCasters[2].GetSymbol().eiv().name) {
+            slots[4].fig.sprite.name == SlotsG[2].RayCasters[2].GetSymbol().GetSprite().name) {
                 ret = true;
             }
 
-            if(SlotsG[0].RayCasters[0].GetSymbol().eiv().name == slots[4].fig.sprite.name &&
+            if(SlotsG[0].RayCasters[0].GetSymbol().GetSprite().name == slots[4].fig.sprite.name &&
             slots[4].fig.sprite.name == slots[8].fig.sprite.name) {
                 ret = true;
             }
 
-            if(SlotsG[0].RayCasters[0].GetSymbol().eiv().name == slots[4].fig.sprite.name &&
-            slots[4].fig.sprite.name == SlotsG[2].RayCasters[2].GetSymbol().eiv().name) {
+            if(SlotsG[0].RayCasters[0].GetSymbol().GetSprite().name == slots[4].fig.sprite.name &&
+            slots[4].fig.sprite.name == SlotsG[2].RayCasters[2].GetSymbol().GetSprite().name) {
                 ret = true;
             }
 
@@ -463,33 +463,33 @@ namespace DordaVik {
             bool ret = 
             false;
 
-            if(slots[2].fig.sprite.name == SlotsG[1].RayCasters[1].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[1].GetSymbol().eiv().name == slots[6].fig.sprite.name) {
+            if(slots[2].fig.sprite.name == SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name == slots[6].fig.sprite.name) {
                 ret = true;
             }
 
-            if(slots[2].fig.sprite.name == SlotsG[1].RayCasters[1].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[1].GetSymbol().eiv().name == SlotsG[0].RayCasters[2].GetSymbol().eiv().name) {
+            if(slots[2].fig.sprite.name == SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name == SlotsG[0].RayCasters[2].GetSymbol().GetSprite().name) {
                 ret = true;
             }
 
-            if(SlotsG[2].RayCasters[0].GetSymbol().eiv().name == SlotsG[1].RayCasters[1].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[1].GetSymbol().eiv().name == slots[6].fig.sprite.name) {
+            if(SlotsG[2].RayCasters[0].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name == slots[6].fig.sprite.name) {
                 ret = true;
             }
 
             if(slots[2].fig.sprite.name == slots[4].fig.sprite.name &&
-            slots[4].fig.sprite.name == SlotsG[0].RayCasters[2].GetSymbol().eiv().name) {
+            slots[4].fig.sprite.name == SlotsG[0].RayCasters[2].GetSymbol().GetSprite().name) {
                 ret = true;
             }
 
-            if(SlotsG[2].RayCasters[0].GetSymbol().eiv().name == slots[4].fig.sprite.name &&
+            if(SlotsG[2].RayCasters[0].GetSymbol().GetSprite().name == slots[4].fig.sprite.name &&
             slots[4].fig.sprite.name == slots[6].fig.sprite.name) {
                 ret = true;
             }
 
-            if(SlotsG[2].RayCasters[0].GetSymbol().eiv().name == slots[4].fig.sprite.name &&
-            slots[4].fig.sprite.name == SlotsG[0].RayCasters[2].GetSymbol().eiv().name) {
+            if(SlotsG[2].RayCasters[0].GetSymbol().GetSprite().name == slots[4].fig.sprite.name &&
+            slots[4].fig.sprite.name == SlotsG[0].RayCasters[2].GetSymbol().GetSprite().name) {
                 ret = true;
             }
 
@@ -499,8 +499,8 @@ namespace DordaVik {
         bool verificarLinha2() {
             bool ret = 
 
-            SlotsG[0].RayCasters[0].GetSymbol().eiv().name == SlotsG[1].RayCasters[0].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[0].GetSymbol().eiv().name == SlotsG[2].RayCasters[0].GetSymbol().eiv().name;
+            SlotsG[0].RayCasters[0].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[0].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[0].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[0].GetSymbol().GetSprite().name;
 
             return ret;
         }
@@ -508,8 +508,8 @@ namespace DordaVik {
         bool verificarLinha3() {
             bool ret = 
 
-            SlotsG[0].RayCasters[2].GetSymbol().eiv().name == SlotsG[1].RayCasters[2].GetSymbol().eiv().name &&
-            SlotsG[1].RayCasters[2].GetSymbol().eiv().name == SlotsG[2].RayCasters[2].GetSymbol().eiv().name;
+            SlotsG[0].RayCasters[2].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[2].GetSymbol().GetSprite().name &&
+            SlotsG[1].RayCasters[2].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[2].GetSymbol().GetSprite().name;
 
             return ret;
         }
@@ -521,8 +521,8 @@ namespace DordaVik {
         bool verificarLinha4() {
             bool ret = 
 
-            SlotsG[0].RayCasters[0].GetSymbol().eiv().name == SlotsG[1].RayCasters[1].GetSymbol().eiv().name &&
-            SlotsG[0].RayCasters[0].GetSymbol().eiv().name == SlotsG[2].RayCasters[2].GetSymbol().eiv().name;
+            SlotsG[0].RayCasters[0].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name &&
+            SlotsG[0].RayCasters[0].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[2].GetSymbol().GetSprite().name;
 
             return ret;
         }
@@ -530,8 +530,8 @@ namespace DordaVik {
         bool verificarLinha5() {
             bool ret = 
 
-            SlotsG[0].RayCasters[2].GetSymbol().eiv().name == SlotsG[1].RayCasters[1].GetSymbol().eiv().name &&
-            SlotsG[0].RayCasters[2].GetSymbol().eiv().name == SlotsG[2].RayCasters[0].GetSymbol().eiv().name;
+            SlotsG[0].RayCasters[2].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name &&
+            SlotsG[0].RayCasters[2].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[0].GetSymbol().GetSprite().name;
 
             return ret;
         }
@@ -586,7 +586,7 @@ namespace DordaVik {
                 var data = new Jaltalor.ReelData(reel.symbOrder);
                 reels[j++] = data;
 
-                reel.ehj(slotIconsFake, slotTilesCount, tilePrefab);
+                reel.Initialize(slotIconsFake, slotTilesCount, tilePrefab);
             }
 
             if(rID == 0) {
@@ -698,7 +698,7 @@ namespace DordaVik {
             {
                 var n = i;
                 var r = rands[i];
-                par.Add(done => SlotsG[n].ehk(this.mainRotateType, Jaltalor.EaseAnim.EaseLinear, Jaltalor.EaseAnim.EaseLinear, 2.6f,
+                par.Add(done => SlotsG[n].Begin(this.mainRotateType, Jaltalor.EaseAnim.EaseLinear, Jaltalor.EaseAnim.EaseLinear, 2.6f,
                 0, this.inRotTime, this.outRotTime, this.inRotAngle, this.outRotAngle, r, done));
             }
             par.Start(a);

@@ -8,7 +8,6 @@ namespace Jaltalor
     /// <summary>
     /// Um rolo: a ordem dos simbolos (symbOrder), as casas visiveis (RayCasters, [0] embaixo) e o giro.
     /// Na posicao p a casa k mostra symbOrder[(p + k) % n], como o sorteio da SlotController le.
-    /// ehj e ehk sao os nomes curtos de Initialize e Begin usados pelo bonus.
     /// </summary>
     public class SlotGroupBehavior : MonoBehaviour
     {
@@ -37,11 +36,6 @@ namespace Jaltalor
             for (int p = 0; p < n; p++)
                 triples.Add(new Triple(new int[] { symbOrder[p], symbOrder[(p + 1) % n], symbOrder[(p + 2) % n] }, p));
             Mostra(currOrderPosition);
-        }
-
-        public void ehj(SlotIcon[] slotIcons, int tilesCount, GameObject tilePrefab)
-        {
-            Initialize(slotIcons, tilesCount, tilePrefab);
         }
 
         /// <summary>Troca os sprites dos icones (o bonus troca pelos do simbolo sorteado).</summary>
@@ -76,12 +70,6 @@ namespace Jaltalor
         {
             float tempo = inRotTime + mainRotTime * (1f + UnityEngine.Random.Range(-mainRotTimeRandomize, mainRotTimeRandomize)) + outRotTime;
             StartCoroutine(Gira(Mathf.Max(0f, tempo), nextOrderPosition, rotCallBack));
-        }
-
-        public void ehk(EaseAnim mainRotType, EaseAnim inRotType, EaseAnim outRotType, float mainRotTime, float mainRotTimeRandomize,
-            float inRotTime, float outRotTime, float inRotAngle, float outRotAngle, int nextOrderPosition, Action rotCallBack)
-        {
-            Begin(mainRotType, inRotType, outRotType, mainRotTime, mainRotTimeRandomize, inRotTime, outRotTime, inRotAngle, outRotAngle, nextOrderPosition, rotCallBack);
         }
 
         IEnumerator Gira(float tempo, int destino, Action fim)

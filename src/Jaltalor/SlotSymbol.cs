@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Jaltalor
 {
     /// <summary>
-    /// O simbolo que um RayCaster ve: o id do icone e o seu sprite (eiv).
+    /// O simbolo que um RayCaster ve: o id do icone e o seu sprite.
     /// </summary>
     public class SlotSymbol
     {
@@ -17,7 +17,7 @@ namespace Jaltalor
         }
 
         /// <summary>O sprite do icone (o nome do sprite e o nome do simbolo).</summary>
-        public Sprite eiv()
+        public Sprite GetSprite()
         {
             return sprite;
         }

@@ -1369,10 +1369,10 @@ namespace Panico
                 return;
             }
 
-            winController.hmi(false, false);
-            winController.hmn();
-            winController.hmm();
-            controls.hit();
+            winController.WinEffectsShow(false, false);
+            winController.WinShowCancel();
+            winController.ResetLineWinning();
+            controls.JPWinCancel();
 
             StopCoroutine(RunSlotsAsync());
 
@@ -1385,7 +1385,7 @@ namespace Panico
                 return;
             }
             
-            if (controls.hjc())
+            if (controls.ApplyFreeSpin())
             {
                 if (!isFreeSpin)
                 {
@@ -1497,7 +1497,7 @@ namespace Panico
 
             SetInputActivity(false);
 
-            winController.hml();
+            winController.HideAllLines();
 
             MSound.StopAllClip();
             MSound.PlayClip(delay: 0f, isLoop: true, clip: spinSound);
@@ -1527,10 +1527,10 @@ namespace Panico
             if (EndSpinEvent != null) EndSpinEvent();
             if (BeginWinCalcEvent != null) BeginWinCalcEvent();
 
-            winController.hmr();
+            winController.SearchWinSymbols();
             bool isJackpot = false, isAcumulado = false, isFreeSpins = false;
             winController.FindBonus();
-            if (winController.hmq(ref isJackpot, ref isAcumulado, ref jackPotType))
+            if (winController.HasAnyWin(ref isJackpot, ref isAcumulado, ref jackPotType))
             {
                 while ((bool)SlotEvents.Instance && SlotEvents.Instance.MiniGameStarted)
                 {
@@ -1542,7 +1542,7 @@ namespace Panico
                     yield return wfs0_1;
                 }
 
-                winController.hmi(winLineFlashing == WinLineFlashing.All, winSymbolParticles);
+                winController.WinEffectsShow(winLineFlashing == WinLineFlashing.All, winSymbolParticles);
                 while (!MGUI.HasNoPopUp)
                 {
                     yield return wfs0_1;
@@ -1554,13 +1554,13 @@ namespace Panico
                     MPlayer.SetWinCoinsCount(jackPotWinCoins);
                     if (controls.HasFreeSpin || controls.Auto)
                     {
-                        controls.hiu(jackPotWinCoins, jackPotType);
+                        controls.JPWinShow(jackPotWinCoins, jackPotType);
                         yield return new WaitForSeconds(5f);
-                        controls.hit();
+                        controls.JPWinCancel();
                     }
                     else
                     {
-                        controls.hiu(jackPotWinCoins, jackPotType);
+                        controls.JPWinShow(jackPotWinCoins, jackPotType);
                         yield return new WaitForSeconds(3f);
                     }
                     controls.SetJackPotCount(0, jackPotType);
@@ -1839,7 +1839,7 @@ namespace Panico
 
                 if (winController.HasBonus())
                 {
-                    winController.hmj(winLineFlashing, ga =>
+                    winController.WinSymbolShow(winLineFlashing, ga =>
                     {
                     }, () =>
                     {
@@ -1865,7 +1865,7 @@ namespace Panico
                 controls.Hold.disableAllHolds();
                 slotsRunned = false;
                 bool lineFinish = false;
-                winController.hmj(
+                winController.WinSymbolShow(
                                 winLineFlashing,
                                 wd =>
                                 {
@@ -2595,7 +2595,7 @@ namespace Panico
         public void CalcWin(List<Triple> triples, LineBehavior[] lines, ref int lw, ref int lc, ref int lm, ref int sw, ref int sc, ref int sm)
         {
             SetTriples(triples);
-            winController.hmu();
+            winController.SearchWinCalc();
             lw = winController.GetLineWinSpinsCalc();
             lc = winController.GetLineWinCoinsCalc();
             lm = winController.GetLinePayMultiplierCalc();
@@ -2788,7 +2788,7 @@ namespace Panico
         private void Calc()
         {
             LineBehavior[] lines = FindObjectsOfType<LineBehavior>();
-            winController.hmh();
+            winController.PrepareFullScreenCalc();
 
             Debug.Log("lines count: " + lines.Length);
             int linesCount = lines.Length;

@@ -8,7 +8,6 @@ namespace Panico
     /// <summary>
     /// Os controles do Panico: a aposta (aposta de linha vezes as linhas jogadas, de 1 a 13), o auto,
     /// as rodadas gratis e o hold; mostra aposta, linhas, ganho, auto e o premio do jackpot.
-    /// hit/hiu/hjc sao os nomes curtos que a SlotController chama.
     /// </summary>
     public class SlotControls : MonoBehaviour
     {
@@ -171,8 +170,8 @@ namespace Panico
             if (giros > 0) FreeSpins += giros;
         }
 
-        /// <summary>Usa uma rodada gratis, se houver (ApplyFreeSpin).</summary>
-        public bool hjc()
+        /// <summary>Usa uma rodada gratis, se houver.</summary>
+        public bool ApplyFreeSpin()
         {
             if (FreeSpins <= 0)
             {
@@ -197,16 +196,16 @@ namespace Panico
         {
         }
 
-        /// <summary>Mostra o premio do jackpot (JPWinShow).</summary>
-        public void hiu(int coins, JackPotType tipo)
+        /// <summary>Mostra o premio do jackpot.</summary>
+        public void JPWinShow(int coins, JackPotType tipo)
         {
             if (txtJackpotGanho == null) return;
             txtJackpotGanho.text = tipo.ToString().ToUpper() + " " + coins;
             txtJackpotGanho.gameObject.SetActive(true);
         }
 
-        /// <summary>Esconde o premio do jackpot (JPWinCancel).</summary>
-        public void hit()
+        /// <summary>Esconde o premio do jackpot.</summary>
+        public void JPWinCancel()
         {
             if (txtJackpotGanho != null)
                 txtJackpotGanho.gameObject.SetActive(false);

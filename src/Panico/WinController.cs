@@ -12,7 +12,6 @@ namespace Panico
     /// numa linha abrem o bonus (Bonus[0] = 0..2 o cemiterio, Bonus[1] = 3..5 o Frank, Bonus[2] = 6..8 as
     /// aboboras, pela quantidade 3, 4 ou 5); cinco Calices, Revolveres ou Marretas numa linha dao o
     /// acumulado (jackBonus[0..2]), no lugar do premio da linha.
-    /// hmr/hmq/hmi/hmj/hmn/hmm/hml/hmu/hmh sao os nomes curtos que a SlotController chama.
     /// </summary>
     public class WinController : MonoBehaviour
     {
@@ -110,8 +109,8 @@ namespace Panico
         #endregion
 
         #region busca
-        /// <summary>Procura os ganhos da tela (SearchWinSymbols).</summary>
-        public void hmr()
+        /// <summary>Procura os ganhos da tela.</summary>
+        public void SearchWinSymbols()
         {
             ganhos.Clear();
             scatterWin = null;
@@ -130,8 +129,8 @@ namespace Panico
             for (int k = 0; k < Bonus.Length && k < b.Length; k++) Bonus[k] = b[k];
         }
 
-        /// <summary>Ha ganho (linhas, bonus ou acumulado)? (HasAnyWinn)</summary>
-        public bool hmq(ref bool isJackpot, ref bool isAcumulado, ref JackPotType jp)
+        /// <summary>Ha ganho (linhas, bonus ou acumulado)?</summary>
+        public bool HasAnyWin(ref bool isJackpot, ref bool isAcumulado, ref JackPotType jp)
         {
             jp = JackPotType.None;
             isAcumulado = false;
@@ -166,8 +165,8 @@ namespace Panico
         #endregion
 
         #region mostrar
-        /// <summary>Acende as linhas ganhadoras (WinEffectsShow).</summary>
-        public void hmi(bool todas, bool particulas)
+        /// <summary>Acende as linhas ganhadoras.</summary>
+        public void WinEffectsShow(bool todas, bool particulas)
         {
             if (linesController == null) return;
             for (int i = 0; i < linesController.Lines.Count; i++)
@@ -179,14 +178,14 @@ namespace Panico
             }
         }
 
-        /// <summary>Para a mostra dos ganhos (WinShowCancel).</summary>
-        public void hmn()
+        /// <summary>Para a mostra dos ganhos.</summary>
+        public void WinShowCancel()
         {
             StopAllCoroutines();
         }
 
-        /// <summary>Esquece os ganhos da rodada anterior (ResetLineWinning).</summary>
-        public void hmm()
+        /// <summary>Esquece os ganhos da rodada anterior.</summary>
+        public void ResetLineWinning()
         {
             ganhos.Clear();
             scatterWin = null;
@@ -194,15 +193,15 @@ namespace Panico
             winSpins = 0;
         }
 
-        /// <summary>Apaga todas as linhas (HideAllLines).</summary>
-        public void hml()
+        /// <summary>Apaga todas as linhas.</summary>
+        public void HideAllLines()
         {
             if (linesController == null) return;
             foreach (LineBehavior l in linesController.Lines) l.ShowLine(false);
         }
 
-        /// <summary>Mostra cada ganho (uma linha de cada vez, ou todas) e chama fim no fim (WinSymbolShow).</summary>
-        public void hmj(WinLineFlashing modo, Action<WinData> aoMostrarLinha, Action aoMostrarMoedas, Action aoMostrarGiros, Action fim)
+        /// <summary>Mostra cada ganho (uma linha de cada vez, ou todas) e chama fim no fim.</summary>
+        public void WinSymbolShow(WinLineFlashing modo, Action<WinData> aoMostrarLinha, Action aoMostrarMoedas, Action aoMostrarGiros, Action fim)
         {
             StartCoroutine(MostraGanhos(modo, aoMostrarLinha, aoMostrarMoedas, aoMostrarGiros, fim));
         }
@@ -217,7 +216,7 @@ namespace Panico
                 if (aoMostrarLinha != null) aoMostrarLinha(w);
                 yield return new WaitForSeconds(tempoPorLinha);
             }
-            hmi(true, false);
+            WinEffectsShow(true, false);
             if (winCoins > 0 && aoMostrarMoedas != null) aoMostrarMoedas();
             if (winSpins > 0 && aoMostrarGiros != null) aoMostrarGiros();
             if (fim != null) fim();
@@ -240,14 +239,14 @@ namespace Panico
 
         #region calculo (tabela completa)
         /// <summary>Prepara o calculo da tela inteira (dev).</summary>
-        public void hmh()
+        public void PrepareFullScreenCalc()
         {
             if (linesController == null && SlotPlayer.Instance != null)
                 linesController = SlotPlayer.Instance.linesController;
         }
 
-        /// <summary>Calcula a tela sem mostrar (SearchWinCalc).</summary>
-        public void hmu()
+        /// <summary>Calcula a tela sem mostrar.</summary>
+        public void SearchWinCalc()
         {
             List<WinData> l = new List<WinData>();
             lineCoinsCalc = Avalia(Slot, linesController, Tela(), l, bonusSymbols, jackpotSymbols);
