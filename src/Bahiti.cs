@@ -395,7 +395,7 @@ public partial class Bahiti : MonoBehaviour
     bool teclaY;
     bool teclaN;
     bool enRiqueta;
-    bool isr;
+    bool rodadaRegistrada;
     bool pagandoPremio;
     bool primeiroReset = true;
     bool subiu;
@@ -590,7 +590,7 @@ public partial class Bahiti : MonoBehaviour
 
         var onerem = raffleManager.StartRaffle(price, cartelasAbertas);
         bolas = onerem.ToArray();
-        isr = false;
+        rodadaRegistrada = false;
         LogJogada.instance.initBingo(creditos, price, cartelasAtivas, bolas, l1sorteadas, l2sorteadas, l3sorteadas, l4sorteadas, cartelaAutoJogando, "Bahiti");
         iniciou = true;
         cb1.limpaCor();
@@ -1152,16 +1152,16 @@ public partial class Bahiti : MonoBehaviour
         Bolao.GetComponent<BolaoShowBall3>().showExtraOff(false);
         modoExtra = false;
         pnExtra.SetActive(modoExtra);
-        // The round is logged only once. isr and iniciou stop a second send after fastPay or
+        // The round is logged only once. rodadaRegistrada and iniciou stop a second send after fastPay or
         // MoedasPremio has already logged, and the first reset at startup sends nothing.
-        if (!isr && !primeiroReset)
+        if (!rodadaRegistrada && !primeiroReset)
         {
             // iacu holds cents, so dividing by 100 gives the currency value sent in the round log.
             double acumuladoReais = iacu / 100.0;
             if (iniciou)
             {
                 FechamentoRodada.Protegido("sendBingoLog", () => LogJogada.instance.sendBingoLog(cb1.Ganho(), cb2.Ganho(), cb3.Ganho(), cb4.Ganho(), premio, acumuladoReais, creditos + premio));
-                isr = true;
+                rodadaRegistrada = true;
                 iniciou = false;
             }
         }
@@ -1302,7 +1302,7 @@ public partial class Bahiti : MonoBehaviour
         if (iniciou)
         {
             FechamentoRodada.Protegido("sendBingoLog", () => LogJogada.instance.sendBingoLog(cb1.Ganho(), cb2.Ganho(), cb3.Ganho(), cb4.Ganho(), premio, acumuladoReais, creditos + premio));
-            isr = true;
+            rodadaRegistrada = true;
             iniciou = false;
         }
 
@@ -2412,7 +2412,7 @@ public partial class Bahiti : MonoBehaviour
         {
             double acumuladoReais = iacu / 100.0;
             FechamentoRodada.Protegido("sendBingoLog", () => LogJogada.instance.sendBingoLog(cb1.Ganho(), cb2.Ganho(), cb3.Ganho(), cb4.Ganho(), premio, acumuladoReais, creditos + premio));
-            isr = true;
+            rodadaRegistrada = true;
             iniciou = false;
         }
 

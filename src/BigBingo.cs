@@ -98,7 +98,7 @@ public partial class BigBingo : MonoBehaviour
 	List<int> letraN = new List<int>();
 	List<int> letraG = new List<int>();
 	List<List<int>> cartelas = new List<List<int>>();
-	CultureInfo aus = CultureInfo.CreateSpecificCulture("PT-BR");
+	CultureInfo ci = CultureInfo.CreateSpecificCulture("PT-BR");
 	string pais = "Brazil";
 
 	public GameObject pnExtra;
@@ -629,27 +629,27 @@ public partial class BigBingo : MonoBehaviour
 
 		if (pais == "Brazil")
 		{
-			aus = CultureInfo.CreateSpecificCulture("pt-BR");
+			ci = CultureInfo.CreateSpecificCulture("pt-BR");
 		}
 		else if (pais == "Portugal")
 		{
-			aus = CultureInfo.CreateSpecificCulture("pt-PT");
+			ci = CultureInfo.CreateSpecificCulture("pt-PT");
 		}
 		else if(pais == "Spain")
 		{
-			aus = CultureInfo.CreateSpecificCulture("es-ES");
+			ci = CultureInfo.CreateSpecificCulture("es-ES");
 		}
 		else if(pais == "France")
 		{
-			aus = CultureInfo.CreateSpecificCulture("fr-FR");
+			ci = CultureInfo.CreateSpecificCulture("fr-FR");
 		}
 		else if(pais == "England")
 		{
-			aus = CultureInfo.CreateSpecificCulture("en-GB");
+			ci = CultureInfo.CreateSpecificCulture("en-GB");
 		}
 		else if(pais == "Germany")
 		{
-			aus = CultureInfo.CreateSpecificCulture("de-DE");
+			ci = CultureInfo.CreateSpecificCulture("de-DE");
 		}
 
 		modo = modos.modo_espera;
@@ -1264,7 +1264,7 @@ public partial class BigBingo : MonoBehaviour
 	string msgAnterior = string.Empty;
 
 	void Update () {
-		txtJackpot.text = (JP/100d).ToString("c",aus);
+		txtJackpot.text = (JP/100d).ToString("c",ci);
 		txtCreditos.text = Creditos.ToString ();
         Shifts();
         StartCoroutine(onServer());
@@ -1272,17 +1272,17 @@ public partial class BigBingo : MonoBehaviour
 
     void shuffle(int[] a)
 	{
-		zed = true;
+		embaralhando = true;
 		for (int i = 0; i < a.Length; i++) {
 			int tempGO = a [i];
 			int randomIndex = UnityEngine.Random.Range (i, a.Length);
 			a [i] = a [randomIndex];
 			a [randomIndex] = tempGO;
 		}
-		zed = false;
+		embaralhando = false;
 	}
 
-	bool zed = false;
+	bool embaralhando = false;
 
 	public void Numera()
 	{
@@ -1322,7 +1322,7 @@ public partial class BigBingo : MonoBehaviour
 			db [i + 45] = zz [i + 45];
 		}
 		shuffle (db);
-		while (zed == true) {
+		while (embaralhando == true) {
 			yield return new WaitForSeconds (0.001f);
 		}
 		letraB.Sort ();
@@ -2334,7 +2334,7 @@ public partial class BigBingo : MonoBehaviour
 			pgtScreen.SetActive (sPgt);
 			pgtCredito.text = Idioma.Get("Credits") + ": " + Creditos.ToString();
 			float dinheiro = (float)Creditos* variaveis.CurrentGameCoin / 100f;
-			pgtDinheiro.text = dinheiro.ToString ("C",aus);
+			pgtDinheiro.text = dinheiro.ToString ("C",ci);
 			pgtDisp.text = Idioma.Get("Device") + ": " + server.dispositivo;
             StartCoroutine (EnviaCobranca (0));
 		} else {

@@ -13,18 +13,18 @@ public class CfgAutoGen : MonoBehaviour
     [System.NonSerialized]
     public int maxExtras;
 
-    private bool dsi;
+    private bool ignorarToggle;
 
     private void OnEnable()
     {
         txtQntBolasExtras.text = qntExtras.ToString();
         if (qntExtras == maxExtras) todas.isOn = true;
-        dsi = false;
+        ignorarToggle = false;
     }
 
     public void togleMax(bool a)
     {
-        if (dsi == false)
+        if (ignorarToggle == false)
         {
             if (a)
             {
@@ -40,14 +40,14 @@ public class CfgAutoGen : MonoBehaviour
         
         // The flag covers only one toggle callback; clearing it here lets the next user click on
         // the toggle apply again.
-        dsi = false;
+        ignorarToggle = false;
     }
 
     public void cUp()
     {
         // Raises the flag only when the toggle change below will fire togleMax, so that it leaves
         // the count alone instead of resetting it to the maximum or zero.
-        dsi = qntExtras >= maxExtras && !todas.isOn;
+        ignorarToggle = qntExtras >= maxExtras && !todas.isOn;
         if (qntExtras < maxExtras)
         {
             qntExtras++;
@@ -61,7 +61,7 @@ public class CfgAutoGen : MonoBehaviour
 
     public void cDn()
     {
-        dsi = false;
+        ignorarToggle = false;
         if (qntExtras > 0)
         {
             qntExtras--;
@@ -69,7 +69,7 @@ public class CfgAutoGen : MonoBehaviour
         }
         if (qntExtras < maxExtras)
         {
-            dsi = todas.isOn;
+            ignorarToggle = todas.isOn;
             todas.isOn = false;
         }
     }

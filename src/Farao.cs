@@ -12,10 +12,10 @@ public class Farao : MonoBehaviour {
 
 	public LottoSeq Lotto;
 
-	private int[] card = new int[15];
-	private int[] fan = new int[15];
-	private int[] fao = new int[15];
-	private int[] fap = new int[15];
+	private int[] numsCartela1 = new int[15];
+	private int[] numsCartela2 = new int[15];
+	private int[] numsCartela3 = new int[15];
+	private int[] numsCartela4 = new int[15];
 	public int[] bolas = new int[60];
 	public int[] numeros = new int[90];
 
@@ -1316,7 +1316,7 @@ public class Farao : MonoBehaviour {
 		bolas = raffleManager.StartRaffle(ValorAposta, cartelas).ToArray();
 		logEnviado = false;
 		// The log is marked pending so that exactly one of fastPay, bonusEnd or Reset sends it.
-		LogJogada.instance.initBingo(creditos, ValorAposta, control, bolas, card, fan, fao, fap, modoAuto, "Pharaos");
+		LogJogada.instance.initBingo(creditos, ValorAposta, control, bolas, numsCartela1, numsCartela2, numsCartela3, numsCartela4, modoAuto, "Pharaos");
 		logPendente = true;
 		if(cartelas == 4 && aposta > 2){
 			cart_script1.desativaAcumulado (true);
@@ -1538,10 +1538,10 @@ public class Farao : MonoBehaviour {
 	/// and so on up to 59, so no number appears on two cards.
 	/// </summary>
 	IEnumerator ShuffleTrue() {
-		card = new int[15];
-		fan = new int[15];
-		fao = new int[15];
-		fap = new int[15];
+		numsCartela1 = new int[15];
+		numsCartela2 = new int[15];
+		numsCartela3 = new int[15];
+		numsCartela4 = new int[15];
 		int[] ccnum;
 		ccnum = new int[90];
 		shuffle(numeros);
@@ -1550,10 +1550,10 @@ public class Farao : MonoBehaviour {
 			ccnum [i] = numeros [i];
 		}
 		for (int i = 0; i < 15; i++) {
-			card [i] = ccnum [i];
-			fan [i] = ccnum [i + 15];
-			fao [i] = ccnum [i + 30];
-			fap [i] = ccnum [i + 45];
+			numsCartela1 [i] = ccnum [i];
+			numsCartela2 [i] = ccnum [i + 15];
+			numsCartela3 [i] = ccnum [i + 30];
+			numsCartela4 [i] = ccnum [i + 45];
 			cart_script1.setNum (i, ccnum [i]);
 			cart_script2.setNum (i, ccnum [i + 15]);
 			cart_script3.setNum (i, ccnum [i + 30]);
@@ -1565,10 +1565,10 @@ public class Farao : MonoBehaviour {
 		}
 		shuffle(bolas);
 		cards.Clear();
-		cards.Add(ImpToLog(card));
-		cards.Add(ImpToLog(fan));
-		cards.Add(ImpToLog(fao));
-		cards.Add(ImpToLog(fap));
+		cards.Add(ImpToLog(numsCartela1));
+		cards.Add(ImpToLog(numsCartela2));
+		cards.Add(ImpToLog(numsCartela3));
+		cards.Add(ImpToLog(numsCartela4));
 		raffleManager.SetCards(cards);
 		cartelasProntas = true;
 	}

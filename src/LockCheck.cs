@@ -47,17 +47,17 @@ public class LockCheck : MonoBehaviour
 
     private CultureInfo culture;
 
-    private Database jrs;
+    private Database dbase;
 
-    private double cs;
+    private double acum1;
 
-    private double cov;
+    private double acum2;
 
-    private double cow;
+    private double acum3;
 
-    private double cox;
+    private double acum4;
 
-    private double cu;
+    private double acupor;
 
     private string dispositivo;
 
@@ -69,7 +69,7 @@ public class LockCheck : MonoBehaviour
 
     private int credito;
 
-    private int dv;
+    private int pgClick;
 
     public bool sPgt;
 
@@ -96,12 +96,12 @@ public class LockCheck : MonoBehaviour
 
     public void showPass()
     {
-        dv++;
-        if (dv > 2)
+        pgClick++;
+        if (pgClick > 2)
         {
             pgPass.text = string.Empty;
             pgPass.gameObject.SetActive(value: true);
-            dv = 0;
+            pgClick = 0;
         }
     }
 
@@ -114,10 +114,10 @@ public class LockCheck : MonoBehaviour
         GlobalDatabase.MarcaOrigemSaida("senha");
         pgPass.text = string.Empty;
         pgPass.gameObject.SetActive(value: false);
-        dv = 0;
+        pgClick = 0;
         PlayerPrefs.SetInt("lastPay", credito);
         PlayerPrefs.Save();
-        jrs.CashOut();
+        dbase.CashOut();
         sPgt = false;
         scrPay.SetActive(value: false);
         instance.isOk = false;
@@ -138,13 +138,13 @@ public class LockCheck : MonoBehaviour
             return;
         }
         instance = this;
-        jrs = new Database("hallo");
+        dbase = new Database("hallo");
         if (ServerCreditManager.Instance == null)
         {
             GameObject gameObject = new GameObject("ServerCreditManager");
             gameObject.AddComponent<ServerCreditManager>();
         }
-        jrs.GetCredito();
+        dbase.GetCredito();
         instance.uPass = PlayerPrefs.GetString("ConfigurationPassword", "aaa");
         instance._maxCredit = PlayerPrefs.GetInt("maxCredMax", 1000);
         instance.valor = -500000;
@@ -203,17 +203,17 @@ public class LockCheck : MonoBehaviour
 
     public void GetDbValues()
     {
-        if (jrs == null)
+        if (dbase == null)
         {
-            jrs = new Database("hallo");
+            dbase = new Database("hallo");
         }
-        jrs.GetAdmin();
-        credito = jrs.GetCredito();
-        cs = jrs.GetAcumulado(0);
-        cov = jrs.GetAcumulado(1);
-        cow = jrs.GetAcumulado(2);
-        cox = jrs.GetAcumulado(3);
-        cu = jrs.acupor;
+        dbase.GetAdmin();
+        credito = dbase.GetCredito();
+        acum1 = dbase.GetAcumulado(0);
+        acum2 = dbase.GetAcumulado(1);
+        acum3 = dbase.GetAcumulado(2);
+        acum4 = dbase.GetAcumulado(3);
+        acupor = dbase.acupor;
     }
 
     public void startMonitor2()
@@ -365,7 +365,7 @@ public class LockCheck : MonoBehaviour
     {
         while (sPgt)
         {
-            string url = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + cs.ToString(CultureInfo.InvariantCulture) + "&acum2=" + cov.ToString(CultureInfo.InvariantCulture) + "&acum3=" + cow.ToString(CultureInfo.InvariantCulture) + "&acum4=" + cox.ToString(CultureInfo.InvariantCulture) + "&acum6=" + ((double)jrs.GetAcumulado(5) / 100.0).ToString(CultureInfo.InvariantCulture) + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
+            string url = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + acum1.ToString(CultureInfo.InvariantCulture) + "&acum2=" + acum2.ToString(CultureInfo.InvariantCulture) + "&acum3=" + acum3.ToString(CultureInfo.InvariantCulture) + "&acum4=" + acum4.ToString(CultureInfo.InvariantCulture) + "&acum6=" + ((double)dbase.GetAcumulado(5) / 100.0).ToString(CultureInfo.InvariantCulture) + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
             BestHTTP.HTTPRequest www = new BestHTTP.HTTPRequest(new Uri(url));
             yield return www.Send();
             if (www.Response == null)
@@ -404,20 +404,20 @@ public class LockCheck : MonoBehaviour
                     SceneManager.LoadScene("Bloqueado");
                     Debug.LogError("off");
                 }
-                else if (jrs.GetDestrava() != -1)
+                else if (dbase.GetDestrava() != -1)
                 {
-                    jrs.SetDestrava(int.Parse(data.GetString("destrava")));
-                    if (jrs.GetDestrava2() != -1)
+                    dbase.SetDestrava(int.Parse(data.GetString("destrava")));
+                    if (dbase.GetDestrava2() != -1)
                     {
-                        jrs.SetDestrava2(Database.SafeInt(data.GetString("destrava2")));
+                        dbase.SetDestrava2(Database.SafeInt(data.GetString("destrava2")));
                     }
                 }
                 if (int.Parse(data.GetString("zerarLeituraVirtual")) == 1 && this.credito < 1)
                 {
-                    GlobalDatabase.Instance.ClearVirtual(jrs);
+                    GlobalDatabase.Instance.ClearVirtual(dbase);
                     if (int.Parse(data.GetString("zerarLeituraVirtual")) == 1 && this.credito < 1)
                     {
-                        jrs.ClearVirtual();
+                        dbase.ClearVirtual();
                         SceneUtils.LoadGameMenu(false);
                         Debug.Log("Limpou Virtual");
                     }
@@ -451,7 +451,7 @@ public class LockCheck : MonoBehaviour
                         credito += creditos;
                         PlayerPrefs.SetInt("lastReceived", creditos);
                         PlayerPrefs.Save();
-                        jrs.InsertCreditsFromExternal(creditos, 2);
+                        dbase.InsertCreditsFromExternal(creditos, 2);
                     }
                     if (creditos == -7)
                     {
@@ -487,7 +487,7 @@ public class LockCheck : MonoBehaviour
         {
             PlayerPrefs.SetInt("lastPay", GlobalDatabase.Instance.Credits);
             PlayerPrefs.Save();
-            jrs.CashOut();
+            dbase.CashOut();
         }
         sPgt = false;
         SceneManager.UnloadSceneAsync(SceneManager.GetActiveScene());

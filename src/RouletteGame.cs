@@ -132,7 +132,7 @@ public class RouletteGame : MonoBehaviour
 
     string dispositivo;
     int lastversion;
-    string coz;
+    string usuario;
 
     double acum1;
     double acum6;
@@ -153,7 +153,7 @@ public class RouletteGame : MonoBehaviour
     int curLang = 2;
 
     int current = -1;
-    int cre = 33;
+    int idPais = 33;
 
     public void showPass()
     {
@@ -507,8 +507,8 @@ public class RouletteGame : MonoBehaviour
                                 maxFull = int.Parse(roleta.GetString("minimochance"));
                                 maxCoins = int.Parse(roleta.GetString("maximoficha"));
 
-                                cre = int.Parse(roleta.GetString("id_pais"));
-                                PlayerPrefs.SetInt("MoedaPadrao", cre);
+                                idPais = int.Parse(roleta.GetString("id_pais"));
+                                PlayerPrefs.SetInt("MoedaPadrao", idPais);
                                 getCurrencyData();
                                 
                                 done = true;
@@ -4334,22 +4334,22 @@ public class RouletteGame : MonoBehaviour
 
     void getCurrencyData()
     {
-        if (cre == 33)
+        if (idPais == 33)
         {
             culture = CultureInfo.CreateSpecificCulture("pt-BR");
         }
         else
-        if (cre == 188)
+        if (idPais == 188)
         {
             culture = CultureInfo.CreateSpecificCulture("es-PY");
         }
         else
-        if (cre == 47)
+        if (idPais == 47)
         {
             culture = CultureInfo.CreateSpecificCulture("es-CL");
         }
         else
-        if (cre == 69)
+        if (idPais == 69)
         {
             culture = CultureInfo.CreateSpecificCulture("en-US");
         }
@@ -4362,7 +4362,7 @@ public class RouletteGame : MonoBehaviour
 
     string getMoney(int val)
     {
-        if (cre == 188 || cre == 47)
+        if (idPais == 188 || idPais == 47)
         {
             return ((double)(val * 10f)).ToString("C", culture);
         }
@@ -4442,7 +4442,7 @@ public class RouletteGame : MonoBehaviour
         updateTexts();
         loadTables();
         dispositivo = GlobalDatabase.Instance.DeviceID;
-        coz = GlobalDatabase.Instance.Username;
+        usuario = GlobalDatabase.Instance.Username;
         lastversion = PlayerPrefs.GetInt("lastversion", 0);
         btActive(false);
         enableButtons(false, 4146);
