@@ -2281,7 +2281,7 @@ public class Brinde : MonoBehaviour {
             randSlot();
             gameSetupBrinda();
             start = 1;
-            Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+            Screen.sleepTimeout = SleepTimeout.NeverSleep;
         }
         ic.SetActive(credito < 1);
         if (start == 1)

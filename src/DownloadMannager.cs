@@ -288,7 +288,7 @@ public partial class DownloadMannager : MonoBehaviour
 			var www = new WWW (url,null,headers);
 			while (!www.isDone) {
 				// barra de progresso pra o usuario acompanhar o download
-				float progress = (float)www.progress * 100 / 100;
+				float progress = www.progress * 100 / 100;
 				txtStatus.text = "Baixando por favor Aguarde...";
 				pBar.value = progress;
 				yield return null; 

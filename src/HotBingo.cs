@@ -2018,7 +2018,7 @@ public void goToPix(){
         this.txtAcumulado.text = this.valorFormatado((int)this.acumMin);
             raffleManager.AccumulatedReward = (int)acumMin;
         // The cards get the jackpot in credits, rounded up before division.
-        double num2 = (double)Math.Ceiling(this.acumMin) / (double)variaveis.CurrentGameCoin;
+        double num2 = Math.Ceiling(this.acumMin) / (double)variaveis.CurrentGameCoin;
         this.Cartela1.setAcumulado((int)num2);
         this.Cartela2.setAcumulado((int)num2);
         this.Cartela3.setAcumulado((int)num2);

@@ -365,7 +365,7 @@ public class LockCheck : MonoBehaviour
     {
         while (sPgt)
         {
-            string url = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + acum1.ToString(CultureInfo.InvariantCulture) + "&acum2=" + acum2.ToString(CultureInfo.InvariantCulture) + "&acum3=" + acum3.ToString(CultureInfo.InvariantCulture) + "&acum4=" + acum4.ToString(CultureInfo.InvariantCulture) + "&acum6=" + ((double)dbase.GetAcumulado(5) / 100.0).ToString(CultureInfo.InvariantCulture) + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
+            string url = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + acum1.ToString(CultureInfo.InvariantCulture) + "&acum2=" + acum2.ToString(CultureInfo.InvariantCulture) + "&acum3=" + acum3.ToString(CultureInfo.InvariantCulture) + "&acum4=" + acum4.ToString(CultureInfo.InvariantCulture) + "&acum6=" + (dbase.GetAcumulado(5) / 100.0).ToString(CultureInfo.InvariantCulture) + "&dispversion=" + lastversion + "&platform=" + SystemInfo.operatingSystem + "&version=" + Application.version;
             BestHTTP.HTTPRequest www = new BestHTTP.HTTPRequest(new Uri(url));
             yield return www.Send();
             if (www.Response == null)

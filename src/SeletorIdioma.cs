@@ -35,7 +35,7 @@ public class SeletorIdioma : MonoBehaviour
 	{
 		if (destaqueIdioma == null) return;
 
-		int atual = (int)Idioma.LangID;
+		int atual = Idioma.LangID;
 		for (int i = 0; i < destaqueIdioma.Length; i++)
 		{
 			if (destaqueIdioma[i] != null)

@@ -1630,8 +1630,8 @@ namespace Jaltalor
                 jackPotWinCoins = controls.GetJackPotCoins(jackPotType);
                 if (jackPotType != JackPotType.None && jackPotWinCoins > 0)
                 {
-                    MPlayer.SetWinCoinsCount((int)jackPotWinCoins);
-                    MPlayer.AddCoins((int)jackPotWinCoins);
+                    MPlayer.SetWinCoinsCount(jackPotWinCoins);
+                    MPlayer.AddCoins(jackPotWinCoins);
 
                     if (controls.HasFreeSpin || controls.Auto)
                     {
@@ -1654,7 +1654,7 @@ namespace Jaltalor
                 {
                     winCoinNormal = winCoinNormal * (controls.TotalBet / 5);
                 }
-                MPlayer.SetWinCoinsCount((int)jackPotWinCoins + winCoinNormal);
+                MPlayer.SetWinCoinsCount(jackPotWinCoins + winCoinNormal);
 
                 MPlayer.AddCoins(winCoinNormal);
                 MPlayer.database.SetCreditos(MPlayer.Coins);
