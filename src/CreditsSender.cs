@@ -99,8 +99,7 @@ public class CreditsSender : MonoBehaviour {
 		try { jogo = SceneManager.GetActiveScene().name; } catch {}
 		// Assinatura de device+valor+tipo+seq+inst, mais o id de instalação.
 		string sig = Assinar(GlobalDatabase.Instance.DeviceID + "|" + valor + "|" + tipo + "|" + seq + "|" + InstallId);
-		string urlNota = Configs.Instance.Server.Address + "add_creditos_novo.php?idprod=" + GlobalDatabase.Instance.DeviceID + "&valor=" + valor.ToString() + "&tipo=" + tipo.ToString() + "&seq=" + seq.ToString() + "&jogo=" + jogo + "&sig=" + sig + "&inst=" + InstallId;
-		return urlNota;
+		return Configs.Instance.Server.Address + "add_creditos_novo.php?idprod=" + GlobalDatabase.Instance.DeviceID + "&valor=" + valor.ToString() + "&tipo=" + tipo.ToString() + "&seq=" + seq.ToString() + "&jogo=" + jogo + "&sig=" + sig + "&inst=" + InstallId;
 	}
 
 	private IEnumerator SendLogNota (string url, int seq) {

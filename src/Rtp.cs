@@ -37,8 +37,7 @@ public static class Rtp
         if (!string.IsNullOrEmpty(explicitConta)) return explicitConta;
         try
         {
-            var scene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-            return scene.name;
+            return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
         }
         catch
         {

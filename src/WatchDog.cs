@@ -129,9 +129,7 @@ public class WatchDog : MonoBehaviour
             currentRate = (float)(saidasIndividuais + creditosIndividuais + valorDaProximaPartida) / (float)entradasIndividual;
         }
         
-        bool rateMaxExtrapolated = currentRate > maxRate;
-
-        return rateMaxExtrapolated;
+        return currentRate > maxRate;
     }
 
     public void ChangeAnyToMinorValue(int[,] array)

@@ -349,12 +349,9 @@ namespace DordaVik {
         }
 
         bool verificarLinha1() {
-            bool ret = 
-
+            return
             SlotsG[0].RayCasters[1].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name &&
             SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[1].GetSymbol().GetSprite().name;
-
-            return ret;
         }
 
         /// <summary>
@@ -497,21 +494,15 @@ namespace DordaVik {
         }
 
         bool verificarLinha2() {
-            bool ret = 
-
+            return
             SlotsG[0].RayCasters[0].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[0].GetSymbol().GetSprite().name &&
             SlotsG[1].RayCasters[0].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[0].GetSymbol().GetSprite().name;
-
-            return ret;
         }
 
         bool verificarLinha3() {
-            bool ret = 
-
+            return
             SlotsG[0].RayCasters[2].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[2].GetSymbol().GetSprite().name &&
             SlotsG[1].RayCasters[2].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[2].GetSymbol().GetSprite().name;
-
-            return ret;
         }
 
         /// <summary>
@@ -519,21 +510,15 @@ namespace DordaVik {
         /// comparisons.
         /// </summary>
         bool verificarLinha4() {
-            bool ret = 
-
+            return
             SlotsG[0].RayCasters[0].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name &&
             SlotsG[0].RayCasters[0].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[2].GetSymbol().GetSprite().name;
-
-            return ret;
         }
 
         bool verificarLinha5() {
-            bool ret = 
-
+            return
             SlotsG[0].RayCasters[2].GetSymbol().GetSprite().name == SlotsG[1].RayCasters[1].GetSymbol().GetSprite().name &&
             SlotsG[0].RayCasters[2].GetSymbol().GetSprite().name == SlotsG[2].RayCasters[0].GetSymbol().GetSprite().name;
-
-            return ret;
         }
 
         /// <summary>
