@@ -93,7 +93,7 @@ public static class Champion2Math
     public static int MelhorFigura(bool[] marcadas)
     {
         int linhas = LinhasCompletas(marcadas);
-        if (Completa(marcadas, FullPattern)) return 7;
+        if (Completa(marcadas, FullPattern)) return FiguraCheia;
         if (linhas >= 4) return 6;
         if (Completa(marcadas, PerimetroPattern)) return 5;
         if (linhas >= 3) return 4;

@@ -125,7 +125,7 @@ public static class Rtp
         // With the 0.70 default, the reserve is 200000 × 0.70 × 0.02 = 2800. It never drops below
         // 500.
         double reserve = ACCOUNT_LIMIT * Alvo * RTP_TARGET;
-        return reserve < 500d ? 500d : reserve;
+        return reserve < RAMP_PLATEAU ? RAMP_PLATEAU : reserve;
     }
 
     // Pode devolver 'valor' ao jogador sem passar do saldo mais a reserva?

@@ -50,7 +50,7 @@ public class ServerCreditManager : MonoBehaviour
             float offlineSeconds = Time.time - offlineSince;
             // A block is only set once the outage is strictly longer than 300 seconds. Nothing in
             // this class ever clears isBlocked, so a block lasts until the object is recreated.
-            if (offlineSeconds > 300f)
+            if (offlineSeconds > MaxOfflineSeconds)
             {
                 isBlocked = true;
                 blockReason = "Sem conexão por mais de 5 minutos.";
@@ -180,8 +180,8 @@ public class ServerCreditManager : MonoBehaviour
             Debug.LogError((object)("[ServerCredit] URI invalida: " + url + " — " + e.Message));
             yield break;
         }
-        request.ConnectTimeout = TimeSpan.FromSeconds(6.0);
-        request.Timeout = TimeSpan.FromSeconds(12.0);
+        request.ConnectTimeout = TimeSpan.FromSeconds(ConnectTimeoutSeconds);
+        request.Timeout = TimeSpan.FromSeconds(RequestTimeoutSeconds);
         yield return request.Send();
 
         // No response covers both a timeout and a refused connection. Neither one marks the device
