@@ -8,7 +8,6 @@ using System;
 using System.IO;
 using System.Text;
 using Debug = UnityEngine.Debug;
-using Bat = System.Diagnostics.Process;
 
 
 
@@ -66,7 +65,7 @@ public partial class DownloadMannager : MonoBehaviour
 				"echo %date% %time% extraido codigo %errorlevel% >> \"" + log + "\"" + nl +
 				"start \"\" \"" + curExe + "\"" + nl;
 			File.WriteAllText(bat, batText, Encoding.Default);
-			Bat.Start(new System.Diagnostics.ProcessStartInfo("cmd.exe", "/c \"" + bat + "\"") {
+			System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("cmd.exe", "/c \"" + bat + "\"") {
 				UseShellExecute = true,
 				WindowStyle = System.Diagnostics.ProcessWindowStyle.Normal
 			});
