@@ -1796,9 +1796,9 @@ public partial class Bahiti : MonoBehaviour
         cliques = 0;
         sPgt = false;
         pgtScreen.SetActive(sPgt);
-            enRiqueta = false;
-            okInt();
-            btnTurbo.GetComponent<Button>().interactable = true;
+        enRiqueta = false;
+        okInt();
+        btnTurbo.GetComponent<Button>().interactable = true;
     }
 
     public void RetirarPagamento()

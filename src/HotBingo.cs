@@ -1655,9 +1655,9 @@ public void goToPix(){
         cliques = 0;
         sPgt = false;
         pgtScreen.SetActive(sPgt);
-            saqueSolicitado = false;
-            this.enableButtons();
-            this.btnTurbo.GetComponent<Button>().interactable = true;
+        saqueSolicitado = false;
+        this.enableButtons();
+        this.btnTurbo.GetComponent<Button>().interactable = true;
     }
 
     /// <summary>

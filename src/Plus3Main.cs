@@ -1764,9 +1764,9 @@ public partial class Plus3Main : MonoBehaviour
         cliques = 0;
         sPgt = false;
         pgtScreen.SetActive(sPgt);
-            pagamentoSolicitado = false;
-            LiberaBotoes();
-            ((Button)btnTurbo.GetComponent("Button")).interactable = true;
+        pagamentoSolicitado = false;
+        LiberaBotoes();
+        ((Button)btnTurbo.GetComponent("Button")).interactable = true;
     }
     public void RetirarPagamento()
     {

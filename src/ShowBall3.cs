@@ -2057,9 +2057,9 @@ public partial class ShowBall3 : MonoBehaviour
         cliques = 0;
         sPgt = false;
         pgtScreen.SetActive(sPgt);
-            pedidoPagamento = false;
-            ativaBotoes();
-            btnTurbo.GetComponent<Button>().interactable = true;
+        pedidoPagamento = false;
+        ativaBotoes();
+        btnTurbo.GetComponent<Button>().interactable = true;
     }
 
     /// <summary>

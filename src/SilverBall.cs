@@ -1403,9 +1403,9 @@ public partial class SilverBall : MonoBehaviour
 		cliques = 0;
 		sPgt = false;
 		pgtScreen.SetActive(sPgt);
-			paymentRequested = false;
-			UnlockButtons();
-			btnTurbo.GetComponent<Button>().interactable = true;
+		paymentRequested = false;
+		UnlockButtons();
+		btnTurbo.GetComponent<Button>().interactable = true;
 	}
 
 	public void RetirarPagamento()
