@@ -2338,14 +2338,7 @@ public partial class Bahiti : MonoBehaviour
             // A tipo 0 reply must say "Descreditado" for saiu to be set. Any other reply clears
             // it.
             JSON deio = null;
-            try
-            {
-                deio = JSON.ParseString(request.Response.DataAsText.Trim());
-            }
-            catch (Exception)
-            {
-                deio = null;
-            }
+            try { deio = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
             if (deio == null)
             {
                 saiu = false;

@@ -193,14 +193,7 @@ public partial class ChampionIV : MonoBehaviour
         if (request.Response != null)
         {
             JSON jsonData = null;
-            try
-            {
-                jsonData = JSON.ParseString(request.Response.DataAsText.Trim());
-            }
-            catch (Exception)
-            {
-                jsonData = null;
-            }
+            try { jsonData = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
             if (jsonData == null)
             {
                 btnTachado = false;

@@ -200,14 +200,7 @@ public class Launcher : MonoBehaviour {
             var result = request.Response.DataAsText.Trim();
             print(urlTmp + " " + result);
             JSON j = null;
-            try
-            {
-                j = JSON.ParseString(result);
-            }
-            catch
-            {
-                j = null;
-            }
+            try { j = JSON.ParseString(result); } catch { }
             if (j == null)
             {
                 erroClube = true;
@@ -270,14 +263,7 @@ public class Launcher : MonoBehaviour {
             var result = request.Response.DataAsText.Trim();
             print(result);
             JSON j = null;
-            try
-            {
-                j = JSON.ParseString(result);
-            }
-            catch
-            {
-                j = null;
-            }
+            try { j = JSON.ParseString(result); } catch { }
             if (j == null)
             {
                 erroClube = true;

@@ -178,8 +178,7 @@ public class NineBals : MonoBehaviour
 			// ParseString throws on a body that is not JSON; such a body is treated like a missing
 			// response.
 			JSON j = null;
-			try { j = JSON.ParseString(request.Response.DataAsText.Trim()); }
-			catch (Exception) { j = null; }
+			try { j = JSON.ParseString(request.Response.DataAsText.Trim()); } catch (Exception) { }
 			if (j == null)
 			{
 				pgtV = false;
