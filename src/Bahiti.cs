@@ -209,9 +209,8 @@ public partial class Bahiti : MonoBehaviour
 
     public void SetDbValues()
     {
-        // This converts back to cents. Any remainder lost when the credits were loaded is not
-        // restored.
-        dbase.SetCredito(creditos * variaveis.CurrentGameCoin);
+        // This converts back to cents and keeps the stored remainder below one coin.
+        dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
     }
 
     private void OnDestroy()
@@ -1050,7 +1049,7 @@ public partial class Bahiti : MonoBehaviour
                 fimSorteio = false;
                 creditos -= price;
                 dbase.IncreaseApostado(price * variaveis.CurrentGameCoin);
-                dbase.SetCredito(creditos * variaveis.CurrentGameCoin);
+                dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
                 okey = false;
                 liberado = false;
                 SetAcumulado(price);
@@ -1316,7 +1315,7 @@ public partial class Bahiti : MonoBehaviour
             }
 
             creditos += premio;
-            dbase.SetCredito(creditos * variaveis.CurrentGameCoin);
+            dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
             txtPremio.text = Idioma.Get("Paid") + ": " + premio.ToString("");
             FechamentoRodada.Protegido("IncreasePremiado", () => dbase.IncreasePremiado(premio * variaveis.CurrentGameCoin));
             ZeraPremio();
@@ -2477,7 +2476,7 @@ public partial class Bahiti : MonoBehaviour
         // The premiado counter and the stored credit are written only after the whole animated
         // amount has been added to creditos.
         FechamentoRodada.Protegido("IncreasePremiado", () => dbase.IncreasePremiado(premio * variaveis.CurrentGameCoin));
-        dbase.SetCredito(creditos * variaveis.CurrentGameCoin);
+        dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
 
         ZeraPremio();
         premiando = false;

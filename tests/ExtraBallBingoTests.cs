@@ -237,7 +237,7 @@ public abstract class ExtraBallBingoTests
                 // Declined: the extra slots show the balls that would have come next.
                 k.Send("key B");
                 k.Send("wait 0.5");
-                tela = k.Show();
+                tela = k.WaitFor("lblExtraOff:", 5);
                 Assert.Contains("lblExtraOff:", tela);
                 k.Send("wait 5");
                 k.WaitUntil(k.LastPlayLogReceived);
@@ -278,6 +278,29 @@ public abstract class ExtraBallBingoTests
             Assert.Equal(330, Creditos(k.Show()));
 
             Caixa.Saem(k, Cena, "txtCreditos", 330);
+        }
+    }
+
+    [Fact]
+    public void ACreditBelowOneCoinStaysStoredThroughARound()
+    {
+        using (var k = new Kiosk())
+        {
+            // 10,05 at 10 cents a credit: 100 credits and 5 cents
+            k.Prefs(new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 },
+                { "Credits", 1005 }, { "CurrentGameCoin", 10 } });
+            k.Start(Dev);
+            k.WaitFor("lblJogo:", 6);
+            k.Send("scene " + Cena);
+            k.WaitFor("txtPremios11:", 5);
+            k.Send("wait 1.2");
+            Assert.Equal(100, Creditos(k.Show()));
+            k.Send("key B");
+            FimDoSorteio(k);
+            k.Send("key B");
+            for (int i = 0; i < 12 && Valor(k.Show(), "txtBolas") != 0; i++) k.Send("wait 0.5");
+            k.Send("wait 1");
+            Assert.Equal(Creditos(k.Show()) * 10 + 5, k.ReadPrefs().GetProperty("Credits").GetInt32());
         }
     }
 
