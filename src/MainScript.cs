@@ -520,7 +520,7 @@ void OnPix() {
 
     public void SetDbValues()
     {
-        dbase.SetCredito(credito * variaveis.CurrentGameCoin);
+        dbase.SetCredito(credito * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
     }
 
     public void Verifica()
@@ -867,7 +867,7 @@ void OnPix() {
                 pago = premio;
             }
             credito += premio;
-            dbase.SetCredito(credito*variaveis.CurrentGameCoin);
+            dbase.SetCredito(credito*variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
             dbase.IncreasePremiado(premio*variaveis.CurrentGameCoin);
             ResetPremio();
         }
@@ -933,7 +933,7 @@ void OnPix() {
                 pago = premio;
             }
             credito += premio;
-            dbase.SetCredito(credito*variaveis.CurrentGameCoin);
+            dbase.SetCredito(credito*variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
             dbase.IncreasePremiado(premio*variaveis.CurrentGameCoin);
             ResetPremio();
             cliques = 0;
@@ -955,6 +955,7 @@ void OnPix() {
         cliques = 0;
         sPgt = false;
         pgtScreen.SetActive(sPgt);
+        pagamentoIniciado = false;
     }
 
 public bool podeFrear = false;
@@ -986,7 +987,7 @@ public bool podeFrear = false;
                 pago = premio;
             }
             credito += premio;
-            dbase.SetCredito(credito*variaveis.CurrentGameCoin);
+            dbase.SetCredito(credito*variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
             dbase.IncreasePremiado(premio*variaveis.CurrentGameCoin);
             ResetPremio();
             return;
@@ -1397,6 +1398,7 @@ public bool podeFrear = false;
 			if(sPgt){
                 sPgt = false;
                 pgtScreen.SetActive(sPgt);
+                pagamentoIniciado = false;
             }
 			if(LockCheck.instance != null && credito > LockCheck.instance.maxCredit){
 				LockCheck.instance.waitBonus = true;
@@ -2110,6 +2112,7 @@ public string INTERFACE_LINHA = "Y";
                             cliques = 0;
                             this.sPgt = false;
                             this.pgtScreen.SetActive(this.sPgt);
+                            pagamentoIniciado = false;
                             GetDbValues();
                             this.updateGuiValues();
                             LockCheck.instance.checkLock();

@@ -181,6 +181,18 @@ public class SlotsTests
             k.Send("key R");
             k.Send("wait 1");
             Assert.Contains("txtCredito: 0", k.Show());
+
+            // Credit coming in closes the payout that three clicks opened; three clicks open it again.
+            k.Send("call Jaltalor.SlotController.poeCredito 100");
+            k.WaitFor("txtCredito: 100", 5);
+            for (int i = 0; i < 3; i++) k.Send("call Jaltalor.SlotController.pagamentoClick");
+            Assert.Contains("pgt_Credito: Créditos: 100", k.Show());
+            k.Send("wait 2");
+            k.Send("call Jaltalor.SlotController.poeCredito 100");
+            k.WaitFor("txtCredito: 200", 5);
+            Assert.DoesNotContain("pgt_Credito:", k.Show());
+            for (int i = 0; i < 3; i++) k.Send("call Jaltalor.SlotController.pagamentoClick");
+            Assert.Contains("pgt_Credito: Créditos: 200", k.Show());
         }
     }
 }

@@ -1027,6 +1027,7 @@ namespace Jaltalor
                                     cliques = 0;
                                     sPgt = false;
                                     pgtScreen.SetActive(sPgt);
+                                    pediuCobrar = false;
                                     GetDbValues();
                                     LockCheck.instance.checkLock();
                                 }
@@ -1098,6 +1099,7 @@ namespace Jaltalor
                 {
                     sPgt = false;
                     pgtScreen.SetActive(sPgt);
+                    pediuCobrar = false;
                 }
                 MPlayer.database.dbase.InsertCreditsFromExternal(val, 1);
                 MPlayer.AddCoins(val);
