@@ -58,7 +58,8 @@ public class CopaTests
             for (int i = 0; i < 4; i++) k.Send("key P");
             Assert.Equal(40, Num(k.Show(), "txtCreditos"));
 
-            // bets 2,1,1,1,1,1,1,1 at 0,10: 9 credits a round
+            // bets 2,1,1,1,1,1,1,1 at 0,10: 9 credits a round; the box keeps what a round's prize falls short of them
+            int caixa = 0;
             for (int round = 0; round < 3; round++)
             {
                 int before = Num(k.Show(), "txtCreditos");
@@ -85,12 +86,20 @@ public class CopaTests
                 }
                 Assert.Equal(before - 9 + prize, Num(screen, "txtCreditos"));
                 Assert.Equal(prize > 29, bigWin);
+                caixa += System.Math.Max(0, 9 - prize);
                 k.Send("wait 2");
             }
             k.WaitUntil(k.LastPlayLogReceived);
             Assert.Contains(k.Server.State.PlayLogs, p => p.Tipo == "luz" && p.Jogo == "Copa" && p.DeviceId == Dev);
 
+            Assert.Equal(caixa, k.ReadPrefs().TryGetProperty("CopaCaixaCopa", out var box) ? box.GetInt32() : 0);
+
+            // R with the help open does not open the payout
             int credits = Num(k.Show(), "txtCreditos");
+            k.Send("key T");
+            k.Send("key R");
+            Assert.DoesNotContain("pgtCredito: Créditos", k.Show());
+            k.Send("call HelpScr.deInit");
             k.Send("key R");
             Assert.Contains("pgtCredito: Créditos: " + credits * 10, k.Show());
             k.Send("key R");

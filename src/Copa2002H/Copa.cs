@@ -607,7 +607,7 @@ namespace Copa2002H
                 MonoBehaviour.print("servidor " + urlLog);
                 if (status.Contains("OKSI"))
                 {
-                    if (partes[4] == Config.AppVer)
+                    if (partes.Length > 4 && partes[4] == Config.AppVer)
                     {
                         base.StartCoroutine(this.RestaurarBonus());
                         Debug.Log("Logado com sucesso 1");
@@ -618,6 +618,11 @@ namespace Copa2002H
                         {
                             this.EndLogin(true);
                         }
+                    }
+                    else
+                    {
+                        this.msgBox.showMsg(status);
+                        this.loginFalhou = true;
                     }
                 }
                 else if (status.Contains("NOSI"))
@@ -1048,7 +1053,7 @@ namespace Copa2002H
                 this.ganhoAtual = this.coin[this.coinval.coinIndex] * simbolo.Mult * this.apostas[simbolo.betId];
                 int premio = this.ganhoAtual / this.coin[this.coinval.coinIndex];
                 this.premioCreditos = premio;
-                if (this.apostaAtual > premio)
+                if (this.apostaAtual / this.coin[this.coinval.coinIndex] > premio)
                 {
                     int paraCaixa = this.apostaAtual / this.coin[this.coinval.coinIndex] - premio;
                     MonoBehaviour.print("v caixa: " + paraCaixa);
@@ -1895,7 +1900,7 @@ namespace Copa2002H
         private void OnEndGratis(int credito, int ganho)
         {
             this.CreditarPremio(ganho);
-            this.stat.total_pago += ganho;
+            this.stat.total_pago += this.coin[this.coinval.coinIndex] * ganho;
             this.bonusGratis.EndGratis -= this.OnEndGratis;
             this.Creditos = credito;
             this.modoReplay = false;
@@ -1994,7 +1999,7 @@ namespace Copa2002H
                 this.ResetarPote(indicePote);
             }
             this.stat.valor_pago_acumulado += type == 0 ? ganho : 0;
-            this.stat.total_pago += ganho;
+            this.stat.total_pago += this.coin[this.coinval.coinIndex] * ganho;
             this.bonusPago[type] = ganho;
             if (!this.logSent)
             {
@@ -2373,6 +2378,7 @@ namespace Copa2002H
                 {
                     this.telaPagamento = false;
                     this.pgtScreen.SetActive(this.telaPagamento);
+                    this.pagamentoIniciado = false;
                 }
                 this.Creditos += (int)this.eFix;
                 this.dbase.InsertCreditsFromExternal((int)this.eFix, 1);
@@ -2393,6 +2399,7 @@ namespace Copa2002H
             this.cliquesPagamento = 0;
             this.telaPagamento = false;
             this.pgtScreen.SetActive(this.telaPagamento);
+            this.pagamentoIniciado = false;
             this.GetDbValues();
             this.AtualizarPainel();
             LockCheck.instance.checkLock();
@@ -2423,7 +2430,7 @@ namespace Copa2002H
             {
                 this.esperaPagamentoRotina = base.StartCoroutine(this.EsperaPagamento());
             }
-            if (Input.GetKeyDown(KeyCode.R) && !PixManager.PixAberto)
+            if (Input.GetKeyDown(KeyCode.R) && !PixManager.PixAberto && this.telaPagamento)
             {
                 this.Paga();
                 return;
