@@ -564,8 +564,13 @@ public class RouletteGame : MonoBehaviour
         db.SetDestrava(0);
     }
 
+    bool monitorandoTempoReal;
+
     IEnumerator watchTime()
     {
+        // doNormal starts this after every round: only the first start polls.
+        if (monitorandoTempoReal) yield break;
+        monitorandoTempoReal = true;
         while (true)
         {
             string sTest = Configs.Instance.Server.Address + "verificar_realtime_novo.php?idprod=" + dispositivo + "&acum1=" + acum1.ToString(CultureInfo.InvariantCulture) +
@@ -2654,7 +2659,7 @@ public class RouletteGame : MonoBehaviour
                 {
                     for (int x = 0; x < maxCoin; x++)
                     {
-                        if (betMoney + valores[cBet] <= Creditos)
+                        if (valores[cBet] <= Creditos)
                         {
                             if (tBet + 1 <= maxCoins)
                             {
@@ -2684,13 +2689,13 @@ public class RouletteGame : MonoBehaviour
 
             int curC = b.coins;
 
-            if ((curC + valoresF[chip]) <= maxCoin && tBet + valoresF[chip] < maxCoins && betMoney + valoresF[chip] * valores[cBet] <= Creditos)
+            if ((curC + valoresF[chip]) <= maxCoin && tBet + valoresF[chip] < maxCoins && valoresF[chip] * valores[cBet] <= Creditos)
             {
                 addBet(nums, b, chip);
                 enableButtons(true, 2177);
                 print("ai caramba!");
             }
-            else if ((curC + valoresF[0]) <= maxCoin && tBet + 1 <= maxCoins && betMoney + valoresF[0] * valores[cBet] <= Creditos)
+            else if ((curC + valoresF[0]) <= maxCoin && tBet + 1 <= maxCoins && valoresF[0] * valores[cBet] <= Creditos)
             {
                 b.betValue += valores[cBet];
                 betMoney += valores[cBet];
@@ -2705,7 +2710,7 @@ public class RouletteGame : MonoBehaviour
                 print("daqui");
                 Creditos -= valores[cBet];
             }
-            else if (betMoney + valoresF[chip] * valores[cBet] > Creditos)
+            else if (valoresF[chip] * valores[cBet] > Creditos)
             {
                 maxCred();
             }
@@ -2802,6 +2807,7 @@ public class RouletteGame : MonoBehaviour
             trocaPano();
             enableButtons(false, 0);
             betFromHist(lastHist);
+            return;
         }
         int totalHist = 0;
         foreach (RouletteBet rb in lastHist.apostas)
@@ -3702,7 +3708,7 @@ public class RouletteGame : MonoBehaviour
             }
             else if (((curC + valoresF[0] <= maxPleno)))
             {
-                if ((betMoney + ((maxPleno - curC) * valores[cBet])) <= Creditos)
+                if (((maxPleno - curC) * valores[cBet]) <= Creditos)
                 {
                     if (tBet - curC + maxPleno <= maxCoins)
                     {
@@ -3838,13 +3844,13 @@ public class RouletteGame : MonoBehaviour
         GameObject newChip = placeChip(nums, 0, false);
         tBet += coins;
         b.coins += coins;
-        b.betValue = valores[cBet] * coins;
+        b.betValue += valores[cBet] * coins;
         b.betIndex = cBet;
         b.numero = nums;
         b.itemID = sNum;
         b.ficha = newChip.GetComponent<chip>();
-        bets.Add(b);
-        b.ficha.Refresh(coins);
+        if (!bets.Contains(b)) bets.Add(b);
+        b.ficha.Refresh(b.coins);
         newChip.transform.position = buttonPos(nums);
         enableButtons(true, 3458);
         betMoney += valores[cBet] * coins;
@@ -4558,7 +4564,7 @@ public class RouletteGame : MonoBehaviour
     {
         db.InsertCreditsFromExternal(val, 4);
         PlayerPrefs.SetInt("lastReceivedRol", val);
-        Creditos = db.GetCredito();
+        Creditos = db.GetCredito() - betMoney;
         updateTexts();
     }
 

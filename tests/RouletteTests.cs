@@ -109,6 +109,12 @@ public class RouletteTests
             // 17: the repeated straight (30) and black (10) are paid once each
             screen = NextRound(k, 3);
             Assert.Contains("txtDinheiro: R$ 138,00", screen);
+
+            // after three rounds the realtime poll still runs once every 5 s
+            System.Func<int> polls = () => k.Server.State.Requests.Count(r => r.StartsWith("/verificar_realtime_novo.php"));
+            int antes = polls();
+            k.Send("wait 15");
+            Assert.InRange(polls() - antes, 1, 4);
         }
     }
 
@@ -139,6 +145,32 @@ public class RouletteTests
             string screen = k.Show();
             Assert.Contains("txtMsg: LIMITE DE 40 FICHAS NESTA APOSTA", screen);
             Assert.Contains("txtVBet: R$ 40,00", screen);
+        }
+    }
+
+    [Fact]
+    public void ChipsAddedToASplitUseTheCreditTheOtherChipsLeftAndStakeOneBet()
+    {
+        using (var k = new Kiosk())
+        {
+            Roleta(k, 300);
+            for (int i = 0; i < 3; i++) k.Send("call RouletteGame.addDivider 0");
+            string screen = k.Show();
+            Assert.Contains("txtVBet: R$ 3,00", screen);
+            Assert.Contains("txtDinheiro: R$ 0,00", screen);
+
+            // a chip of 100 on the split (40 at most) with 3,00: one bet of three coins, doubled once with a ticket of 7,00
+            k.Send("call RouletteGame.clearAll");
+            k.Send("call RouletteGame.setChip 5");
+            k.Send("call RouletteGame.addDivider 0");
+            Assert.Contains("txtVBet: R$ 3,00", k.Show());
+            k.Send("call CreditsCodePopup.Abre");
+            k.Send("type CreditsCodePopup.txtCodigo 700");
+            k.Send("call CreditsCodePopup.Aceita");
+            k.Send("call RouletteGame.dobra");
+            screen = k.Show();
+            Assert.Contains("txtVBet: R$ 6,00", screen);
+            Assert.Contains("txtDinheiro: R$ 4,00", screen);
         }
     }
 
