@@ -142,6 +142,9 @@ public class RaffleSettings : MonoBehaviour
 
     public void SaveAndPlayButton()
     {
+        // Every numeric field is read first: with one empty or non-numeric, nothing is changed and
+        // the screen stays, with that field focused.
+        if (!CamposValidos()) return;
         UpdateStats();
         LoadMainScene();
     }
@@ -160,6 +163,26 @@ public class RaffleSettings : MonoBehaviour
     private void LoadMainScene()
     {
         SceneUtils.LoadMainScene();
+    }
+
+    private bool CamposValidos()
+    {
+        int inteiro;
+        float real;
+        foreach (InputField campo in new[] { spentStepReduction, minExtrasByRoutine, minBalanceForAccumulated, credits, maxPrizesRange,
+            minBalanceForPachinkoLetterO, minBalanceForBingoG1, minBalanceForBingoG2, minBalanceForBingoG3, badMode.gamesAmount,
+            mediumMode.gamesAmount, neutralMode.gamesAmount, luckMode.gamesAmount, moderateMode.gamesAmount })
+        {
+            if (!int.TryParse(campo.text, out inteiro)) { campo.ActivateInputField(); return false; }
+        }
+        foreach (InputField campo in new[] { maxRate, highMaxRateOffset, showBallLimitLevel2, showBallLimitLevel3, showBallLimitLevel4,
+            badMode.prizesProbability, badMode.maxRateChange, mediumMode.prizesProbability, mediumMode.maxRateChange,
+            neutralMode.prizesProbability, neutralMode.maxRateChange, luckMode.prizesProbability, luckMode.maxRateChange,
+            moderateMode.prizesProbability, moderateMode.maxRateChange })
+        {
+            if (!float.TryParse(campo.text, out real)) { campo.ActivateInputField(); return false; }
+        }
+        return true;
     }
 
     private string LoadPercent(float f)

@@ -214,6 +214,12 @@ public class OperatorTests
             screen = k.Show();
             Assert.Contains("maxRateText: 85", screen);
             Assert.Contains("creditsText: 2500", screen);
+
+            // an empty field: nothing is changed and the screen stays
+            k.Send("type RaffleSettings.credits 3000");
+            k.Send("type RaffleSettings.maxPrizesRange");
+            k.Send("call RaffleSettings.SaveAndPlayButton");
+            Assert.Contains("scene RaffleSettings", k.Show());
             k.Quit();
             Assert.Equal(2500, k.ReadPrefs().GetProperty("Credits").GetInt32());
         }
