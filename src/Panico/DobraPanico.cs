@@ -258,7 +258,7 @@ namespace Panico {
             // A win before the last round fades into the next round and lets the player take the
             // winnings.
             if (wins[curRound] && curRound < 2) {
-                txtWon.text = "x" + (curRound + 2).ToString();
+                txtWon.text = "x" + (2 << curRound).ToString();
                 wonMsg.SetActive(true);
                 totalBonus *= 2;
                 txtPremio.text = totalBonus.ToString();
@@ -277,7 +277,7 @@ namespace Panico {
                 // A win in the last round ends the bonus immediately.
                 if (wins[curRound] && curRound == 2) {
                     btnTake.interactable = false;
-                    txtWon.text = "x" + (curRound + 2).ToString();
+                    txtWon.text = "x" + (2 << curRound).ToString();
                     wonMsg.SetActive(true);
                     totalBonus *= 2;
                     txtPremio.text = totalBonus.ToString();
