@@ -2773,7 +2773,7 @@ public class RouletteGame : MonoBehaviour
         {
             for (int a = tBet; a < maxCoins; a++)
             {
-                if ((tBet + 1) <= maxCoins && betMoney + valores[cBet] <= Creditos)
+                if ((tBet + 1) <= maxCoins && valores[cBet] <= Creditos)
                 {
                     addCoin++;
                 }
