@@ -210,7 +210,7 @@ public partial class Bahiti : MonoBehaviour
     public void SetDbValues()
     {
         // This converts back to cents and keeps the stored remainder below one coin.
-        dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+        dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
     }
 
     private void OnDestroy()
@@ -1049,7 +1049,7 @@ public partial class Bahiti : MonoBehaviour
                 fimSorteio = false;
                 creditos -= price;
                 dbase.IncreaseApostado(price * variaveis.CurrentGameCoin);
-                dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+                dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
                 okey = false;
                 liberado = false;
                 SetAcumulado(price);
@@ -1315,7 +1315,7 @@ public partial class Bahiti : MonoBehaviour
             }
 
             creditos += premio;
-            dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+            dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
             txtPremio.text = Idioma.Get("Paid") + ": " + premio.ToString("");
             FechamentoRodada.Protegido("IncreasePremiado", () => dbase.IncreasePremiado(premio * variaveis.CurrentGameCoin));
             ZeraPremio();
@@ -2476,7 +2476,7 @@ public partial class Bahiti : MonoBehaviour
         // The premiado counter and the stored credit are written only after the whole animated
         // amount has been added to creditos.
         FechamentoRodada.Protegido("IncreasePremiado", () => dbase.IncreasePremiado(premio * variaveis.CurrentGameCoin));
-        dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+        dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
 
         ZeraPremio();
         premiando = false;

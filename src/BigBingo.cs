@@ -1394,7 +1394,7 @@ public partial class BigBingo : MonoBehaviour
 	}
 
 	public void SetDbValues(){
-		servidores.SetCredito (Creditos * variaveis.CurrentGameCoin + servidores.GetCredito() % variaveis.CurrentGameCoin);
+		servidores.SetCredito (Creditos, variaveis.CurrentGameCoin);
 	}
 
 	public void btMenu(){
@@ -1822,7 +1822,7 @@ public partial class BigBingo : MonoBehaviour
 
 				Creditos -= apostaMax;
 			SetAcumulado (apostaMax);
-			servidores.SetCredito (Creditos * variaveis.CurrentGameCoin + servidores.GetCredito() % variaveis.CurrentGameCoin);
+			servidores.SetCredito (Creditos, variaveis.CurrentGameCoin);
             servidores.IncreaseApostado(apostaMax*variaveis.CurrentGameCoin);
             tempInterval = false;
 			mesaLimpa = false;
@@ -1913,7 +1913,7 @@ public partial class BigBingo : MonoBehaviour
 				JP = servidores.acum6ini;
 			}
 		}
-		servidores.SetCredito ((Creditos + Ganho) * variaveis.CurrentGameCoin + servidores.GetCredito() % variaveis.CurrentGameCoin);
+		servidores.SetCredito (Creditos + Ganho, variaveis.CurrentGameCoin);
 		FechamentoRodada.Protegido ("IncreasePremiado", () => servidores.IncreasePremiado (Ganho * variaveis.CurrentGameCoin));
 
 		int passo = 1;
@@ -2276,7 +2276,7 @@ public partial class BigBingo : MonoBehaviour
 				JP = servidores.acum6ini;
 			}
             Creditos += Ganho;
-            servidores.SetCredito(Creditos*variaveis.CurrentGameCoin + servidores.GetCredito() % variaveis.CurrentGameCoin);
+            servidores.SetCredito(Creditos, variaveis.CurrentGameCoin);
             FechamentoRodada.Protegido("IncreasePremiado", () => servidores.IncreasePremiado(Ganho * variaveis.CurrentGameCoin));
 
             ZeraGanho();

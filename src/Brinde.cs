@@ -420,7 +420,7 @@ public class Brinde : MonoBehaviour {
                 pago = this.premio;
             }
             credito += this.premio;
-            dbase.SetCredito(credito * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+            dbase.SetCredito(credito, variaveis.CurrentGameCoin);
             dbase.IncreasePremiado(this.premio * variaveis.CurrentGameCoin);
             ResetPremio();
         }
@@ -871,7 +871,7 @@ public class Brinde : MonoBehaviour {
 
     public void SetDbValues()
     {
-        dbase.SetCredito(credito * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+        dbase.SetCredito(credito, variaveis.CurrentGameCoin);
     }
 
 
@@ -1155,7 +1155,7 @@ public class Brinde : MonoBehaviour {
         }
 
         credito += this.premio;
-        dbase.SetCredito(credito * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+        dbase.SetCredito(credito, variaveis.CurrentGameCoin);
         dbase.IncreasePremiado(this.premio * variaveis.CurrentGameCoin);
        this.ResetPremio();
     }

@@ -1792,7 +1792,7 @@ public class Champion2 : MonoBehaviour
 	{
 		// Pareado com GetDbValues: o banco guarda o credito multiplicado
 		// pelo CurrentGameCoin.
-		database.SetCredito(Creditos * Mathf.Max(1, variaveis.CurrentGameCoin) + database.GetCredito() % Mathf.Max(1, variaveis.CurrentGameCoin));
+		database.SetCredito(Creditos, Mathf.Max(1, variaveis.CurrentGameCoin));
 	}
 
 	private void AtualizarTextoCreditos()

@@ -937,7 +937,7 @@ public partial class ChampionIV : MonoBehaviour
 
     public void SetDbValues()
     {
-        db.SetCredito(Creditos * Mathf.Max(1, variaveis.CurrentGameCoin) + db.GetCredito() % Mathf.Max(1, variaveis.CurrentGameCoin));
+        db.SetCredito(Creditos, Mathf.Max(1, variaveis.CurrentGameCoin));
     }
 
     private void UpdateCreditosTxt()

@@ -271,6 +271,12 @@ public class Database : MonoBehaviour
         GravarCredito(valor);
     }
 
+    /// <summary>Grava o credito de um jogo que conta em moedas, mantendo o resto abaixo de uma moeda que a carteira ja tinha.</summary>
+    public void SetCredito(int moedas, int moeda)
+    {
+        GravarCredito(moedas * moeda + GetCredito() % moeda);
+    }
+
     // Credito do bingo desta base; negativo quando um premio ainda nao foi devolvido (lastPrizeBingo).
     public double GetCreditoBingo()
     {

@@ -1046,7 +1046,7 @@ public class Farao : MonoBehaviour {
 				FechamentoRodada.Protegido("GetDbValues", () => GetDbValues());
 			}
 			creditos += premio;
-			dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+			dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
 			txtPremio.text = Idioma.Get("Paid") + ": " + premio.ToString("");
 			FechamentoRodada.Protegido("IncreasePremiado", () => dbase.IncreasePremiado(premio * variaveis.CurrentGameCoin));
 			ZeraPremio();
@@ -1626,7 +1626,7 @@ public class Farao : MonoBehaviour {
 				// The price of an extra ball also feeds the jackpot, just like a normal bet.
 				SetAcumulado(Price);
 				dbase.IncreaseApostado(Price * variaveis.CurrentGameCoin);
-				dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+				dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
 				INNumByGrp(txtSorteado.text);
 				cart_script1.check(bolas[curBall]);
 				cart_script2.check(bolas[curBall]);
@@ -1694,7 +1694,7 @@ public class Farao : MonoBehaviour {
 				FechamentoRodada.Protegido("GetDbValues", () => GetDbValues());
 			}
 			creditos += premio;
-			dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+			dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
 			txtPremio.text = Idioma.Get("Paid") + ": " + premio.ToString("");
 			FechamentoRodada.Protegido("IncreasePremiado", () => dbase.IncreasePremiado(premio * variaveis.CurrentGameCoin));
 			ZeraPremio();
@@ -1750,7 +1750,7 @@ public class Farao : MonoBehaviour {
 				bolao.SetActive (true);
 				creditos = creditos - ValorAposta;
 				dbase.IncreaseApostado(ValorAposta * variaveis.CurrentGameCoin);
-				dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+				dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
 				Vector3 ppC = e_painel.transform.localPosition;
 				ppC.x = pnx;
 				e_painel.transform.localPosition = ppC;

@@ -762,7 +762,7 @@ public class HotBingo : MonoBehaviour
             // pending prize is cleared before the count-up starts. An interruption mid-animation
             // then neither pays it twice nor loses it.
             FechamentoRodada.Protegido("IncreasePremiado", delegate () { this.dbase.IncreasePremiado(this.premio * variaveis.CurrentGameCoin); });
-            this.dbase.SetCredito((this.credito + this.premio) * variaveis.CurrentGameCoin + this.dbase.GetCredito() % variaveis.CurrentGameCoin);
+            this.dbase.SetCredito(this.credito + this.premio, variaveis.CurrentGameCoin);
             clearPremio();
             // The step shrinks as the remainder drops, for example 1001 above 10000, 101 above
             // 1000, 11 above 100, and 1 otherwise; it is never larger than what is left.
@@ -858,7 +858,7 @@ public class HotBingo : MonoBehaviour
             // Credits are saved before the payout record and before the pending prize is cleared,
             // the same order finishRound uses.
             this.credito += this.premio;
-            this.dbase.SetCredito(this.credito * variaveis.CurrentGameCoin + this.dbase.GetCredito() % variaveis.CurrentGameCoin);
+            this.dbase.SetCredito(this.credito, variaveis.CurrentGameCoin);
             FechamentoRodada.Protegido("IncreasePremiado", delegate () { this.dbase.IncreasePremiado(this.premio * variaveis.CurrentGameCoin); });
             clearPremio();
             this.pagando = false;
@@ -1251,7 +1251,7 @@ public void goToPix(){
                     apostaTravada = true;
                     this.credito -= valorAposta;
                     this.dbase.IncreaseApostado(valorAposta * variaveis.CurrentGameCoin);
-                    this.dbase.SetCredito(this.credito * variaveis.CurrentGameCoin + this.dbase.GetCredito() % variaveis.CurrentGameCoin);
+                    this.dbase.SetCredito(this.credito, variaveis.CurrentGameCoin);
                     // The jackpot grows by its share of this bet before the raffle reads
                     // AccumulatedReward.
                     SetAcumulado(valorAposta);
@@ -1754,7 +1754,7 @@ public void goToPix(){
                 this.comprandoExtra = true;
                 this.credito -= num;
                 this.dbase.IncreaseApostado(num * variaveis.CurrentGameCoin);
-                this.dbase.SetCredito(this.credito * variaveis.CurrentGameCoin + this.dbase.GetCredito() % variaveis.CurrentGameCoin);
+                this.dbase.SetCredito(this.credito, variaveis.CurrentGameCoin);
                 SetAcumulado(num);
                 StartCoroutine(drawExtra());
             }

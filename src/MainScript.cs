@@ -520,7 +520,7 @@ void OnPix() {
 
     public void SetDbValues()
     {
-        dbase.SetCredito(credito * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+        dbase.SetCredito(credito, variaveis.CurrentGameCoin);
     }
 
     public void Verifica()
@@ -867,7 +867,7 @@ void OnPix() {
                 pago = premio;
             }
             credito += premio;
-            dbase.SetCredito(credito*variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+            dbase.SetCredito(credito, variaveis.CurrentGameCoin);
             dbase.IncreasePremiado(premio*variaveis.CurrentGameCoin);
             ResetPremio();
         }
@@ -933,7 +933,7 @@ void OnPix() {
                 pago = premio;
             }
             credito += premio;
-            dbase.SetCredito(credito*variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+            dbase.SetCredito(credito, variaveis.CurrentGameCoin);
             dbase.IncreasePremiado(premio*variaveis.CurrentGameCoin);
             ResetPremio();
             cliques = 0;
@@ -987,7 +987,7 @@ public bool podeFrear = false;
                 pago = premio;
             }
             credito += premio;
-            dbase.SetCredito(credito*variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+            dbase.SetCredito(credito, variaveis.CurrentGameCoin);
             dbase.IncreasePremiado(premio*variaveis.CurrentGameCoin);
             ResetPremio();
             return;

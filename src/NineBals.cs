@@ -453,7 +453,7 @@ public class NineBals : MonoBehaviour
 
     public void SetDbValues()
     {
-        dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+        dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
     }
 
 	void OnDestroy()
@@ -731,7 +731,7 @@ public class NineBals : MonoBehaviour
                 // leaves the bet already charged.
                 creditos -= ValorAposta;
                 dbase.IncreaseApostado(ValorAposta * variaveis.CurrentGameCoin);
-                dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+                dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
                 limpo = false;
                 SetAcumulado(ValorAposta);
 				StartCoroutine(jogar());
@@ -776,7 +776,7 @@ public class NineBals : MonoBehaviour
 				FechamentoRodada.Protegido("GetDbValues", delegate { GetDbValues(); });
 			}
 			creditos += premio;
-			dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+			dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
 			txtPremio.text = Idioma.Get("Paid") + ": " + premio;
 			FechamentoRodada.Protegido("IncreasePremiado", delegate
 			{
@@ -1139,7 +1139,7 @@ public class NineBals : MonoBehaviour
 				FechamentoRodada.Protegido("GetDbValues", delegate { GetDbValues(); });
 			}
 			creditos += premio;
-			dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+			dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
 			txtPremio.text = Idioma.Get("Paid") + ": " + premio;
 			FechamentoRodada.Protegido("IncreasePremiado", delegate
 			{
@@ -1352,7 +1352,7 @@ public class NineBals : MonoBehaviour
 			creditos -= Price;
 			dbase.IncreaseApostado(Price * variaveis.CurrentGameCoin);
 			SetAcumulado(Price);
-			dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+			dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
 			vez = 1;
 			LogJogada.instance.addExtra(extraI, bolas[curBall], Price);
 			if (sorteadas > 36) extraI++;

@@ -120,7 +120,7 @@ public class Piao : MonoBehaviour
         if (premio > 0)
         {
             jogo.credito += premio;
-            jogo.dbase.SetCredito(jogo.credito * variaveis.CurrentGameCoin + jogo.dbase.GetCredito() % variaveis.CurrentGameCoin);
+            jogo.dbase.SetCredito(jogo.credito, variaveis.CurrentGameCoin);
             jogo.dbase.IncreasePremiado(premio * variaveis.CurrentGameCoin);
             raffleManager.PagouPiao(premio);
             if (sndPremio != null) sndPremio.Play();

@@ -928,7 +928,7 @@ public partial class Plus3Main : MonoBehaviour
                     // Credits and the bet total are saved before the draw starts, so a restart
                     // mid-draw does not refund the bet.
                     creditos -= apostaTotal;
-                    dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+                    dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
                     dbase.IncreaseApostado(apostaTotal * variaveis.CurrentGameCoin);
                     podeIniciar = false;
                     ocioso = false;
@@ -1337,7 +1337,7 @@ public partial class Plus3Main : MonoBehaviour
     }
     public void SetDbValues()
     {
-        dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+        dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
     }
 
     IEnumerator EncerraPagamento()
@@ -1400,7 +1400,7 @@ public partial class Plus3Main : MonoBehaviour
                 GetDbValues();
             }
             creditos += premio;
-            dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+            dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
             FechamentoRodada.Protegido("IncreasePremiado", () => {
                 dbase.IncreasePremiado(premio * variaveis.CurrentGameCoin);
             });
@@ -2330,7 +2330,7 @@ public partial class Plus3Main : MonoBehaviour
         FechamentoRodada.Protegido("IncreasePremiado", () => {
             dbase.IncreasePremiado(premio * variaveis.CurrentGameCoin);
         });
-        dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+        dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
         ZeraPremio();
         temPremio = false;
         if (!autoPlay) {

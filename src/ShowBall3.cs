@@ -1022,7 +1022,7 @@ public partial class ShowBall3 : MonoBehaviour
                     // stored if the round is interrupted.
                     creditos -= valorAposta;
 
-                    dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+                    dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
 
                     dbase.IncreaseApostado(valorAposta * variaveis.CurrentGameCoin);
 
@@ -1314,7 +1314,7 @@ public partial class ShowBall3 : MonoBehaviour
 
     public void SetDbValues()
     {
-        dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+        dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
     }
 
     /// <summary>
@@ -1389,7 +1389,7 @@ public partial class ShowBall3 : MonoBehaviour
             }
 
             creditos = creditos + premio;
-            dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+            dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
             txtPremio.text = Idioma.Get("Paid") + ": " + premio;
             FechamentoRodada.Protegido("IncreasePremiado", () => dbase.IncreasePremiado(premio * variaveis.CurrentGameCoin));
             zeraPremio();
@@ -2731,7 +2731,7 @@ public partial class ShowBall3 : MonoBehaviour
         sndPGContinua.Stop();
         // IncreasePremiado reads premio after the count-up, before zeraPremio clears it.
         FechamentoRodada.Protegido("IncreasePremiado", () => dbase.IncreasePremiado(premio * variaveis.CurrentGameCoin));
-        dbase.SetCredito(creditos * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+        dbase.SetCredito(creditos, variaveis.CurrentGameCoin);
         zeraPremio();
         bingo = false;
 

@@ -510,7 +510,7 @@ public partial class SilverBall : MonoBehaviour
 
 	public void SetDbValues()
 	{
-		database.SetCredito(creditos * variaveis.CurrentGameCoin + database.GetCredito() % variaveis.CurrentGameCoin);
+		database.SetCredito(creditos, variaveis.CurrentGameCoin);
 	}
 
 	private void OnDestroy()
@@ -818,7 +818,7 @@ public partial class SilverBall : MonoBehaviour
 				FechamentoRodada.Protegido("GetDbValues", GetDbValues);
 			}
 			creditos += premio;
-			database.SetCredito(creditos * variaveis.CurrentGameCoin + database.GetCredito() % variaveis.CurrentGameCoin);
+			database.SetCredito(creditos, variaveis.CurrentGameCoin);
 			txtPremio.text = Idioma.Get("Paid") + ": " + premio.ToString(string.Empty);
 			FechamentoRodada.Protegido("IncreasePremiado", () => database.IncreasePremiado(premio * variaveis.CurrentGameCoin));
 			ClearPremio();
@@ -974,7 +974,7 @@ public partial class SilverBall : MonoBehaviour
 					// draw begins, so an interrupted round has already been charged.
 					creditos -= betCost;
 					database.IncreaseApostado(betCost * variaveis.CurrentGameCoin);
-					database.SetCredito(creditos * variaveis.CurrentGameCoin + database.GetCredito() % variaveis.CurrentGameCoin);
+					database.SetCredito(creditos, variaveis.CurrentGameCoin);
 					roundCleared = false;
 					SetAcumulado(betCost);
 					drawRunning = true;
@@ -1018,7 +1018,7 @@ public partial class SilverBall : MonoBehaviour
 			}
 			sndIniPg.Play();
 			creditos += premio;
-			database.SetCredito(creditos * variaveis.CurrentGameCoin + database.GetCredito() % variaveis.CurrentGameCoin);
+			database.SetCredito(creditos, variaveis.CurrentGameCoin);
 			txtPremio.text = Idioma.Get("Paid") + ": " + premio.ToString(string.Empty);
 			FechamentoRodada.Protegido("IncreasePremiado", () => database.IncreasePremiado(premio * variaveis.CurrentGameCoin));
 			ClearPremio();
@@ -1687,7 +1687,7 @@ public partial class SilverBall : MonoBehaviour
 			creditos -= Price;
 			SetAcumulado(Price);
 			database.IncreaseApostado(Price * variaveis.CurrentGameCoin);
-			database.SetCredito(creditos * variaveis.CurrentGameCoin + database.GetCredito() % variaveis.CurrentGameCoin);
+			database.SetCredito(creditos, variaveis.CurrentGameCoin);
 			// Overwrites the prepared number at this slot with one chosen by the raffle manager at
 			// this price.
 			raffledNumbers[drawnCount] = raffleManager.RaffleExtra(Price);

@@ -472,7 +472,7 @@ public partial class TurboScript : MonoBehaviour
 					GetDbValues ());
 			}
 			credito += premio;
-			dbase.SetCredito (((int)credito) * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+			dbase.SetCredito ((int)credito, variaveis.CurrentGameCoin);
 			FechamentoRodada.Protegido ("IncreasePremiado", () =>
 				dbase.IncreasePremiado (premio * variaveis.CurrentGameCoin));
 			zeraPremio ();
@@ -1219,7 +1219,7 @@ public partial class TurboScript : MonoBehaviour
 
 			credito -= valorCompraExtra;
 
-			dbase.SetCredito (((int)credito) * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+			dbase.SetCredito ((int)credito, variaveis.CurrentGameCoin);
 			dbase.IncreaseApostado (valorCompraExtra * variaveis.CurrentGameCoin);
 
 			SetAcumulado (valorCompraExtra);
@@ -1322,7 +1322,7 @@ public partial class TurboScript : MonoBehaviour
 	}
 
 	public void SetDbValues(){
-		dbase.SetCredito (((int)credito) * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+		dbase.SetCredito ((int)credito, variaveis.CurrentGameCoin);
 	}
 
 	public void jogaAuto(){
@@ -1579,7 +1579,7 @@ public partial class TurboScript : MonoBehaviour
 				credito -= valorAposta;
 				dbase.IncreaseApostado (valorAposta * variaveis.CurrentGameCoin);
 
-				dbase.SetCredito (((int)credito) * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+				dbase.SetCredito ((int)credito, variaveis.CurrentGameCoin);
 				SetAcumulado (valorAposta);
 
 				emJogo = true;
@@ -1839,7 +1839,7 @@ public partial class TurboScript : MonoBehaviour
 			// prize cleared before the count-up, so a restart during it keeps the prize.
 			FechamentoRodada.Protegido ("IncreasePremiado", () =>
 				dbase.IncreasePremiado (premio * variaveis.CurrentGameCoin));
-			dbase.SetCredito (((int)credito + premio) * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+			dbase.SetCredito ((int)credito + premio, variaveis.CurrentGameCoin);
 			zeraPremio ();
 		while (premioRestante > 0) {
 			if (premioRestante > 10000) {

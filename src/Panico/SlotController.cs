@@ -1324,7 +1324,7 @@ namespace Panico
             if (ganho > 0 && controls.FreeSpins < 1)
             {
                 credito += ganho;
-                dbase.SetCredito(credito * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+                dbase.SetCredito(credito, variaveis.CurrentGameCoin);
                 dbase.IncreasePremiado(ganho * variaveis.CurrentGameCoin);
                 MPlayer.SetWinCoinsCount(0);
                 logWin = ganho;
@@ -1343,7 +1343,7 @@ namespace Panico
             {
                 Debug.LogError(ganho);
                 credito += ganho;
-                dbase.SetCredito(credito * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+                dbase.SetCredito(credito, variaveis.CurrentGameCoin);
                 dbase.IncreasePremiado(ganho * variaveis.CurrentGameCoin);
                 logWin = ganho;
                 ganho = 0;
@@ -1418,7 +1418,7 @@ namespace Panico
             {
                 dbase.IncreaseApostado(controls.TotalBet * variaveis.CurrentGameCoin);
                 credito -= controls.TotalBet;
-                dbase.SetCredito(credito * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+                dbase.SetCredito(credito, variaveis.CurrentGameCoin);
                 updateTexts();
                 return true;
             }
@@ -1937,13 +1937,13 @@ namespace Panico
                             }
 
                             credito += ganho;
-                            dbase.SetCredito(credito * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+                            dbase.SetCredito(credito, variaveis.CurrentGameCoin);
                             updateTexts();
                         }
                         else
                         {
                             credito += ganho;
-                            dbase.SetCredito(credito * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+                            dbase.SetCredito(credito, variaveis.CurrentGameCoin);
                             updateTexts();
                         }
 
@@ -1985,7 +1985,7 @@ namespace Panico
                     }
 
                     credito += ganho;
-                    dbase.SetCredito(credito * variaveis.CurrentGameCoin + dbase.GetCredito() % variaveis.CurrentGameCoin);
+                    dbase.SetCredito(credito, variaveis.CurrentGameCoin);
                     dbase.IncreasePremiado(ganho * variaveis.CurrentGameCoin);
                     AcumularAposta(ganho);
                     logWin = ganho;
