@@ -50,17 +50,19 @@ public abstract class ExtraBallBingoTests
 
     int IndiceNoMenu() { return Kiosk.LobbyScenes().IndexOf(Cena); }
 
-    protected static Kiosk Inicia(Kiosk k)
+    protected static Kiosk Inicia(Kiosk k, Dictionary<string, object> extra = null)
     {
-        k.Prefs(new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 } });
+        var prefs = new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 } };
+        if (extra != null) foreach (var kv in extra) prefs[kv.Key] = kv.Value;
+        k.Prefs(prefs);
         k.Start(Dev);
         k.WaitFor("lblJogo:", 6);
         return k;
     }
 
-    protected Kiosk NoJogo(Kiosk k)
+    protected Kiosk NoJogo(Kiosk k, Dictionary<string, object> extra = null)
     {
-        Inicia(k);
+        Inicia(k, extra);
         k.Send("scene " + Cena);
         k.WaitFor("txtPremios11:", 5);
         k.Send("wait 1.2");
@@ -287,13 +289,7 @@ public abstract class ExtraBallBingoTests
         using (var k = new Kiosk())
         {
             // 10,05 at 10 cents a credit: 100 credits and 5 cents
-            k.Prefs(new Dictionary<string, object> { { "ClubeSalvo", "demo" }, { "username", "demo" }, { "dispositivo", Dev }, { "lang", 0 },
-                { "Credits", 1005 }, { "CurrentGameCoin", 10 } });
-            k.Start(Dev);
-            k.WaitFor("lblJogo:", 6);
-            k.Send("scene " + Cena);
-            k.WaitFor("txtPremios11:", 5);
-            k.Send("wait 1.2");
+            NoJogo(k, new Dictionary<string, object> { { "Credits", 1005 }, { "CurrentGameCoin", 10 } });
             Assert.Equal(100, Creditos(k.Show()));
             k.Send("key B");
             FimDoSorteio(k);

@@ -101,10 +101,15 @@ public sealed class Kiosk : IDisposable
     /// the server since the call, and a second more for its answer: the server's state as it is now has reached the game.</summary>
     public void WaitForPoll(float seconds = 20f)
     {
-        Func<int> polls = () => Server.State.Requests.Count(r => r.StartsWith("/verificar_realtime_novo.php"));
-        int antes = polls();
-        WaitUntil(() => polls() > antes, seconds);
+        int antes = Polls();
+        WaitUntil(() => Polls() > antes, seconds);
         Send("wait 1");
+    }
+
+    /// <summary>The realtime polls (verificar_realtime_novo.php) the server stand-in has received.</summary>
+    public int Polls()
+    {
+        return Server.State.Requests.Count(r => r.StartsWith("/verificar_realtime_novo.php"));
     }
 
     /// <summary>True when the server holds the program's last play log (the sequence LogJogada keeps in PlayerPrefs).</summary>

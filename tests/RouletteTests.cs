@@ -111,10 +111,9 @@ public class RouletteTests
             Assert.Contains("txtDinheiro: R$ 138,00", screen);
 
             // after three rounds the realtime poll still runs once every 5 s
-            System.Func<int> polls = () => k.Server.State.Requests.Count(r => r.StartsWith("/verificar_realtime_novo.php"));
-            int antes = polls();
+            int antes = k.Polls();
             k.Send("wait 15");
-            Assert.InRange(polls() - antes, 1, 4);
+            Assert.InRange(k.Polls() - antes, 1, 4);
         }
     }
 
