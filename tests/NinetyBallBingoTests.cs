@@ -218,10 +218,12 @@ public abstract class NinetyBallBingoTests
     {
         var extra = CompraUmaExtra(k);
 
-        // Declining ends the round: the log has the extra, and its cards pay by the table.
-        if (extra.tela.Contains("lblExtra:")) k.Send("key B");
+        // Declining ends the round: the log has the extra, and its cards pay by the table. (The next offer can show
+        // a little after the purchase.)
+        if (k.WaitFor("lblExtra:", 5).Contains("lblExtra:")) k.Send("key B");
         k.Send("wait 2");
-        k.WaitUntil(k.LastPlayLogReceived);
+        // the round's log, with its extra, once it has reached the server
+        k.WaitUntil(() => k.Server.State.PlayLogs.Any(l => l.Jogo == NoLog && l.Dados.Contains(extrasNoLog)) && k.LastPlayLogReceived());
         PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == NoLog);
         Assert.Contains(extrasNoLog, log.Dados);
         Assert.Contains(":" + extra.pedido, Campos(log.Dados)["extras"]);

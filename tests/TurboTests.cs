@@ -179,8 +179,8 @@ public class TurboTests
             Assert.Equal(antes - preco, k.ReadPrefs().GetProperty("Credits").GetInt32());
 
             // Declining ends the round: the balls that would have come are shown (slot k the draw's ball 32 + k), the log
-            // has the extra bought, and its cards pay by the table.
-            tela = Encerra(k, tela);
+            // has the extra bought, and its cards pay by the table. (The next offer can show a little after the purchase.)
+            tela = Encerra(k, k.WaitFor("lblExtra:", 5));
             k.WaitUntil(k.LastPlayLogReceived);
             PlayLog log = k.Server.State.PlayLogs.Last(l => l.Jogo == "Turbo90");
             int[] ordem = Numeros(Campos(log.Dados)["bolas"]);
